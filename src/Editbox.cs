@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Receives the edit box text.
+/// </summary>
+public delegate void EditBoxCallback(string text);
