@@ -2616,7 +2616,7 @@ Debug.Log(Kind + "[" + WarriorIndex + "] SKill Add Status.");
 		battleStatus.ClearValue = (ushort)Mathf.Clamp(GData.StatusValueData[statusValueID].ClearValue, 1, 65535); // 持續回合
 		
 		// A round-based status added while the battle is still starting gets one extra round.
-		if (Singleton<StageMgr>.Inst.Battle.State == BattleState.BattleStart &&
+		if (Singleton<StageMgr>.Inst.Battle.State == BattleState.Start &&
 		    battleStatus.ClearTiming == EStatusClearTiming.AfterRounds)
 		{
 			battleStatus.ClearValue++;
@@ -2627,7 +2627,7 @@ Debug.Log(Kind + "[" + WarriorIndex + "] SKill Add Status.");
 		{
 			if (GData.StatusValueData[statusValueID].ClearTiming == EStatusClearTiming.AfterRounds)
 			{
-				if (GData.StatusValueData[statusValueID].HurtKind != ESkillHurt.ValueLife)
+				if (GData.StatusValueData[statusValueID].HurtKind != ESkillHurt.ValueHP)
 				{
 					// The duration is random. Random.Range with ints excludes the upper bound, and
 					// 1 is added. For example, HurtValue 2 and ClearValue 4 give Range(2, 4) + 1,
@@ -2868,7 +2868,7 @@ Debug.Log(Kind + "[" + WarriorIndex + "] Status Change Element.");
 		
 		case EHurtSource.Attack:
 			// 一般攻擊
-			if (GData.StatusValueData[status.StatusValueID].HurtKind == ESkillHurt.ValueLife ||
+			if (GData.StatusValueData[status.StatusValueID].HurtKind == ESkillHurt.ValueHP ||
 				GData.StatusValueData[status.StatusValueID].HurtKind == ESkillHurt.MaxHP)
 				element = GData.StatusValueData[status.StatusValueID].HurtElement;
 			
@@ -3068,7 +3068,7 @@ Debug.Log(Kind + "[" + WarriorIndex + "] Status Radicular.");
 			return;
 		
 		// 反彈傷害計算類型
-		if (GData.StatusValueData[status.StatusValueID].HurtKind == ESkillHurt.ValueLife) // 數值
+		if (GData.StatusValueData[status.StatusValueID].HurtKind == ESkillHurt.ValueHP) // 數值
 		{
 			target.Hurt(this, EHurtSource.Status, element, GFunction.Get_Formula_Value(GData.StatusValueData[status.StatusValueID].HurtValue, this), 190, false);
 		}
@@ -3270,7 +3270,7 @@ Debug.Log(Kind + "[" + WarriorIndex + "] Attack End.");
 	}
 	
 	// 角色收到傷害
-	public void Hurt(BattleWarriorController source, EHurtSource kind, EElement element, uint value, ushort hurtEffect, bool critical)
+	public void Hurt(BattleWarriorController source, EHurtSource kind, EElement element, uint value, ushort hurtEffect, bool critical = false)
 	{
 Debug.Log(Kind + "[" + WarriorIndex + "] Hurt : " + value);
 		// 承受傷害檢查
@@ -3533,15 +3533,15 @@ Debug.Log(Kind + "[" + WarriorIndex + "] Cure : " + value);
 		{
 			if (GData.StatusData.ContainsKey(mStatus[statusID].StatusID))
 			{
-				if (GData.StatusData[mStatus[statusID].StatusID].Kind == EStatus.ValueAdd &&
+				if (GData.StatusData[mStatus[statusID].StatusID].Kind == EStatus.Attribute &&
 					GData.StatusValueData.ContainsKey(mStatus[statusID].StatusValueID))
 				{
 					for (int j = 0; j < GData.StatusValueData[mStatus[statusID].StatusValueID].Attributes.Length; j++)
 					{
 						if (GData.StatusValueData[mStatus[statusID].StatusValueID].Attributes[j].Value > 0)
 						{
-							if (GData.StatusValueData[mStatus[statusID].StatusValueID].Attributes[j].Kind < mAttributeAdd.Length)
-								GFunction.Inc(ref mAttributeAdd[GData.StatusValueData[mStatus[statusID].StatusValueID].Attributes[j].Kind], 
+							if ((int)GData.StatusValueData[mStatus[statusID].StatusValueID].Attributes[j].Kind < mAttributeAdd.Length)
+								GFunction.Inc(ref mAttributeAdd[(int)GData.StatusValueData[mStatus[statusID].StatusValueID].Attributes[j].Kind], 
 											  (ushort)(GFunction.Get_Formula_Value(GData.StatusValueData[mStatus[statusID].StatusValueID].Attributes[j].Value, this) * mStatus[statusID].Layer));
 						}
 					}
@@ -3561,8 +3561,8 @@ Debug.Log(Kind + "[" + WarriorIndex + "] Cure : " + value);
 				{
 				    if (nationIndex < GData.PvPNationGrowData[nationLv].NationGrow.Length)
 				    {
-				        if (GData.PvPNationGrowData[nationLv].NationGrow[nationIndex].Kind < mAttributeAdd.Length)
-				        	GFunction.Inc(ref mAttributeAdd[GData.PvPNationGrowData[nationLv].NationGrow[nationIndex].Kind], GData.PvPNationGrowData[nationLv].NationGrow[nationIndex].Value);
+				        if ((int)GData.PvPNationGrowData[nationLv].NationGrow[nationIndex].Kind < mAttributeAdd.Length)
+				        	GFunction.Inc(ref mAttributeAdd[(int)GData.PvPNationGrowData[nationLv].NationGrow[nationIndex].Kind], GData.PvPNationGrowData[nationLv].NationGrow[nationIndex].Value);
 				    }
 				}
 			}

@@ -6,14 +6,8 @@ using System.Collections.Generic;
 /// Returns an IEnumerator, so callers can run it as a coroutine over the dragged components.
 /// </summary>
 public delegate System.Collections.IEnumerator DragListCallBack(UnityEngine.Component[] dragList);
-public delegate void DragItemControllerInitEnd(GameObject[,] items);
 /// <summary>
 /// Decides whether newItem may join the current drag list.
 /// </summary>
 public delegate bool DragListCheck(UnityEngine.Component[] dragList , UnityEngine.Component newItem);
 public delegate void DragListChange(UnityEngine.Component[] dragList);
-/// <summary>
-/// Asked per visible item to fill it from dataIndex; the bool reports the result to the caller.
-/// </summary>
-public delegate bool DragItemUpdateProc(int dataIndex, int lineIndex, int itemIndex);
-public delegate void AniEndCallback();

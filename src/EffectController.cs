@@ -6,8 +6,6 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Plugins;
 
-public delegate void EffectEndCallback();
-
 public class EffectController : MonoBehaviour
 {
     private static  List<EffectController>  PlayList  = new List<EffectController>(); // 目前播放的特效
@@ -46,12 +44,12 @@ public class EffectController : MonoBehaviour
         CoroutineManager.StartCoroutineEx(PlayEffect(effect, layer, parent, from, to, duration, scale, callback, true));
     }
 
-    public static void PlayOnce(string effect, int layer, Transform parent, Vector3 position, float scale = 1f, EffectEndCallback callback = null)
+    public static void PlayOnce(string effect, int layer, Transform parent, Vector3 position = default(Vector3), float scale = 1f, EffectEndCallback callback = null)
     {
         CoroutineManager.StartCoroutineEx(PlayEffect(effect, layer, parent, position, null, 0f, scale, callback, true));
     }
 
-    public static void PlayLoop(string effect, int layer, Transform parent, Vector3 position, float scale = 1f)
+    public static void PlayLoop(string effect, int layer, Transform parent, Vector3 position = default(Vector3), float scale = 1f)
     {
         CoroutineManager.StartCoroutineEx(PlayEffect(effect, layer, parent, position, null, 0f, scale, null, false));
     }

@@ -101,6 +101,7 @@ public class GData
         public int Count { get { return mData.Count; } }
         public Dictionary<TKey, TValue>.KeyCollection Keys { get { return mData.Keys; } }
         public Dictionary<TKey, TValue>.ValueCollection Values { get { return mData.Values; } }
+        public Dictionary<TKey, TValue>.Enumerator GetEnumerator() { return mData.GetEnumerator(); }
 
         private Dictionary<TKey, TValue> mData = new Dictionary<TKey, TValue>();
         private string mFileName = string.Empty;

@@ -562,6 +562,68 @@ public class GFunction {
         }
     }
 
+    // Start of the open window in minutes since midnight: Open_Time holds several start times and
+    // each role uses the one at cardId % count, so players are spread over them.
+    private static int Get_Calendar_OpenMinute(ushort calendarID, uint cardId) {
+        ushort[] times = GData.DramaCalendarData[calendarID].Open_Time;
+        return (times == null || times.Length == 0) ? 0 : times[cardId % (uint)times.Length];
+    }
+
+    public static bool Check_Calendar_OpenTime(ushort calendarID, uint cardId) {
+        if (!GData.DramaCalendarData.ContainsKey(calendarID)) return false;
+
+        int minute = Get_Calendar_OpenMinute(calendarID, cardId);
+        switch (GData.DramaCalendarData[calendarID].Open_Timing) {
+            case ECalendarTiming.Always:    return true;
+            case ECalendarTiming.Monday:    return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Monday;
+            case ECalendarTiming.Tuesday:   return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Tuesday;
+            case ECalendarTiming.Wednesday: return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Wednesday;
+            case ECalendarTiming.Thursday:  return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Thursday;
+            case ECalendarTiming.Friday:    return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Friday;
+            case ECalendarTiming.Saturday:  return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Saturday;
+            case ECalendarTiming.Sunday:    return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Sunday;
+            case ECalendarTiming.Date:
+                // Same window rule as the bonus: minutes since midnight, duration in hours, both ends inclusive.
+                DateTime start = new DateTime(GData.DramaCalendarData[calendarID].Open_Year, GData.DramaCalendarData[calendarID].Open_Month, GData.DramaCalendarData[calendarID].Open_Day,
+                   minute / 60, minute % 60, 0);
+                DateTime end = start.AddHours(GData.DramaCalendarData[calendarID].Open_Duration);
+                return TimeSys.Inst.Now >= start && TimeSys.Inst.Now <= end;
+            case ECalendarTiming.Daily:
+                start = new DateTime(TimeSys.Inst.Now.Year, TimeSys.Inst.Now.Month, TimeSys.Inst.Now.Day, minute / 60, minute % 60, 0);
+                end = start.AddHours(GData.DramaCalendarData[calendarID].Open_Duration);
+                return TimeSys.Inst.Now >= start && TimeSys.Inst.Now <= end;
+            default: return false;
+        }
+    }
+
+    // Open window as text: empty when always open, the weekday text 60517 (Monday) .. 60523
+    // (Sunday), or "start ~ end" for a date or daily window.
+    public static string Get_Calendar_TimeString(ushort calendarID, uint cardId) {
+        if (!GData.DramaCalendarData.ContainsKey(calendarID)) return String.Empty;
+
+        TDramaCalendarData data = GData.DramaCalendarData[calendarID];
+        int minute = Get_Calendar_OpenMinute(calendarID, cardId);
+        switch (data.Open_Timing) {
+            case ECalendarTiming.Monday:
+            case ECalendarTiming.Tuesday:
+            case ECalendarTiming.Wednesday:
+            case ECalendarTiming.Thursday:
+            case ECalendarTiming.Friday:
+            case ECalendarTiming.Saturday:
+            case ECalendarTiming.Sunday:
+                return GString.Inst[60517u + (uint)(data.Open_Timing - ECalendarTiming.Monday)];
+            case ECalendarTiming.Date:
+                DateTime start = new DateTime(data.Open_Year, data.Open_Month, data.Open_Day, minute / 60, minute % 60, 0);
+                DateTime end = start.AddHours(data.Open_Duration);
+                return string.Format(GString.Inst[60333], start.Month, start.Day) + start.ToString("HH:mm") + " ~ "
+                    + string.Format(GString.Inst[60333], end.Month, end.Day) + end.ToString("HH:mm");
+            case ECalendarTiming.Daily:
+                start = TimeSys.Inst.Now.Date.AddMinutes(minute);
+                return start.ToString("HH:mm") + " ~ " + start.AddHours(data.Open_Duration).ToString("HH:mm");
+            default: return String.Empty;
+        }
+    }
+
     public static bool Check_Restriction(ushort mDramaID, int aSumCost = 0, ushort WarriorID = 0) {
         // Drama 0 means no stage restrictions apply.
         if (mDramaID == 0) return true;

@@ -604,7 +604,7 @@ public class GProtocol : MonoSingleton<GProtocol>
 			case EProtocolResult.Success:
 				switch (eStoreCard)
 				{
-					case EStoreCard.GoldCard:
+					case EStoreCard.Number: // kind 0: the gift-card code UI_Other.GiftCard_Callback sends (save points send MyCard/NineCard)
 					{
 						var mUiEditBox = MonoSingleton<UIMgr>.Inst.GetUI<UI_EditBox>() as UI_EditBox;
 						if (mUiEditBox != null)

@@ -12,6 +12,7 @@ public class RMSGlobal
 	public const string PROJECT_NAME = "TSLegend";
 	public const string PROJECT_ADDRESS = "game-assets.example";
 	public const string SERVER_PATH = "http://game-assets.example/TSLegend/";
+	public const string LoadIP = PROJECT_ADDRESS;//リソースサーバーのアドレス(デバッグ表示用)
 	
 	public const int MAX_CACHE_NUM = 50;
 	public const int MAX_CLEAR_TIME = 1800;

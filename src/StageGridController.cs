@@ -3,7 +3,6 @@ using Holoville.HOTween;
 
 public class StageGridController : MonoBehaviour 
 {
-	[HideInInspector]
 	public Vector3 Position
 	{
 		get 

@@ -11,7 +11,6 @@ public class StageRoleController : MonoBehaviour
 	//读档时会用的前进过程暂存
 	[HideInInspector]
 	public List<StageGridController> DestinationList = new List<StageGridController> (6);
-	[HideInInspector]
 	public bool IsWalking { get { return mIsWalking; } }
 
 	[HideInInspector]

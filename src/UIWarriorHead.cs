@@ -28,7 +28,7 @@ public class UIWarriorHead : MonoBehaviour
 
     public static List<Texture> WarriorHeads = new List<Texture>();
 
-    TWarriorFightData mFightData = null;
+    TWarriorFightData mFightData;
     public TWarriorFightData FightData { get { return mFightData; } }
 
     /// <summary>

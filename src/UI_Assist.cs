@@ -296,7 +296,7 @@ public class UI_Assist : UI_Base
     private void CheckCallback(ECheckBoxResult result, object param)
     {
         mChooseAssist = null;
-        if (result != ECheckBoxResult.OK)
+        if (result != ECheckBoxResult.True)
             return;
 
         if (param == null)

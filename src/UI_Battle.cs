@@ -522,7 +522,7 @@ public class UI_Battle : UI_Base
         Singleton<AudioMgr>.Inst.PlaySound(19);
         if (UIEventTrigger.current == null) return;
         if (UIEventTrigger.current.TriggerInfo == null) return;
-        Singleton<StageMgr>.Inst.Battle.Skill_CheckUse((int)UIEventTrigger.current.TriggerInfo);
+        Singleton<StageMgr>.Inst.Battle.Skill_CheckUse((int)UIEventTrigger.current.TriggerInfo, false);
     }
 
     public void Button_Warrior_OnPress()

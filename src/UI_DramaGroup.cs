@@ -116,7 +116,7 @@ public class UI_DramaGroup : UI_Base
 		mDramaGroups[lineIndex, itemIndex].Trigger_DramaGroup.TriggerInfo = data.ID;
 		mDramaGroups[lineIndex, itemIndex].Label_DramaGroupName.text = Singleton<GString>.Inst[data.NameStringID];
         mDramaGroups[lineIndex, itemIndex].Label_New.gameObject.SetActive(isNew);
-        mDramaGroups[lineIndex, itemIndex].Label_Bonus.text = GFunction.Get_Calendar_BonusString(data.DramaCalendarID);
+        mDramaGroups[lineIndex, itemIndex].Label_Bonus.text = GFunction.Get_Calendar_BonusString(data.DramaCalendarID, false);
         mDramaGroups[lineIndex, itemIndex].Label_Time.text = GFunction.Get_Calendar_TimeString(data.DramaCalendarID, Singleton<GRole>.Inst.RoleData.CardId);
         // Icon numbers are padded to two digits, e.g. Icon 7 gives "Battlefield_Building07".
         mDramaGroups[lineIndex, itemIndex].Sprite_Icon.spriteName = "Battlefield_Building" + data.Icon.ToString("00");
@@ -137,11 +137,11 @@ public class UI_DramaGroup : UI_Base
         switch (kind)
         {
             case EDramaGroup.Main:
-                Title = (uint)50038;
+                Title = 50038;
                 Sprite_Switch.spriteName = "common_button11";
                 break;
             case EDramaGroup.Event:
-                Title = (uint)50039;
+                Title = 50039;
                 // This fills mDramaGroupList with tech groups only to count them; the list is
                 // rebuilt for the real kind below, so this call must stay before that one.
                 if (UpdateDramaGroupList(EDramaGroup.Tech) > 0)
@@ -154,7 +154,7 @@ public class UI_DramaGroup : UI_Base
                 }
                 break;
             case EDramaGroup.Tech:
-                Title = (uint)50040;
+                Title = 50040;
                 Sprite_Switch.spriteName = "common_button12";
                 break;
             // PvP has its own screen, so nothing here is refreshed, tweened or opened by

@@ -257,7 +257,7 @@ public class UI_FriendGiveGift : UI_Base
 
     public void GiveAll()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19u);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         // Ignored during a drag, because RootIndex may not yet match the gift the player sees.
         if (this.mIsMove)
         {
@@ -268,7 +268,7 @@ public class UI_FriendGiveGift : UI_Base
 
     public void GiveGift()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19u);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         if (this.mIsMove)
         {
             return;
@@ -278,7 +278,7 @@ public class UI_FriendGiveGift : UI_Base
 
     public void Button_Next_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19u);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         if (this.mIsMove)
         {
             return;
@@ -295,7 +295,7 @@ public class UI_FriendGiveGift : UI_Base
 
     public void Button_Prev_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19u);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         // Clamped to 0..5 rather than to the 0..3 used by Next.
         byte rootIndex = (byte)Mathf.Clamp(this.GiftController.RootIndex - 1, 0, 5);
         this.GiftController.UpdateTo(0, rootIndex);
@@ -307,7 +307,7 @@ public class UI_FriendGiveGift : UI_Base
 
     public void Button_WantGift_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19u);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         this.UpdateUI();
     }
 

@@ -142,7 +142,7 @@ public class UI_FriendInfo : UI_Base
 
     public void Button_WarriorInfo_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19u);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         // The screen is closed before the follow-up runs, which may open another UI.
         MonoSingleton<UIMgr>.Inst.CloseUI<UI_FriendInfo>(new object[0]);
         switch (this.mKind)
@@ -167,7 +167,7 @@ public class UI_FriendInfo : UI_Base
 
     public void Button_Yes_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19u);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         MonoSingleton<UIMgr>.Inst.CloseUI<UI_FriendInfo>(new object[0]);
         switch (this.mKind)
         {
@@ -190,7 +190,7 @@ public class UI_FriendInfo : UI_Base
 
     public void Button_No_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19u);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         MonoSingleton<UIMgr>.Inst.CloseUI<UI_FriendInfo>(new object[0]);
         switch (this.mKind)
         {
@@ -215,7 +215,7 @@ public class UI_FriendInfo : UI_Base
     /// </summary>
     public void Button_Back_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19u);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         MonoSingleton<UIMgr>.Inst.CloseUI<UI_FriendInfo>(new object[0]);
         EUIFriendInfo eUIFriendInfo = this.mKind;
         if (eUIFriendInfo != EUIFriendInfo.FriendList)

@@ -89,7 +89,7 @@ public class UI_LotteryResult : UI_Base
             // Models load asynchronously; the list position is passed as the callback argument so
             // UpdateWarrior knows which slot to fill.
             if (GData.WarriorData.ContainsKey(Singleton<GRole>.Inst.RoleData.Warriors[(int) Singleton<StoreSys>.Inst.WarriorIndexList[index]].WarriorID))
-              Singleton<WarriorMgr>.Inst.GetWarrior(GData.WarriorData[Singleton<GRole>.Inst.RoleData.Warriors[(int) Singleton<StoreSys>.Inst.WarriorIndexList[index]].WarriorID].LookID, new WarriorMgr.EndCallback(this.UpdateWarrior), (object) index);
+              Singleton<WarriorMgr>.Inst.GetWarrior(GData.WarriorData[Singleton<GRole>.Inst.RoleData.Warriors[(int) Singleton<StoreSys>.Inst.WarriorIndexList[index]].WarriorID].LookID, new WarriorMgr.EndCallback(this.UpdateWarrior), index);
           }
         }
         this.SetSpriteRare();
@@ -101,7 +101,7 @@ public class UI_LotteryResult : UI_Base
       {
         this.mLotteryResultState = UI_LotteryResult.EResultState.Open;
       }
-      MonoSingleton<BGMgr>.Inst.ShowBG(EBackground.WarriorBag, (string) null);
+      MonoSingleton<BGMgr>.Inst.ShowBG(EBackground.WarriorBag, (Sprite) null);
       base.OnOpenUI(paramList);
       this.PositionTweener.PlayForward();
       // Fires on every open, but only acts in the Start state, so a resumed reveal keeps its

@@ -66,7 +66,7 @@ public class UI_Main : UI_Base {
 	protected override void OnOpenUI(params object[] paramList) {
 		// paramList[0] is an optional EBackground and paramList[1] an optional screen name to open
 		// after the open tween; either may be omitted.
-		MonoSingleton<BGMgr>.Inst.ShowBG(paramList.Length >= 1 ? (EBackground)paramList[0] : EBackground.Main);
+		MonoSingleton<BGMgr>.Inst.ShowBG(paramList.Length >= 1 ? (EBackground)paramList[0] : EBackground.Normal);
 		mNextUI = paramList.Length >= 2 ? (string)paramList[1] : string.Empty;
 		UpdateInfo();
 		UpdateWarriorHead();

@@ -105,7 +105,7 @@ public class UI_PvP_ChooseEnemy : UI_Base
     /// </summary>
     public void Button_Battle_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19, 1f, 1f);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         if (UIEventTrigger.current.TriggerInfo == null)
         {
             return;
@@ -152,7 +152,7 @@ public class UI_PvP_ChooseEnemy : UI_Base
     /// </summary>
     public void Button_Refresh_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19, 1f, 1f);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         if (Singleton<GRole>.Inst.RoleData.PvP_RefreshCount == 0)
         {
             this.CheckRefrechCallback(ECheckBoxResult.True, null);

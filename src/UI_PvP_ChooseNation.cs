@@ -65,7 +65,7 @@ public class UI_PvP_ChooseNation : UI_Base
     }
     public void Button_Wei_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19, 1f, 1f);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         // PvP_NationExp is indexed 0 Wei, 1 Shu, 2 Wu, matching the nation minus ENation.Wei
         // offset in GetCheckContent.
         string checkContent = this.GetCheckContent(ENation.Wei, GFunction.Get_PvP_NationLv(Singleton<GRole>.Inst.PvP_NationExp[0]));
@@ -83,7 +83,7 @@ public class UI_PvP_ChooseNation : UI_Base
     }
     public void Button_Shu_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19, 1f, 1f);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         string checkContent = this.GetCheckContent(ENation.Shu, GFunction.Get_PvP_NationLv(Singleton<GRole>.Inst.PvP_NationExp[1]));
         MonoSingleton<UIMgr>.Inst.OpenUI<UI_CheckBox>(new object[]
         {
@@ -99,7 +99,7 @@ public class UI_PvP_ChooseNation : UI_Base
     }
     public void Button_Wu_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19, 1f, 1f);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         string checkContent = this.GetCheckContent(ENation.Wu, GFunction.Get_PvP_NationLv(Singleton<GRole>.Inst.PvP_NationExp[2]));
         MonoSingleton<UIMgr>.Inst.OpenUI<UI_CheckBox>(new object[]
         {
@@ -146,7 +146,7 @@ public class UI_PvP_ChooseNation : UI_Base
     }
     public void Button_Switch_OnClick()
     {
-        Singleton<AudioMgr>.Inst.PlaySound(19, 1f, 1f);
+        Singleton<AudioMgr>.Inst.PlaySound(19);
         MonoSingleton<UIMgr>.Inst.OpenUI<UI_DramaGroup>(new object[]
         {
             EDramaGroup.Main

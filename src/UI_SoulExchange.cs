@@ -187,6 +187,29 @@ public partial class UI_SoulExchange : UI_Base
     }
 
     /// <summary>
+    /// Takes the exchange's title, warrior, start date and price, with no end date, and makes it the
+    /// entry Exchange_OnClick buys.
+    /// </summary>
+    private void SetActivity(ref uint titleNo, ref ushort warriorID, ref DateTime startDate, ref DateTime endDate, ref ushort pvpCoin, TExchangeData data)
+    {
+        titleNo = data.TitleNo;
+        warriorID = data.WarriorID;
+        startDate = new DateTime(data.StartYear, data.StartMonth, data.StartDay);
+        endDate = new DateTime();
+        pvpCoin = data.PVPCoin;
+        mCurExchangeID = data.ID;
+    }
+
+    /// <summary>
+    /// Same as above for data, ending on the start day of the exchange that follows it.
+    /// </summary>
+    private void SetActivity(ref uint titleNo, ref ushort warriorID, ref DateTime startDate, ref DateTime endDate, ref ushort pvpCoin, TExchangeData data, TExchangeData next)
+    {
+        SetActivity(ref titleNo, ref warriorID, ref startDate, ref endDate, ref pvpCoin, data);
+        endDate = new DateTime(next.StartYear, next.StartMonth, next.StartDay);
+    }
+
+    /// <summary>
     /// 檢查資料是否進行中
     /// </summary>
     private bool CheckInActive(TExchangeData Data)

@@ -541,7 +541,7 @@ public class UI_Stage : UI_Base
     public void RemoteDiceCallback(ECheckBoxResult result, object param)
     {
         MonoSingleton<UIMgr>.Inst.CloseUI<UI_CheckBox>();
-        if (result == ECheckBoxResult.Left)
+        if (result == ECheckBoxResult.True)
         {
             Sprite_RemoteDiceBG.gameObject.SetActive(!Sprite_RemoteDiceBG.gameObject.activeSelf);
             // When cash is insufficient, the buy-cash flow is offered with CheckRemoteDice as its

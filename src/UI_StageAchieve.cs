@@ -29,7 +29,7 @@ public class UI_StageAchieve : UI_Base
 		bool aHaveAchieve = false;
 		for(int i = 0; i < 3; i++)
 		{
-			if(GData.DramaData[aDramaID].Achievements[i].Kind != EAchievement.None)
+			if(GData.DramaData[aDramaID].Achievements[i].Kind != EAchievementCondition.None)
 			{
 				aHaveAchieve = true;
 				break;

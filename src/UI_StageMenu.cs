@@ -101,9 +101,9 @@ public class UI_StageMenu : UI_Base
 	void ExitCheckCallback(ECheckBoxResult result, object param)
 	{
 		MonoSingleton<UIMgr>.Inst.CloseUI<UI_CheckBox>();
-		// Only the left checkbox choice sends LeaveGame. Both choices close the checkbox and this
+		// Only the first button (True) sends LeaveGame. Both choices close the checkbox and this
 		// menu.
-		if (result == ECheckBoxResult.Left)
+		if (result == ECheckBoxResult.True)
 		{
 			MonoSingleton<GProtocol>.Inst.SendMsg((byte)EMsg.C2G_Frame, (byte)EC2G_Frame.LeaveGame, new PacketData(), true);
 			MonoSingleton<UIMgr>.Inst.CloseUI<UI_StageMenu>();

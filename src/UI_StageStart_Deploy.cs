@@ -138,17 +138,17 @@ public class UI_StageStart_Deploy : UI_Base
 				}
 				if (GData.WarriorData.ContainsKey(tWarriorSaveData.WarriorID))
 				{
-					TWarriorFightData tWarriorFightData = GFunction.Get_Warrior_FightData((int)tWarriorSaveData.WarriorID, (int)tWarriorSaveData.LV, (int)tWarriorSaveData.LimitLV);
-					ushort num = GFunction.Get_Warrior_PassiveSkillID((int)tWarriorFightData.ID, (int)tWarriorFightData.LV);
+					TWarriorFightData tWarriorFightData = GFunction.Get_Warrior_FightData(tWarriorSaveData.WarriorID, tWarriorSaveData.LV, tWarriorSaveData.LimitLV);
+					ushort num = GFunction.Get_Warrior_PassiveSkillID(tWarriorFightData.ID, tWarriorFightData.LV);
 					// Cost is summed as int and cast back to ushort, so a total above 65535 wraps
 					// around.
 					this.aDeployCost = (ushort)((int)this.aDeployCost + GData.WarriorData[tWarriorSaveData.WarriorID].Cost);
-					this.Deploys[lineIndex, itemIndex].Warriors[i].Refresh((int)tWarriorFightData.ID, (int)tWarriorFightData.LV, (int)tWarriorFightData.LimitLV, typeof(UI_StageStart_Deploy).ToString(), false, false, false, false, false, EWarriorInfo.Lv, 0, false, false, false);
-					this.Deploys[lineIndex, itemIndex].Label_PassiveSkill_Name[i].text = (GData.SkillData.ContainsKey((int)num) ? Singleton<GString>.Inst[GData.SkillData[(int)num].Name] : string.Empty);
-					this.Deploys[lineIndex, itemIndex].Label_PassiveSkill_Explane[i].text = (GData.SkillData.ContainsKey((int)num) ? Singleton<GString>.Inst[GData.SkillData[(int)num].Explain] : string.Empty);
+					this.Deploys[lineIndex, itemIndex].Warriors[i].Refresh(tWarriorFightData.ID, tWarriorFightData.LV, tWarriorFightData.LimitLV, typeof(UI_StageStart_Deploy).ToString(), false, false, false, false, false, EWarriorInfo.Lv, 0, false, false, false);
+					this.Deploys[lineIndex, itemIndex].Label_PassiveSkill_Name[i].text = (GData.SkillData.ContainsKey(num) ? Singleton<GString>.Inst[GData.SkillData[num].Name] : string.Empty);
+					this.Deploys[lineIndex, itemIndex].Label_PassiveSkill_Explane[i].text = (GData.SkillData.ContainsKey(num) ? Singleton<GString>.Inst[GData.SkillData[num].Explain] : string.Empty);
 					// Only the last drawn member's result stays in mWarriorConform; the start
 					// button checks every member again itself.
-					this.mWarriorConform = GFunction.Check_Restriction(this.mDramaID, 0, (int)tWarriorSaveData.WarriorID);
+					this.mWarriorConform = GFunction.Check_Restriction(this.mDramaID, 0, tWarriorSaveData.WarriorID);
 					this.Deploys[lineIndex, itemIndex].Sprite_TeamMateMask[i].enabled = !this.mWarriorConform;
 				}
 			}
@@ -227,12 +227,12 @@ public class UI_StageStart_Deploy : UI_Base
 		// A SaveIndex of 255 is treated the same as having no assist.
 		if (this.mAssistInfo != null && this.mAssistInfo.SaveIndex != 255)
 		{
-			ushort num = GFunction.Get_Warrior_PassiveSkillID((int)this.mAssistInfo.LeaderData.ID, (int)this.mAssistInfo.LeaderData.LV);
-			this.Warrior_Assist.Refresh((int)this.mAssistInfo.LeaderData.ID, (int)this.mAssistInfo.LeaderData.LV, (int)this.mAssistInfo.LeaderData.LimitLV, typeof(UI_StageStart_Deploy).ToString(), false, false, false, false, false, EWarriorInfo.Lv, 0, false, false, false);
-			this.Label_PassiveSkill_Name_Assist.text = (GData.SkillData.ContainsKey((int)num) ? Singleton<GString>.Inst[GData.SkillData[(int)num].Name] : string.Empty);
-			this.Label_PassiveSkill_Explane_Assist.text = (GData.SkillData.ContainsKey((int)num) ? Singleton<GString>.Inst[GData.SkillData[(int)num].Explain] : string.Empty);
+			ushort num = GFunction.Get_Warrior_PassiveSkillID(this.mAssistInfo.LeaderData.ID, this.mAssistInfo.LeaderData.LV);
+			this.Warrior_Assist.Refresh(this.mAssistInfo.LeaderData.ID, this.mAssistInfo.LeaderData.LV, this.mAssistInfo.LeaderData.LimitLV, typeof(UI_StageStart_Deploy).ToString(), false, false, false, false, false, EWarriorInfo.Lv, 0, false, false, false);
+			this.Label_PassiveSkill_Name_Assist.text = (GData.SkillData.ContainsKey(num) ? Singleton<GString>.Inst[GData.SkillData[num].Name] : string.Empty);
+			this.Label_PassiveSkill_Explane_Assist.text = (GData.SkillData.ContainsKey(num) ? Singleton<GString>.Inst[GData.SkillData[num].Explain] : string.Empty);
 			this.aAssistCost = GData.WarriorData[this.mAssistInfo.LeaderData.ID].Cost;
-			this.Sprite_AssistMask.enabled = !GFunction.Check_Restriction(this.mDramaID, this.aAssistCost, (int)this.mAssistInfo.LeaderData.ID);
+			this.Sprite_AssistMask.enabled = !GFunction.Check_Restriction(this.mDramaID, this.aAssistCost, this.mAssistInfo.LeaderData.ID);
 		}
 		else
 		{
@@ -243,7 +243,7 @@ public class UI_StageStart_Deploy : UI_Base
 		// title lookup above.
 		for (int i = 0; i < GData.DramaData[this.mDramaID].Achievements.Length; i++)
 		{
-			if (GData.DramaData[this.mDramaID].Achievements[i].Kind != EAchievementKind.None)
+			if (GData.DramaData[this.mDramaID].Achievements[i].Kind != EAchievementCondition.None)
 			{
 				active = true;
 				break;
@@ -303,7 +303,7 @@ public class UI_StageStart_Deploy : UI_Base
 				if (GFunction.Check_Role_WarriorIndex(Singleton<GRole>.Inst.Deploys[(int)Singleton<GRole>.Inst.Deploy_LastIndex].WarriorIndex[i]))
 				{
 					TWarriorSaveData tWarriorSaveData = Singleton<GRole>.Inst.RoleData.Warriors[(int)Singleton<GRole>.Inst.Deploys[(int)Singleton<GRole>.Inst.Deploy_LastIndex].WarriorIndex[i]];
-					flag &= GFunction.Check_Restriction(this.mDramaID, 0, (int)tWarriorSaveData.WarriorID);
+					flag &= GFunction.Check_Restriction(this.mDramaID, 0, tWarriorSaveData.WarriorID);
 				}
 			}
 			if (!this.mCostConform || !flag)

@@ -242,7 +242,7 @@ public class UI_WarriorBag : UI_Base
 		switch (FunctionKind)
 		{
 			case EWarriorBag.Deploy:
-				Title = 60054u;
+				Title = 60054;
 				// Copies the stored lineup into the temporary slots only when UpdateDeploy is set.
 				// Otherwise unsent edits from the last visit survive.
 				if (UpdateDeploy)
@@ -254,22 +254,22 @@ public class UI_WarriorBag : UI_Base
 				}
 				break;
 			case EWarriorBag.Combine:
-				Title = 60055u;
+				Title = 60055;
 				break;
 			case EWarriorBag.Evolution:
-				Title = 60056u;
+				Title = 60056;
 				break;
 			case EWarriorBag.Enhance:
-				Title = 60057u;
+				Title = 60057;
 				break;
 			case EWarriorBag.Sell:
-				Title = 60058u;
+				Title = 60058;
 				break;
 			case EWarriorBag.None:
-				Title = 60059u;
+				Title = 60059;
 				break;
 			case EWarriorBag.Expedition:
-				Title = 120563u;
+				Title = 120563;
 				// Slot marker values: -1 is an empty slot the player must fill, and -2 is a slot
 				// beyond ExpeditionWarriorNum that is locked. For example, with
 				// ExpeditionWarriorNum 3, slots 0 to 2 start at -1 and slot 3 at -2.

@@ -518,7 +518,7 @@ public class UI_WarriorExpedition : UI_Base
         // Worked out again at confirm time, so the amount sent matches the time left when the
         // player confirms.
         int SetMoney = CalculateMoney();
-        if (result != ECheckBoxResult.Confirm)
+        if (result != ECheckBoxResult.True)
         {
             return;
         }

@@ -1,0 +1,280 @@
+// Stand-in for the Unity engine's built-in components and art assets (UnityEngine): renderers, camera, colliders,
+// audio, animator, particles, and blank textures, sprites, clips, fonts and materials (nothing is drawn or played).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		[SerializeField] internal string mText = "";
+		[SerializeField] internal byte[] mBytes;
+		public string text { get { return mText; } }
+		public byte[] bytes { get { return mBytes ?? System.Text.Encoding.UTF8.GetBytes(mText); } }
+	}
+
+	public class Texture : Object
+	{
+		[SerializeField] int mWidth = 64, mHeight = 64;
+		public virtual int width { get { return mWidth; } set { mWidth = value; } }
+		public virtual int height { get { return mHeight; } set { mHeight = value; } }
+		public FilterMode filterMode { get; set; }
+		public TextureWrapMode wrapMode { get; set; }
+	}
+	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+	public sealed class Texture2D : Texture
+	{
+		public Texture2D() { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+		public bool LoadImage(byte[] data) { return data != null; }
+		public void Apply() { }
+		public Color GetPixel(int x, int y) { return Color.clear; }
+		public void SetPixel(int x, int y, Color color) { }
+	}
+
+	public sealed class Sprite : Object
+	{
+		[SerializeField] Texture2D mTexture;
+		[SerializeField] Rect mRect = new Rect(0f, 0f, 64f, 64f);
+		[SerializeField] Vector2 mPivot = new Vector2(0.5f, 0.5f);
+		public Sprite() { }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+		{
+			return new Sprite { mTexture = texture, mRect = rect, mPivot = pivot, name = texture != null ? texture.name : "" };
+		}
+		public Texture2D texture { get { return mTexture; } }
+		public Rect rect { get { return mRect; } }
+		public Rect textureRect { get { return mRect; } }
+		public Vector2 pivot { get { return mPivot; } }
+		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(mRect.width / 100f, mRect.height / 100f, 0f)); } }
+	}
+
+	public sealed class AudioClip : Object
+	{
+		[SerializeField] float mLength;
+		public float length { get { return mLength; } }
+	}
+
+	public sealed class Font : Object
+	{
+		public Material material { get; set; }
+		public void RequestCharactersInTexture(string characters) { }
+		public void RequestCharactersInTexture(string characters, int size) { }
+		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+		public bool HasCharacter(char c) { return true; }
+	}
+	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Material : Object
+	{
+		[SerializeField] Color mColor = Color.white;
+		public Material() { }
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { mColor = source.mColor; shader = source.shader; mainTexture = source.mainTexture; }
+		public Color color { get { return mColor; } set { mColor = value; } }
+		public Shader shader { get; set; }
+		public Texture mainTexture { get; set; }
+		public int renderQueue { get; set; } = 3000;
+	}
+
+	public class Renderer : Component
+	{
+		[SerializeField] Material mMaterial;
+		[SerializeField] int mSortingLayerID, mSortingOrder;
+		[SerializeField] bool mEnabled = true;
+		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
+		public Material material { get { return mMaterial ?? (mMaterial = new Material()); } set { mMaterial = value; } }
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material[] sharedMaterials { get { return new[] { material }; } set { if (value != null && value.Length > 0) material = value[0]; } }
+		public int sortingLayerID { get { return mSortingLayerID; } set { mSortingLayerID = value; } }
+		public int sortingOrder { get { return mSortingOrder; } set { mSortingOrder = value; } }
+		public string sortingLayerName { get; set; } = "Default";
+		public bool isVisible { get { return mEnabled && gameObject.activeInHierarchy; } }
+	}
+
+	public sealed class SpriteRenderer : Renderer
+	{
+		[SerializeField] Sprite mSprite;
+		[SerializeField] Color mColor = Color.white;
+		public Sprite sprite { get { return mSprite; } set { mSprite = value; } }
+		public Color color { get { return mColor; } set { mColor = value; } }
+	}
+
+	public sealed class LineRenderer : Renderer
+	{
+		[SerializeField] Vector3[] mPositions = new Vector3[2];
+		public void SetVertexCount(int count) { Array.Resize(ref mPositions, count); }
+		public void SetPosition(int index, Vector3 position)
+		{
+			if (index >= mPositions.Length) Array.Resize(ref mPositions, index + 1);
+			mPositions[index] = position;
+		}
+		public void SetWidth(float start, float end) { }
+		public void SetColors(Color start, Color end) { }
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public sealed class ParticleSystem : Component
+	{
+		[SerializeField] float mStartLifetime = 1f, mStartSize = 1f, mDuration = 1f;
+		[SerializeField] bool mLoop;
+		bool mPlaying;
+		public float startLifetime { get { return mStartLifetime; } set { mStartLifetime = value; } }
+		public float startSize { get { return mStartSize; } set { mStartSize = value; } }
+		public float duration { get { return mDuration; } }
+		public bool loop { get { return mLoop; } set { mLoop = value; } }
+		public bool isPlaying { get { return mPlaying; } }
+		public void Play() { mPlaying = true; }
+		public void Play(bool withChildren) { mPlaying = true; }
+		public void Stop() { mPlaying = false; }
+		public void Stop(bool withChildren) { mPlaying = false; }
+		public void Clear() { }
+	}
+
+	public sealed class Camera : Behaviour
+	{
+		[SerializeField] float mOrthographicSize = 5f;
+		public static Camera main
+		{
+			get
+			{
+				GameObject go = GameObject.FindGameObjectWithTag("MainCamera");
+				return go != null ? go.GetComponent<Camera>() : null;
+			}
+		}
+		public static Camera current { get { return main; } }
+		public static Camera[] allCameras { get { return Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o); } }
+		public bool orthographic { get; set; } = true;
+		public float orthographicSize { get { return mOrthographicSize; } set { mOrthographicSize = value; } }
+		public int cullingMask { get; set; } = -1;
+		public float depth { get; set; }
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		public Color backgroundColor { get; set; }
+		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float pixelWidth { get { return Screen.width; } }
+		public float pixelHeight { get { return Screen.height; } }
+
+		// Orthographic mapping between screen pixels and the world around the camera.
+		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
+		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z); }
+		public Vector3 ViewportToWorldPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3(c.x + (p.x - 0.5f) * 2f * mOrthographicSize * aspect, c.y + (p.y - 0.5f) * 2f * mOrthographicSize, c.z + p.z);
+		}
+		public Vector3 WorldToViewportPoint(Vector3 w)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((w.x - c.x) / (2f * mOrthographicSize * aspect) + 0.5f, (w.y - c.y) / (2f * mOrthographicSize) + 0.5f, w.z - c.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
+		public Vector3 WorldToScreenPoint(Vector3 w) { return ViewportToScreenPoint(WorldToViewportPoint(w)); }
+	}
+
+	public class Collider : Component
+	{
+		[SerializeField] bool mEnabled = true;
+		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
+		public bool isTrigger { get; set; }
+	}
+
+	public sealed class BoxCollider : Collider
+	{
+		[SerializeField] Vector3 mSize = Vector3.one, mCenter;
+		public Vector3 size { get { return mSize; } set { mSize = value; } }
+		public Vector3 center { get { return mCenter; } set { mCenter = value; } }
+	}
+
+	public class Collider2D : Behaviour { public bool isTrigger { get; set; } }
+	public sealed class BoxCollider2D : Collider2D
+	{
+		[SerializeField] Vector2 mSize = Vector2.one;
+		public Vector2 size { get { return mSize; } set { mSize = value; } }
+	}
+	public sealed class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
+
+	public sealed class Rigidbody2D : Component
+	{
+		[SerializeField] Vector2 mVelocity;
+		public Vector2 velocity { get { return mVelocity; } set { mVelocity = value; } }
+		public float gravityScale { get; set; } = 1f;
+		public bool isKinematic { get; set; }
+	}
+
+	public sealed class AudioSource : Behaviour
+	{
+		[SerializeField] AudioClip mClip;
+		[SerializeField] bool mLoop, mMute;
+		[SerializeField] float mVolume = 1f;
+		float mTime;
+		bool mPlaying;
+		public AudioClip clip { get { return mClip; } set { mClip = value; } }
+		public bool loop { get { return mLoop; } set { mLoop = value; } }
+		public bool mute { get { return mMute; } set { mMute = value; } }
+		public float volume { get { return mVolume; } set { mVolume = Mathf.Clamp01(value); } }
+		public float time { get { return mTime; } set { mTime = value; } }
+		public float pitch { get; set; } = 1f;
+		public bool playOnAwake { get; set; } = true;
+		public bool isPlaying { get { return mPlaying; } }
+		public void Play() { mPlaying = mClip != null; mTime = 0f; }
+		public void Play(ulong delay) { Play(); }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void Stop() { mPlaying = false; }
+		public void Pause() { mPlaying = false; }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string mName;
+		internal float mNormalizedTime;
+		public bool IsName(string name) { return mName == name; }
+		public float normalizedTime { get { return mNormalizedTime; } }
+		public float length { get { return 1f; } }
+	}
+
+	// Keeps the parameter values; with no animation clips, the current state is the last trigger fired.
+	public sealed class Animator : Behaviour
+	{
+		readonly Dictionary<string, object> mParams = new Dictionary<string, object>();
+		string mState = "";
+		float mStateTime;
+		public float speed { get; set; } = 1f;
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		public bool GetBool(string name) { return mParams.TryGetValue(name, out object v) && v is bool b && b; }
+		public void SetBool(string name, bool value) { mParams[name] = value; }
+		public int GetInteger(string name) { return mParams.TryGetValue(name, out object v) && v is int i ? i : 0; }
+		public void SetInteger(string name, int value) { mParams[name] = value; }
+		public float GetFloat(string name) { return mParams.TryGetValue(name, out object v) && v is float f ? f : 0f; }
+		public void SetFloat(string name, float value) { mParams[name] = value; }
+		public void SetTrigger(string name) { mState = name; mStateTime = Time.time; }
+		public void ResetTrigger(string name) { }
+		public void Play(string stateName) { mState = stateName; mStateTime = Time.time; }
+		public void Play(string stateName, int layer) { Play(stateName); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo { mName = mState, mNormalizedTime = Time.time - mStateTime };
+		}
+	}
+	public class RuntimeAnimatorController : Object { }
+
+	public sealed class Animation : Behaviour
+	{
+		public bool isPlaying { get { return false; } }
+		public bool Play() { return true; }
+		public bool Play(string animation) { return true; }
+		public void Stop() { }
+	}
+}

@@ -1,0 +1,110 @@
+// Stand-in for the Unity player's main loop (UnityEngine): the host and tests drive frames, taps, drags
+// and pause through this class.
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Player
+	{
+		public static bool QuitRequested { get; set; }
+
+		// Builds the objects of a level when Application.LoadLevel loads it (the host sets this).
+		public static System.Action<int> LevelBuilder { get; set; }
+
+		// Runs one frame of dt seconds.
+		public static void Step(float dt)
+		{
+			Time.Advance(dt);
+			Scene.Frame();
+		}
+
+		// Runs frames of 1/30 s for the given game time.
+		public static void Run(float seconds)
+		{
+			const float dt = 1f / 30f;
+			for (float t = 0f; t < seconds - 1e-4f && !QuitRequested; t += dt) Step(dt);
+		}
+
+		// Clears the scene, time, input, the resource cache and the PlayerPrefs cache (a fresh start).
+		public static void Reset()
+		{
+			Scene.Clear();
+			Time.Reset();
+			Input.Reset();
+			Resources.ClearCache();
+			PlayerPrefs.ClearCache();
+			QuitRequested = false;
+		}
+
+		// Finds a GameObject (active or not) by '/'-path from the scene roots.
+		public static GameObject Find(string path)
+		{
+			string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+			foreach (GameObject root in Scene.sRoots.ToArray())
+			{
+				if (root.name != parts[0]) continue;
+				Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+				if (t != null) return t.gameObject;
+			}
+			return null;
+		}
+
+		// An NGUI-style tap: press, release, click.
+		public static void Tap(GameObject go)
+		{
+			go.SendMessage("OnPress", true);
+			go.SendMessage("OnPress", false);
+			go.SendMessage("OnClick");
+		}
+
+		// A mouse drag that presses the first object, passes over the others and releases over the last.
+		public static void Drag(params GameObject[] path)
+		{
+			if (path.Length == 0) return;
+			GameObject first = path[0], last = path[0];
+			first.SendMessage("OnMouseEnter");
+			first.SendMessage("OnMouseOver");
+			first.SendMessage("OnMouseDown");
+			foreach (GameObject go in path.Skip(1))
+			{
+				first.SendMessage("OnMouseDrag");
+				if (go != last) { last.SendMessage("OnMouseExit"); go.SendMessage("OnMouseEnter"); }
+				go.SendMessage("OnMouseOver");
+				last = go;
+			}
+			first.SendMessage("OnMouseUp");
+			if (last == first) first.SendMessage("OnMouseUpAsButton");
+			last.SendMessage("OnMouseExit");
+		}
+
+		// Sends OnApplicationPause(paused) to every active behaviour.
+		public static void Pause(bool paused)
+		{
+			foreach (GameObject go in Scene.AllInScene())
+				if (go.activeInHierarchy)
+					foreach (Component c in go.mComponents.ToArray())
+						if (c is MonoBehaviour mb && !mb.mDestroyed && mb.mAwoken) Scene.Invoke(mb, "OnApplicationPause", paused, true);
+		}
+	}
+
+	public sealed class Time
+	{
+		public static float deltaTime { get; private set; }
+		public static float time { get; private set; }
+		public static float realtimeSinceStartup { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float timeSinceLevelLoad { get { return time; } }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float timeScale { get; set; } = 1f;
+		public static int frameCount { get; private set; }
+		internal static void Advance(float dt)
+		{
+			frameCount++;
+			unscaledDeltaTime = dt;
+			realtimeSinceStartup += dt;
+			deltaTime = dt * timeScale;
+			time += deltaTime;
+		}
+		internal static void Reset() { deltaTime = time = realtimeSinceStartup = unscaledDeltaTime = 0f; frameCount = 0; timeScale = 1f; }
+	}
+}

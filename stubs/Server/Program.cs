@@ -1,0 +1,55 @@
+// Stand-in for the game's servers: the program that runs the asset server and the game server on this machine.
+using System;
+using System.IO;
+using System.Threading;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string aDataRoot = Environment.GetEnvironmentVariable("GAME_DATA_ROOT");
+        if (string.IsNullOrEmpty(aDataRoot))
+            aDataRoot = FindDataRoot(Directory.GetCurrentDirectory());
+        if (aDataRoot == null || !Directory.Exists(aDataRoot))
+        {
+            Console.Error.WriteLine("data folder not found (set GAME_DATA_ROOT)");
+            return 1;
+        }
+        int aAssetPort = ReadPort("ASSET_PORT", 7000);
+        int aGamePort = ReadPort("GAME_PORT", 7010);
+
+        AssetServer aAssets = new AssetServer(aDataRoot, aAssetPort);
+        aAssets.Start();
+        GameServer aGame = new GameServer(aDataRoot, aGamePort);
+        aGame.Start();
+        Console.WriteLine("ready asset=http://127.0.0.1:" + aAssets.Port + "/ game=127.0.0.1:" + aGame.Port);
+        Console.Out.Flush();
+
+        ManualResetEvent aStop = new ManualResetEvent(false);
+        Console.CancelKeyPress += (s, e) => { e.Cancel = true; aStop.Set(); };
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => aStop.Set();
+        aStop.WaitOne();
+        aGame.Stop();
+        aAssets.Stop();
+        return 0;
+    }
+
+    /// <summary>The first folder named data (holding v1/) found walking up from dir.</summary>
+    public static string FindDataRoot(string dir)
+    {
+        for (DirectoryInfo d = new DirectoryInfo(dir); d != null; d = d.Parent)
+        {
+            string aPath = Path.Combine(d.FullName, "data");
+            if (Directory.Exists(Path.Combine(aPath, "v1")))
+                return aPath;
+        }
+        return null;
+    }
+
+    private static int ReadPort(string name, int fallback)
+    {
+        int aPort;
+        string aValue = Environment.GetEnvironmentVariable(name);
+        return int.TryParse(aValue, out aPort) ? aPort : fallback;
+    }
+}
