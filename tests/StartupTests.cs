@@ -17,7 +17,9 @@ public static class TestAssets
     public static readonly string Root = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
     public static AssetServer Server;
 
+#pragma warning disable CA2255
     [ModuleInitializer]
+#pragma warning restore CA2255
     internal static void Start()
     {
         Directory.CreateDirectory(Root);
@@ -120,7 +122,7 @@ public class StartupTests : IDisposable
         TestAssets.Serve(RepoDataRoot());
         StartGame();
 
-        Assert.True(RunUntil(() => GameMgr.LoadState == GameMgr.ELoadState.Complete, 60f), "start-up stopped at " + GameMgr.LoadState);
+        Assert.True(RunUntil(() => GameMgr.LoadState == GameMgr.ELoadState.Complete, 30f), "start-up stopped at " + GameMgr.LoadState);
         Player.Step(0.05f);
 
         Assert.True(MonoSingleton<UIMgr>.Inst.Visible<UI_Welcome>());

@@ -37,8 +37,9 @@ public partial class GameServer
 	public int Port { get; private set; }
 
 	/// <summary>
-	/// dataRoot is the data/ folder (tables under v1/Data); the seed is Seed.json beside the program
-	/// unless seedFile is given.
+	/// dataRoot is the data/ folder (tables under v1/Data). The seed is seedFile, else the setting
+	/// GAME_SEED_FILE, else the first Seed.json or stubs/Server/Seed.json found walking up from the
+	/// program's folder.
 	/// </summary>
 	public GameServer(string dataRoot, int port, string seedFile = null)
 	{
@@ -49,7 +50,7 @@ public partial class GameServer
 		mDramaTable = LoadTable("Drama");
 		mPlayerGrowTable = LoadTable("PlayerGrow");
 		mTargetRewardTable = LoadTable("TargetReward");
-		LoadSeed(seedFile ?? Path.Combine(AppContext.BaseDirectory, "Seed.json"));
+		LoadSeed(seedFile ?? Environment.GetEnvironmentVariable("GAME_SEED_FILE") ?? FindSeed(AppContext.BaseDirectory));
 		foreach (MethodInfo method in typeof(GameServer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
 		{
 			string[] parts = method.Name.Split('_');
@@ -80,6 +81,19 @@ public partial class GameServer
 				session.Close();
 			mSessions.Clear();
 		}
+	}
+
+	private static string FindSeed(string dir)
+	{
+		for (DirectoryInfo d = new DirectoryInfo(dir); d != null; d = d.Parent)
+		{
+			foreach (string path in new string[] { Path.Combine(d.FullName, "Seed.json"), Path.Combine(d.FullName, "stubs", "Server", "Seed.json") })
+			{
+				if (File.Exists(path))
+					return path;
+			}
+		}
+		throw new FileNotFoundException("Seed.json not found (set GAME_SEED_FILE)");
 	}
 
 	private JObject LoadTable(string key)
@@ -163,7 +177,16 @@ public partial class GameServer
 				Console.WriteLine("[game] " + msg.MsgNo + " - " + msg.SubNo + " before login");
 				return;
 			}
-			proc(session, msg.Packet);
+			// A handler that fails (a short packet, a request the account's state does not allow) is
+			// logged and the session goes on, as GProtocol does with its handlers.
+			try
+			{
+				proc(session, msg.Packet);
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine("[game] " + msg.MsgNo + " - " + msg.SubNo + " failed: " + ex.Message);
+			}
 		}
 	}
 

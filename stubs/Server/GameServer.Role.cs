@@ -1,0 +1,577 @@
+// Stand-in for the game's server: accounts, roles and the seed they start from; login, role and store requests.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+/// <summary>
+/// The seed file (Seed.json): accounts with their roles and social lists, the other players they
+/// meet, and the new-role template.
+/// </summary>
+public class TServerSeed
+{
+	public uint NextCardId = 100001;
+	/// <summary>
+	/// The leader warrior a new role gets, indexed by (int)ECareer - 1 (UI_CreateRole's models).
+	/// </summary>
+	public ushort[] CareerWarriors = new ushort[0];
+	public TRoleData NewRole = new TRoleData();
+	public uint[] NationExp = new uint[3];
+	public List<TPlayerInfo> Players = new List<TPlayerInfo>();
+	public List<TServerAccount> Accounts = new List<TServerAccount>();
+}
+
+public class TServerAccount
+{
+	public string Account;
+	public string Password;
+	/// <summary>
+	/// Null until the role is created (1/2).
+	/// </summary>
+	public TRoleData Role;
+	public List<uint> Friends = new List<uint>();
+	/// <summary>
+	/// Requests this role sent and that wait for the other player.
+	/// </summary>
+	public List<uint> ApplyList = new List<uint>();
+	/// <summary>
+	/// Requests other players sent to this role.
+	/// </summary>
+	public List<uint> CheckList = new List<uint>();
+	public List<uint> Assists = new List<uint>();
+	public List<uint> Enemies = new List<uint>();
+	public List<TServerGift> Gifts = new List<TServerGift>();
+	public List<uint> SentGift = new List<uint>();
+	public byte[] TodayGift = new byte[4];
+	public List<TMailInfo> Mails = new List<TMailInfo>();
+
+	/// <summary>
+	/// Drama of the run started by 4/1 and not ended yet (0: none).
+	/// </summary>
+	[JsonIgnore] public ushort StageDrama;
+	/// <summary>
+	/// Index in the last assist list of the helper chosen for the run (255: none).
+	/// </summary>
+	[JsonIgnore] public byte AssistIndex = 255;
+	/// <summary>
+	/// Index in the last enemy list of the opponent chosen by 4/102.
+	/// </summary>
+	[JsonIgnore] public byte EnemyIndex;
+}
+
+public class TServerGift
+{
+	public uint From;
+	public byte GiftID;
+	public byte SaveIndex;
+}
+
+public partial class GameServer
+{
+	private TServerSeed mSeed;
+
+	private void LoadSeed(string seedFile)
+	{
+		mSeed = JsonConvert.DeserializeObject<TServerSeed>(File.ReadAllText(seedFile));
+		foreach (TServerAccount account in mSeed.Accounts)
+		{
+			if (account.Role != null)
+				Normalize(account.Role);
+		}
+	}
+
+	/// <summary>
+	/// Gives the role's arrays the sizes a fresh TRoleData has (the seed lists only the warriors and
+	/// deploy slots it uses; empty deploy slots are 65535) and marks owned warriors in the
+	/// collection book.
+	/// </summary>
+	private static void Normalize(TRoleData role)
+	{
+		TRoleData fresh = new TRoleData();
+		TWarriorSaveData[] warriors = fresh.Warriors;
+		for (int i = 0; i < warriors.Length; i++)
+			warriors[i] = (role.Warriors != null && i < role.Warriors.Length && role.Warriors[i] != null) ? role.Warriors[i] : new TWarriorSaveData();
+		role.Warriors = warriors;
+		role.ForeverFlag = Resize(role.ForeverFlag, fresh.ForeverFlag.Length, (byte)0);
+		role.CollectionBook = Resize(role.CollectionBook, fresh.CollectionBook.Length, (byte)0);
+		role.DeployData = Resize(role.DeployData, fresh.DeployData.Length, ushort.MaxValue);
+		role.WantGift = Resize(role.WantGift, fresh.WantGift.Length, (byte)0);
+		TLoginAwardInfo[] awards = fresh.LoginAward;
+		for (int i = 0; i < awards.Length; i++)
+			awards[i] = (role.LoginAward != null && i < role.LoginAward.Length && role.LoginAward[i] != null) ? role.LoginAward[i] : new TLoginAwardInfo();
+		role.LoginAward = awards;
+		foreach (TWarriorSaveData warrior in role.Warriors)
+		{
+			if (warrior.WarriorID != 0)
+				GFunction.Set_ByteFlag(ref role.CollectionBook, warrior.WarriorID, true);
+		}
+	}
+
+	private static T[] Resize<T>(T[] source, int length, T fill)
+	{
+		T[] result = new T[length];
+		for (int i = 0; i < length; i++)
+			result[i] = (source != null && i < source.Length) ? source[i] : fill;
+		return result;
+	}
+
+	private TServerAccount FindAccount(string account)
+	{
+		return mSeed.Accounts.Find(a => a.Account == account);
+	}
+
+	/// <summary>
+	/// A player by card ID: a role of an account, else one of the seed's other players; null if none.
+	/// </summary>
+	private TPlayerInfo FindPlayer(uint cardID)
+	{
+		TServerAccount account = mSeed.Accounts.Find(a => a.Role != null && a.Role.CardId == cardID);
+		if (account != null)
+			return PlayerInfo(account.Role);
+		return mSeed.Players.Find(p => p.CardID == cardID);
+	}
+
+	private TServerAccount FindAccountByCard(uint cardID)
+	{
+		return mSeed.Accounts.Find(a => a.Role != null && a.Role.CardId == cardID);
+	}
+
+	/// <summary>
+	/// What other players see of a role: its leader is the first warrior of the deploy in use.
+	/// </summary>
+	private static TPlayerInfo PlayerInfo(TRoleData role)
+	{
+		TPlayerInfo info = new TPlayerInfo();
+		info.CardID = role.CardId;
+		info.Name = role.Name;
+		info.Level = role.Level;
+		info.LoginTime = Now();
+		info.Nation = role.PvP_Nation;
+		info.Score = role.PvP_Score;
+		info.WinCount = role.PvP_WinCount;
+		info.LoseCount = role.PvP_LoseCount;
+		ushort leader = role.DeployData[role.Deploy_UseIndex * 4];
+		if (leader < role.Warriors.Length)
+			info.LeaderData = FightData(role.Warriors[leader]);
+		info.WantGift = (byte[])role.WantGift.Clone();
+		return info;
+	}
+
+	private static TWarriorFightData FightData(TWarriorSaveData warrior)
+	{
+		TWarriorFightData data = new TWarriorFightData(true);
+		data.ID = warrior.WarriorID;
+		data.LV = warrior.LV;
+		data.LimitLV = warrior.LimitLV;
+		return data;
+	}
+
+	private List<TPlayerInfo> Players(List<uint> cardIDs)
+	{
+		List<TPlayerInfo> list = new List<TPlayerInfo>();
+		foreach (uint cardID in cardIDs)
+		{
+			TPlayerInfo info = FindPlayer(cardID);
+			if (info != null)
+				list.Add(info);
+		}
+		return list;
+	}
+
+	private static void PushPlayers(PacketData data, List<TPlayerInfo> players)
+	{
+		data.Push((byte)players.Count);
+		foreach (TPlayerInfo info in players)
+			data.PushType(info);
+	}
+
+	#region Role pushes
+	/// <summary>
+	/// 1/255: one role field, read from the stored role.
+	/// </summary>
+	private static void PushRole(TServerSession session, ERoleData kind)
+	{
+		TRoleData role = session.Account.Role;
+		PacketData data = new PacketData();
+		data.Push((byte)kind);
+		switch (kind)
+		{
+			case ERoleData.Name: data.Push(role.Name); break;
+			case ERoleData.Exp: data.Push(role.Exp); break;
+			case ERoleData.Lv: data.Push(role.Level); break;
+			case ERoleData.Money: data.Push(role.Money); break;
+			case ERoleData.Cash: data.Push(role.Cash); break;
+			case ERoleData.Energy: data.Push(role.Energy); break;
+			case ERoleData.Warrior_AllowNumber: data.Push(role.Warrior_AllowNumber); break;
+			case ERoleData.Friend_AllowNumber: data.Push(role.Friend_AllowNumber); break;
+			case ERoleData.PvP_Nation: data.Push((byte)role.PvP_Nation); break;
+			default: throw new ArgumentException("no push for " + kind);
+		}
+		Push(session, 1, 255, data);
+	}
+
+	/// <summary>
+	/// 1/255 EnergyRestoreTime: the time the last energy point came back.
+	/// </summary>
+	private static void PushEnergyRestoreTime(TServerSession session, double time)
+	{
+		PacketData data = new PacketData();
+		data.Push((byte)ERoleData.EnergyRestoreTime);
+		data.PushDouble(time);
+		Push(session, 1, 255, data);
+	}
+
+	/// <summary>
+	/// Sets a forever flag and pushes it (1/255 ForeverFlag: u16 index, bool).
+	/// </summary>
+	private static void SetForeverFlag(TServerSession session, ushort index, bool value)
+	{
+		GFunction.Set_ByteFlag(ref session.Account.Role.ForeverFlag, index, value);
+		PacketData data = new PacketData();
+		data.Push((byte)ERoleData.ForeverFlag);
+		data.Push(index);
+		data.Push(value);
+		Push(session, 1, 255, data);
+	}
+
+	/// <summary>
+	/// 1/1 success for an account: role data when it has a role, then the pushes a login brings.
+	/// </summary>
+	private void SendLogin(TServerSession session)
+	{
+		TServerAccount account = session.Account;
+		PacketData data = Result(EProtocolResult.Success);
+		data.Push(account.Account);
+		data.Push(string.Empty);
+		data.Push(account.Role == null ? (byte)1 : (byte)0);
+		if (account.Role != null)
+		{
+			data.Push((byte)1);
+			data.PushType(account.Role, true);
+		}
+		Reply(session, 1, 1, data);
+		if (account.Role == null)
+			return;
+
+		PacketData time = new PacketData();
+		time.PushDouble(Now());
+		Push(session, 1, 6, time);
+
+		PacketData award = new PacketData();
+		for (int i = 0; i < 9; i++)
+			award.PushType(account.Role.LoginAward[i]);
+		Push(session, 1, 251, award);
+
+		PushFriends(session);
+
+		PacketData gifts = new PacketData();
+		for (int i = 0; i < 4; i++)
+			gifts.Push(account.TodayGift[i]);
+		gifts.Push((byte)account.Gifts.Count);
+		foreach (TServerGift gift in account.Gifts)
+			gifts.PushType(GiveMeGift(gift));
+		gifts.Push((byte)account.SentGift.Count);
+		foreach (uint cardID in account.SentGift)
+			gifts.Push(cardID);
+		gifts.Compress();
+		Push(session, 5, 250, gifts);
+
+		PacketData mails = new PacketData();
+		mails.Push((byte)account.Mails.Count);
+		foreach (TMailInfo mail in account.Mails)
+			mails.PushType(mail);
+		mails.Compress();
+		Push(session, 5, 248, mails);
+
+		PacketData assists = new PacketData();
+		PushPlayers(assists, AssistList(account));
+		assists.Compress();
+		Push(session, 5, 254, assists);
+	}
+	#endregion
+
+	#region Account (1/x)
+	/// <summary>
+	/// Login: str version, str data version, u8 ELoginKind, str account, str password.
+	/// </summary>
+	private void Protocol_001_001(TServerSession session, PacketData data)
+	{
+		data.GetString();
+		data.GetString();
+		ELoginKind kind = (ELoginKind)data.GetByte();
+		string name = data.GetString();
+		string password = data.GetString();
+		TServerAccount account = FindAccount(name);
+		if (kind == ELoginKind.Rigister)
+		{
+			if (account != null)
+			{
+				Reply(session, 1, 1, Result(EProtocolResult.ERR_Login_HaveAccount));
+				return;
+			}
+			account = new TServerAccount { Account = name, Password = password };
+			mSeed.Accounts.Add(account);
+		}
+		else if (account == null)
+		{
+			Reply(session, 1, 1, Result(EProtocolResult.ERR_Login_RegistFirst));
+			return;
+		}
+		else if (account.Password != password)
+		{
+			Reply(session, 1, 1, Result(EProtocolResult.ERR_PassWordErr));
+			return;
+		}
+		session.Account = account;
+		SendLogin(session);
+	}
+
+	/// <summary>
+	/// Create role: str name, u8 ECareer. The role is the seed's template with the career's leader
+	/// in slot 0 of deploy 0; the login reply follows with it.
+	/// </summary>
+	private void Protocol_001_002(TServerSession session, PacketData data)
+	{
+		string name = data.GetString();
+		int career = data.GetByte();
+		EProtocolResult result = CheckName(name);
+		if (result == EProtocolResult.Success && session.Account.Role != null)
+			result = EProtocolResult.ERR_Login_AlreadyCreate;
+		if (result == EProtocolResult.Success && (career < 1 || career > mSeed.CareerWarriors.Length))
+			result = EProtocolResult.ERR_Fail;
+		Reply(session, 1, 2, Result(result));
+		if (result != EProtocolResult.Success)
+			return;
+		TRoleData role = JsonConvert.DeserializeObject<TRoleData>(JsonConvert.SerializeObject(mSeed.NewRole));
+		role.CardId = mSeed.NextCardId++;
+		role.Name = name;
+		role.Warriors = new TWarriorSaveData[] { NewWarrior(mSeed.CareerWarriors[career - 1]) };
+		role.DeployData = new ushort[] { 0 };
+		Normalize(role);
+		session.Account.Role = role;
+		SendLogin(session);
+	}
+
+	/// <summary>
+	/// Logout: the server ends the session with a 1/3 DC_Logout.
+	/// </summary>
+	private void Protocol_001_003(TServerSession session, PacketData data)
+	{
+		PacketData cause = new PacketData();
+		cause.Push((byte)EDisconnectCause.DC_Logout);
+		Push(session, 1, 3, cause);
+		session.Account = null;
+	}
+
+	/// <summary>
+	/// Facebook binding: str token. Facebook sign-in is not provided here, so it is refused.
+	/// </summary>
+	private void Protocol_001_004(TServerSession session, PacketData data)
+	{
+		data.GetString();
+		Reply(session, 1, 4, Result(EProtocolResult.ERR_FBnotLogin));
+	}
+
+	/// <summary>
+	/// Energy restore (the client asks when its restore time has passed): one point back, restore
+	/// time now.
+	/// </summary>
+	private void Protocol_001_005(TServerSession session, PacketData data)
+	{
+		session.Account.Role.Energy++;
+		PushRole(session, ERoleData.Energy);
+		PushEnergyRestoreTime(session, Now());
+	}
+
+	private void Protocol_001_007(TServerSession session, PacketData data)
+	{
+		session.Account.Role.GuideStep = data.GetByte();
+	}
+
+	/// <summary>
+	/// Change name: str name.
+	/// </summary>
+	private void Protocol_001_008(TServerSession session, PacketData data)
+	{
+		string name = data.GetString();
+		EProtocolResult result = name == session.Account.Role.Name ? EProtocolResult.Success : CheckName(name);
+		if (result == EProtocolResult.Success)
+			session.Account.Role.Name = name;
+		Reply(session, 1, 8, Result(result));
+		if (result == EProtocolResult.Success)
+			PushRole(session, ERoleData.Name);
+	}
+
+	private void Protocol_001_009(TServerSession session, PacketData data)
+	{
+		// EC2GData.CloseGame: the client quits; nothing to answer.
+	}
+
+	/// <summary>
+	/// PvP push setting: bool, echoed back.
+	/// </summary>
+	private void Protocol_001_010(TServerSession session, PacketData data)
+	{
+		PacketData reply = new PacketData();
+		reply.Push(data.GetBool());
+		Reply(session, 1, 10, reply);
+	}
+
+	private void Protocol_001_011(TServerSession session, PacketData data)
+	{
+		// EC2GData.RestartGame: bool idle; nothing to answer.
+	}
+
+	/// <summary>
+	/// The remote-dice talk was shown: forever flag 26, which the client checks before showing it.
+	/// </summary>
+	private void Protocol_001_012(TServerSession session, PacketData data)
+	{
+		SetForeverFlag(session, 26, true);
+	}
+
+	/// <summary>
+	/// Target reward: u16 reward ID. Claimed once, recorded in the reward's forever flag.
+	/// </summary>
+	private void Protocol_001_013(TServerSession session, PacketData data)
+	{
+		ushort rewardID = data.GetUShort();
+		Newtonsoft.Json.Linq.JToken reward = mTargetRewardTable[rewardID.ToString()];
+		if (reward == null)
+		{
+			Reply(session, 1, 13, Result(EProtocolResult.ERR_Fail));
+			return;
+		}
+		ushort flag = (ushort)reward["ForeverFlag"];
+		if (GFunction.Check_ByteFlag(session.Account.Role.ForeverFlag, flag))
+		{
+			Reply(session, 1, 13, Result(EProtocolResult.ERR_Flag));
+			return;
+		}
+		SetForeverFlag(session, flag, true);
+		Reply(session, 1, 13, Result(EProtocolResult.Success));
+	}
+
+	/// <summary>
+	/// The one-time web page was shown: u16 forever flag.
+	/// </summary>
+	private void Protocol_001_014(TServerSession session, PacketData data)
+	{
+		SetForeverFlag(session, data.GetUShort(), true);
+	}
+
+	/// <summary>
+	/// Name check before creating a role: str name.
+	/// </summary>
+	private void Protocol_001_015(TServerSession session, PacketData data)
+	{
+		Reply(session, 1, 15, Result(CheckName(data.GetString())));
+	}
+
+	/// <summary>
+	/// An empty name or one another role or player has is refused.
+	/// </summary>
+	private EProtocolResult CheckName(string name)
+	{
+		if (string.IsNullOrEmpty(name))
+			return EProtocolResult.ERR_Login_IllegalName;
+		if (mSeed.Accounts.Exists(a => a.Role != null && a.Role.Name == name) || mSeed.Players.Exists(p => p.Name == name))
+			return EProtocolResult.ERR_Login_IllegalName;
+		return EProtocolResult.Success;
+	}
+	#endregion
+
+	#region Store (2/x)
+	/// <summary>
+	/// Prepaid card (u8 EStoreCard, str account, str password) or gift code (u8 0, str code): no
+	/// card is valid here, nothing is paid.
+	/// </summary>
+	private void Protocol_002_001(TServerSession session, PacketData data)
+	{
+		PacketData reply = new PacketData();
+		reply.Push(data.GetByte());
+		reply.Push((byte)EProtocolResult.ERR_CardError);
+		Reply(session, 2, 1, reply);
+	}
+
+	/// <summary>
+	/// Buy energy: filled to the level's maximum (PlayerGrow table).
+	/// </summary>
+	private void Protocol_002_002(TServerSession session, PacketData data)
+	{
+		TRoleData role = session.Account.Role;
+		Newtonsoft.Json.Linq.JToken grow = mPlayerGrowTable[role.Level.ToString()];
+		if (grow != null)
+			role.Energy = Math.Max(role.Energy, (ushort)grow["Energy"]);
+		Reply(session, 2, 2, Result(EProtocolResult.Success));
+		PushRole(session, ERoleData.Energy);
+	}
+
+	private void Protocol_002_003(TServerSession session, PacketData data)
+	{
+		Reply(session, 2, 3, Result(EProtocolResult.Success));
+		PushRole(session, ERoleData.Warrior_AllowNumber);
+	}
+
+	private void Protocol_002_004(TServerSession session, PacketData data)
+	{
+		Reply(session, 2, 4, Result(EProtocolResult.Success));
+		PushRole(session, ERoleData.Friend_AllowNumber);
+	}
+
+	/// <summary>
+	/// Summon: u8 WarriorBuyKind, u8 count. The new warriors are the table's first warrior IDs, in
+	/// the first free bag slots (3/255), then the reply lists their indexes.
+	/// </summary>
+	private void Protocol_002_005(TServerSession session, PacketData data)
+	{
+		data.GetByte();
+		int count = data.GetByte();
+		List<ushort> ids = new List<ushort>();
+		foreach (Newtonsoft.Json.Linq.JProperty row in mWarriorTable.Properties())
+		{
+			if (ids.Count >= count)
+				break;
+			ids.Add((ushort)row.Value["ID"]);
+		}
+		List<short> indexes = AddWarriors(session, ids);
+		if (indexes == null)
+		{
+			Reply(session, 2, 5, Result(EProtocolResult.ERR_WarriorSpace));
+			return;
+		}
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push((byte)indexes.Count);
+		foreach (short index in indexes)
+			reply.Push((ushort)index);
+		Reply(session, 2, 5, reply);
+	}
+
+	/// <summary>
+	/// Soul exchange: u8 exchange ID.
+	/// </summary>
+	private void Protocol_002_006(TServerSession session, PacketData data)
+	{
+		data.GetByte();
+		Reply(session, 2, 6, Result(EProtocolResult.Success));
+	}
+
+	/// <summary>
+	/// Spending-tier award: u32 tier total.
+	/// </summary>
+	private void Protocol_002_007(TServerSession session, PacketData data)
+	{
+		data.GetUInt();
+		Reply(session, 2, 7, Result(EProtocolResult.Success));
+	}
+
+	/// <summary>
+	/// Expedition paid with money: u16 money.
+	/// </summary>
+	private void Protocol_002_008(TServerSession session, PacketData data)
+	{
+		data.GetUShort();
+		Reply(session, 2, 8, Result(EProtocolResult.Success));
+	}
+	#endregion
+}

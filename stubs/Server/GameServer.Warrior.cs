@@ -1,0 +1,545 @@
+// Stand-in for the game's server: warrior, stage and PvP requests.
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+public partial class GameServer
+{
+	#region Warriors
+	private TWarriorSaveData NewWarrior(ushort warriorID)
+	{
+		TWarriorSaveData warrior = new TWarriorSaveData();
+		warrior.WarriorID = warriorID;
+		JToken row = mWarriorTable[warriorID.ToString()];
+		warrior.LV = row == null ? (byte)1 : (byte)row["StartLV"];
+		GFunction.Set_ByteFlag(ref warrior.StateFlag, GConst.Warrior_StateFlag_New, true);
+		warrior.GetTime = Now();
+		return warrior;
+	}
+
+	/// <summary>
+	/// Puts new warriors in the first free bag slots and pushes them (3/255). Null, and nothing
+	/// added, when the bag has too few free slots.
+	/// </summary>
+	private List<short> AddWarriors(TServerSession session, List<ushort> warriorIDs)
+	{
+		TRoleData role = session.Account.Role;
+		List<short> indexes = new List<short>();
+		for (short i = 0; i < role.Warriors.Length && indexes.Count < warriorIDs.Count; i++)
+		{
+			if (role.Warriors[i].WarriorID == 0)
+				indexes.Add(i);
+		}
+		if (indexes.Count < warriorIDs.Count)
+			return null;
+		PacketData data = new PacketData();
+		data.Push((byte)indexes.Count);
+		for (int i = 0; i < indexes.Count; i++)
+		{
+			role.Warriors[indexes[i]] = NewWarrior(warriorIDs[i]);
+			GFunction.Set_ByteFlag(ref role.CollectionBook, warriorIDs[i], true);
+			data.Push(indexes[i]);
+			data.PushType(role.Warriors[indexes[i]]);
+		}
+		Push(session, 3, 255, data);
+		return indexes;
+	}
+
+	/// <summary>
+	/// Empties the listed bag slots and pushes them (3/254).
+	/// </summary>
+	private static void RemoveWarriors(TServerSession session, List<short> indexes)
+	{
+		PacketData data = new PacketData();
+		data.Push((byte)indexes.Count);
+		foreach (short index in indexes)
+		{
+			session.Account.Role.Warriors[index] = new TWarriorSaveData();
+			data.Push(index);
+		}
+		Push(session, 3, 254, data);
+	}
+
+	/// <summary>
+	/// u8 count, count × i16 bag index; only valid, occupied indexes are kept.
+	/// </summary>
+	private static List<short> ReadIndexes(TServerSession session, PacketData data)
+	{
+		List<short> indexes = new List<short>();
+		int count = data.GetByte();
+		for (int i = 0; i < count; i++)
+		{
+			short index = data.GetShort();
+			if (ValidWarrior(session, index))
+				indexes.Add(index);
+		}
+		return indexes;
+	}
+
+	private static bool ValidWarrior(TServerSession session, int index)
+	{
+		return GFunction.Check_Role_WarriorIndex(index) && session.Account.Role.Warriors[index].WarriorID != 0;
+	}
+
+	/// <summary>
+	/// Combine: i16 target, u8 n, n × i16 materials. The materials are used up; the target is
+	/// returned as stored.
+	/// </summary>
+	private void Protocol_003_001(TServerSession session, PacketData data)
+	{
+		short index = data.GetShort();
+		List<short> materials = ReadIndexes(session, data);
+		if (!ValidWarrior(session, index) || materials.Count == 0 || materials.Contains(index))
+		{
+			Reply(session, 3, 1, Result(EProtocolResult.ERR_WarriorIndex));
+			return;
+		}
+		RemoveWarriors(session, materials);
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push((byte)0);
+		reply.Push(index);
+		reply.PushType(session.Account.Role.Warriors[index]);
+		Reply(session, 3, 1, reply);
+	}
+
+	/// <summary>
+	/// Evolve: i16 index. The warrior becomes its table's UpgradeWarriorID.
+	/// </summary>
+	private void Protocol_003_002(TServerSession session, PacketData data)
+	{
+		short index = data.GetShort();
+		JToken row = ValidWarrior(session, index) ? mWarriorTable[session.Account.Role.Warriors[index].WarriorID.ToString()] : null;
+		ushort upgrade = row == null ? (ushort)0 : (ushort)row["UpgradeWarriorID"];
+		if (upgrade == 0)
+		{
+			Reply(session, 3, 2, Result(EProtocolResult.ERR_WarriorEvolution));
+			return;
+		}
+		TWarriorSaveData warrior = session.Account.Role.Warriors[index];
+		warrior.WarriorID = upgrade;
+		GFunction.Set_ByteFlag(ref session.Account.Role.CollectionBook, upgrade, true);
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push(index);
+		reply.PushType(warrior);
+		Reply(session, 3, 2, reply);
+	}
+
+	/// <summary>
+	/// Enhance: i16 index, u8 n, n × i16 materials. The materials are used up and the limit level
+	/// goes up one, to the table's MaxLimitLV.
+	/// </summary>
+	private void Protocol_003_003(TServerSession session, PacketData data)
+	{
+		short index = data.GetShort();
+		List<short> materials = ReadIndexes(session, data);
+		if (!ValidWarrior(session, index) || materials.Contains(index))
+		{
+			Reply(session, 3, 3, Result(EProtocolResult.ERR_WarriorIndex));
+			return;
+		}
+		TWarriorSaveData warrior = session.Account.Role.Warriors[index];
+		JToken row = mWarriorTable[warrior.WarriorID.ToString()];
+		if (row != null && warrior.LimitLV >= (byte)row["MaxLimitLV"])
+		{
+			Reply(session, 3, 3, Result(EProtocolResult.ERR_WarriorLimitLV));
+			return;
+		}
+		RemoveWarriors(session, materials);
+		warrior.LimitLV++;
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push((byte)0);
+		reply.Push(index);
+		reply.Push(warrior.LimitLV);
+		Reply(session, 3, 3, reply);
+	}
+
+	/// <summary>
+	/// Team edit: u8 deploy index, u8 n, n × i16 (at most 4). Stored and echoed.
+	/// </summary>
+	private void Protocol_003_004(TServerSession session, PacketData data)
+	{
+		TRoleData role = session.Account.Role;
+		byte deploy = data.GetByte();
+		int count = data.GetByte();
+		if (!GFunction.Check_Role_DeployIndex(deploy) || count > 4)
+		{
+			Reply(session, 3, 4, Result(EProtocolResult.ERR_DeployIndex));
+			return;
+		}
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push(deploy);
+		reply.Push((byte)count);
+		for (int i = 0; i < 4; i++)
+		{
+			short index = i < count ? data.GetShort() : (short)-1;
+			role.DeployData[deploy * 4 + i] = (ushort)index;
+			if (i < count)
+				reply.Push(index);
+		}
+		role.Deploy_UseIndex = deploy;
+		Reply(session, 3, 4, reply);
+	}
+
+	/// <summary>
+	/// Sell: u8 n, n × i16. Each sold warrior brings its table SellMoney.
+	/// </summary>
+	private void Protocol_003_005(TServerSession session, PacketData data)
+	{
+		List<short> indexes = ReadIndexes(session, data);
+		foreach (short index in indexes)
+		{
+			JToken row = mWarriorTable[session.Account.Role.Warriors[index].WarriorID.ToString()];
+			if (row != null)
+				session.Account.Role.Money += (uint)row["SellMoney"];
+		}
+		RemoveWarriors(session, indexes);
+		PushRole(session, ERoleData.Money);
+		Reply(session, 3, 5, Result(EProtocolResult.Success));
+	}
+
+	/// <summary>
+	/// Lock toggle (WarriorSubCommand.Team): u16 index; the state byte comes back in 3/253.
+	/// </summary>
+	private void Protocol_003_007(TServerSession session, PacketData data)
+	{
+		int index = data.GetUShort();
+		if (!ValidWarrior(session, index))
+			return;
+		TWarriorSaveData warrior = session.Account.Role.Warriors[index];
+		GFunction.Set_ByteFlag(ref warrior.StateFlag, GConst.Warrior_StateFlag_Lock, !GFunction.Check_ByteFlag(warrior.StateFlag, GConst.Warrior_StateFlag_Lock));
+		PacketData push = new PacketData();
+		push.Push((short)index);
+		push.Push(warrior.StateFlag);
+		Push(session, 3, 253, push);
+	}
+
+	/// <summary>
+	/// Seen warriors: u16 n, n × u16; their "new" bit is cleared.
+	/// </summary>
+	private void Protocol_003_008(TServerSession session, PacketData data)
+	{
+		int count = data.GetUShort();
+		for (int i = 0; i < count; i++)
+		{
+			int index = data.GetUShort();
+			if (ValidWarrior(session, index))
+				GFunction.Set_ByteFlag(ref session.Account.Role.Warriors[index].StateFlag, GConst.Warrior_StateFlag_New, false);
+		}
+	}
+
+	/// <summary>
+	/// Expedition start: u8 EExpeditionKind, u8 n, n × i16. The warriors get the expedition bit.
+	/// </summary>
+	private void Protocol_003_009(TServerSession session, PacketData data)
+	{
+		TRoleData role = session.Account.Role;
+		byte kind = data.GetByte();
+		foreach (short index in ReadIndexes(session, data))
+			GFunction.Set_ByteFlag(ref role.Warriors[index].StateFlag, GConst.Warrior_StateFlag_Expedition, true);
+		role.ExpeditionKind = kind;
+		role.ExpeditionTime = Now();
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push(role.ExpeditionKind);
+		reply.PushDouble(role.ExpeditionTime);
+		Reply(session, 3, 9, reply);
+	}
+
+	/// <summary>
+	/// Expedition harvest (WarriorSubCommand.ExpeditionCalcuLate): the expedition ends; no awards
+	/// are listed.
+	/// </summary>
+	private void Protocol_003_010(TServerSession session, PacketData data)
+	{
+		TRoleData role = session.Account.Role;
+		role.ExpeditionKind = 0;
+		role.ExpeditionTime = 0;
+		foreach (TWarriorSaveData warrior in role.Warriors)
+			GFunction.Set_ByteFlag(ref warrior.StateFlag, GConst.Warrior_StateFlag_Expedition, false);
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push((byte)0);
+		Reply(session, 3, 10, reply);
+	}
+	#endregion
+
+	#region Stage
+	/// <summary>
+	/// Stage start: u16 drama, u8 deploy index, bool assist is a friend, u8 assist SaveIndex. The
+	/// drama's energy is spent; the run holds the deploy's warriors and the assist's leader last.
+	/// firstPlay is 1 when the same drama's run is still open (the client keeps its saved run).
+	/// </summary>
+	private void Protocol_004_001(TServerSession session, PacketData data)
+	{
+		TServerAccount account = session.Account;
+		TRoleData role = account.Role;
+		ushort dramaID = data.GetUShort();
+		byte deploy = data.GetByte();
+		data.GetBool();
+		byte assistSaveIndex = data.GetByte();
+		JToken drama = mDramaTable[dramaID.ToString()];
+		if (drama == null)
+		{
+			Reply(session, 4, 1, Result(EProtocolResult.ERR_DramaID));
+			return;
+		}
+		if (!GFunction.Check_Role_DeployIndex(deploy))
+		{
+			Reply(session, 4, 1, Result(EProtocolResult.ERR_DeployIndex));
+			return;
+		}
+		bool resume = account.StageDrama == dramaID;
+		if (!resume)
+		{
+			ushort cost = (ushort)drama["CostEnergy"];
+			if (role.Energy < cost)
+			{
+				Reply(session, 4, 1, Result(EProtocolResult.ERR_Energy));
+				return;
+			}
+			role.Energy -= cost;
+			PushRole(session, ERoleData.Energy);
+		}
+		TStageTemporary temporary = new TStageTemporary();
+		temporary.CardID = role.CardId;
+		temporary.DramaID = dramaID;
+		for (int i = 0; i < 4; i++)
+		{
+			ushort index = role.DeployData[deploy * 4 + i];
+			if (index < role.Warriors.Length)
+				temporary.Deploy[i] = FightData(role.Warriors[index]);
+		}
+		List<TPlayerInfo> assists = AssistList(account);
+		account.AssistIndex = 255;
+		for (int i = 0; i < assists.Count; i++)
+		{
+			if (assists[i].SaveIndex == assistSaveIndex)
+			{
+				account.AssistIndex = (byte)i;
+				temporary.Deploy[4] = assists[i].LeaderData;
+				break;
+			}
+		}
+		account.StageDrama = dramaID;
+		role.Deploy_UseIndex = deploy;
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push(resume ? (byte)1 : (byte)0);
+		reply.PushType(temporary, true);
+		Reply(session, 4, 1, reply);
+	}
+
+	/// <summary>
+	/// Revive in battle.
+	/// </summary>
+	private void Protocol_004_002(TServerSession session, PacketData data)
+	{
+		Reply(session, 4, 2, Result(EProtocolResult.Success));
+	}
+
+	/// <summary>
+	/// Stage clear (StageMgr.SendStageClear: u16 drama, then the run's counters). The drama's award
+	/// money and exp are added; its complete flag is set, the first time a first clear.
+	/// </summary>
+	private void Protocol_004_003(TServerSession session, PacketData data)
+	{
+		TServerAccount account = session.Account;
+		TRoleData role = account.Role;
+		ushort dramaID = data.GetUShort();
+		JToken drama = mDramaTable[dramaID.ToString()];
+		uint money = drama == null ? 0 : (uint)drama["AwardMoney"];
+		uint exp = drama == null ? 0 : (uint)drama["AwardEXP"];
+		ushort flag = drama == null ? (ushort)0 : (ushort)drama["CompleteFlag"];
+		bool firstComplete = flag != 0 && !GFunction.Check_ByteFlag(role.ForeverFlag, flag);
+		if (flag != 0)
+			SetForeverFlag(session, flag, true);
+		role.Money += money;
+		role.Exp += exp;
+		PushRole(session, ERoleData.Money);
+		PushRole(session, ERoleData.Exp);
+		PacketData reply = new PacketData();
+		reply.Push(dramaID);
+		reply.Push(account.AssistIndex);
+		reply.Push(firstComplete);
+		reply.Push((byte)0);
+		reply.Push(money);
+		reply.Push((uint)0);
+		reply.Push(exp);
+		reply.Push((byte)0);
+		reply.Push((byte)0);
+		account.StageDrama = 0;
+		Reply(session, 4, 3, reply);
+	}
+
+	/// <summary>
+	/// Sweep a cleared drama: u16 drama. Its energy is spent and its award money and exp added.
+	/// </summary>
+	private void Protocol_004_005(TServerSession session, PacketData data)
+	{
+		TRoleData role = session.Account.Role;
+		ushort dramaID = data.GetUShort();
+		JToken drama = mDramaTable[dramaID.ToString()];
+		if (drama == null || !GFunction.Check_ByteFlag(role.ForeverFlag, (int)drama["CompleteFlag"]))
+		{
+			Reply(session, 4, 5, Result(EProtocolResult.ERR_DramaID));
+			return;
+		}
+		ushort cost = (ushort)drama["CostEnergy"];
+		if (role.Energy < cost)
+		{
+			Reply(session, 4, 5, Result(EProtocolResult.ERR_Energy));
+			return;
+		}
+		role.Energy -= cost;
+		role.Money += (uint)drama["AwardMoney"];
+		role.Exp += (uint)drama["AwardEXP"];
+		PushRole(session, ERoleData.Energy);
+		PushRole(session, ERoleData.Money);
+		PushRole(session, ERoleData.Exp);
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push(dramaID);
+		reply.Push((byte)0);
+		reply.Push((uint)drama["AwardMoney"]);
+		reply.Push((uint)0);
+		reply.Push((uint)drama["AwardEXP"]);
+		reply.Push((byte)0);
+		Reply(session, 4, 5, reply);
+	}
+
+	/// <summary>
+	/// Remote dice: u8 value 1-6, echoed.
+	/// </summary>
+	private void Protocol_004_006(TServerSession session, PacketData data)
+	{
+		byte dice = data.GetByte();
+		if (dice < 1 || dice > 6)
+		{
+			Reply(session, 4, 6, Result(EProtocolResult.ERR_Fail));
+			return;
+		}
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push(dice);
+		Reply(session, 4, 6, reply);
+	}
+
+	/// <summary>
+	/// Leave the stage or a lost battle (EC2G_Frame.LeaveGame): the mask's reply, then 4/4 ends the
+	/// run with the player as loser.
+	/// </summary>
+	private void Protocol_254_007(TServerSession session, PacketData data)
+	{
+		session.Account.StageDrama = 0;
+		Reply(session, 254, 7, new PacketData());
+		PacketData end = new PacketData();
+		end.Push((byte)0);
+		Push(session, 4, 4, end);
+	}
+	#endregion
+
+	#region PvP
+	/// <summary>
+	/// Choose a nation: u8 ENation; only once.
+	/// </summary>
+	private void Protocol_004_101(TServerSession session, PacketData data)
+	{
+		TRoleData role = session.Account.Role;
+		ENation nation = (ENation)data.GetByte();
+		if (role.PvP_Nation != ENation.None)
+		{
+			Reply(session, 4, 101, Result(EProtocolResult.ERR_HaveNation));
+			return;
+		}
+		if (nation < ENation.Wei || nation > ENation.Wu)
+		{
+			Reply(session, 4, 101, Result(EProtocolResult.ERR_Nation));
+			return;
+		}
+		role.PvP_Nation = nation;
+		PushRole(session, ERoleData.PvP_Nation);
+		Reply(session, 4, 101, Result(EProtocolResult.Success));
+	}
+
+	/// <summary>
+	/// PvP fight: u8 deploy index, u8 enemy SaveIndex. Answers with the deploy's warriors, the enemy
+	/// and the enemy's leader.
+	/// </summary>
+	private void Protocol_004_102(TServerSession session, PacketData data)
+	{
+		TServerAccount account = session.Account;
+		TRoleData role = account.Role;
+		byte deploy = data.GetByte();
+		byte saveIndex = data.GetByte();
+		List<TPlayerInfo> enemies = Players(account.Enemies);
+		int enemyIndex = enemies.FindIndex(e => e.SaveIndex == saveIndex);
+		if (!GFunction.Check_Role_DeployIndex(deploy) || enemyIndex < 0)
+		{
+			Reply(session, 4, 102, Result(EProtocolResult.Err_PvPBattle));
+			return;
+		}
+		account.EnemyIndex = (byte)enemyIndex;
+		List<TWarriorFightData> mine = new List<TWarriorFightData>();
+		for (int i = 0; i < 4; i++)
+		{
+			ushort index = role.DeployData[deploy * 4 + i];
+			if (index < role.Warriors.Length && role.Warriors[index].WarriorID != 0)
+				mine.Add(FightData(role.Warriors[index]));
+		}
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push((byte)mine.Count);
+		foreach (TWarriorFightData warrior in mine)
+			reply.PushType(warrior);
+		reply.PushType(enemies[enemyIndex]);
+		reply.Push((byte)1);
+		reply.PushType(enemies[enemyIndex].LeaderData);
+		Reply(session, 4, 102, reply);
+	}
+
+	/// <summary>
+	/// PvP result (StageMgr.SendPvPResult: bool win, ...): the outcome as sent, on the chosen
+	/// enemy; rank, points and nation unchanged.
+	/// </summary>
+	private void Protocol_004_103(TServerSession session, PacketData data)
+	{
+		PacketData reply = new PacketData();
+		reply.Push(data.GetBool());
+		reply.Push(session.Account.EnemyIndex);
+		reply.Push((byte)0);
+		reply.Push((byte)0);
+		reply.Push((byte)0);
+		Reply(session, 4, 103, reply);
+	}
+
+	/// <summary>
+	/// Nation exp poll: 3 × u32 from the seed.
+	/// </summary>
+	private void Protocol_004_104(TServerSession session, PacketData data)
+	{
+		PacketData push = new PacketData();
+		for (int i = 0; i < 3; i++)
+			push.Push(i < mSeed.NationExp.Length ? mSeed.NationExp[i] : 0u);
+		Push(session, 4, 104, push);
+	}
+
+	/// <summary>
+	/// Enemy list refresh: the account's enemies (compressed).
+	/// </summary>
+	private void Protocol_004_105(TServerSession session, PacketData data)
+	{
+		PacketData reply = Result(EProtocolResult.Success);
+		reply.Push(session.Account.Role.PvP_RefreshCount);
+		PushPlayers(reply, Players(session.Account.Enemies));
+		reply.Compress();
+		Reply(session, 4, 105, reply);
+	}
+
+	/// <summary>
+	/// Rank poll: the enemies and the role (compressed).
+	/// </summary>
+	private void Protocol_004_106(TServerSession session, PacketData data)
+	{
+		List<TPlayerInfo> ranks = Players(session.Account.Enemies);
+		ranks.Add(PlayerInfo(session.Account.Role));
+		PacketData push = Result(EProtocolResult.Success);
+		PushPlayers(push, ranks);
+		push.Compress();
+		Push(session, 4, 106, push);
+	}
+	#endregion
+}
