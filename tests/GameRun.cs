@@ -1,0 +1,130 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A whole game run for the job tests: the game server and the asset server on free ports, the scene
+/// the host builds, and GameMgr's start-up up to the welcome screen. Jobs are then played by taps.
+/// </summary>
+public class GameRun : IDisposable
+{
+    public readonly GameServer Server;
+    private readonly string mTemp;
+
+    public GameRun()
+    {
+        Player.Reset();
+        ClearSingletons();
+        GameMgr.LoadState = GameMgr.ELoadState.None;
+        RMSGlobal.DataVersion = string.Empty;
+        mTemp = Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(mTemp, "persistent"));
+        Directory.CreateDirectory(Path.Combine(mTemp, "streaming"));
+        Application.SetPaths(Path.Combine(mTemp, "persistent"), Path.Combine(mTemp, "streaming"));
+
+        string aData = Program.FindDataRoot(AppContext.BaseDirectory);
+        Server = new GameServer(aData, 0);
+        Server.Start();
+        TestAssets.Serve(aData);
+        File.WriteAllText(Path.Combine(TestAssets.Root, "v1", "Data", "IP.json"),
+            "{\"1\":{\"ID\":1,\"IPAddress\":\"127.0.0.1\",\"Port\":" + Server.Port + "}}");
+
+        new GameObject("UIController").tag = "UIController";
+        new GameObject("GameMgr").AddComponent<GameMgr>();
+        GameObject aCamera = new GameObject("Main Camera");
+        aCamera.tag = "MainCamera";
+        aCamera.AddComponent<Camera>();
+        Assert.True(RunUntil(() => Visible<UI_Welcome>(), 60f), "start-up stopped at " + GameMgr.LoadState);
+    }
+
+    public void Dispose()
+    {
+        Player.Reset();
+        ClearSingletons();
+        Server.Stop();
+        try { Directory.Delete(mTemp, true); } catch (IOException) { }
+    }
+
+    /// <summary>
+    /// Drops every Singleton instance, so that a run starts as a new process would.
+    /// </summary>
+    private static void ClearSingletons()
+    {
+        foreach (Type aType in typeof(GameMgr).Assembly.GetTypes())
+        {
+            for (Type aBase = aType.BaseType; aBase != null; aBase = aBase.BaseType)
+            {
+                if (aBase.IsGenericType && aBase.GetGenericTypeDefinition() == typeof(Singleton<>) && aBase.GetGenericArguments()[0] == aType)
+                {
+                    aBase.GetMethod("DestroyInst", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+                    break;
+                }
+            }
+        }
+    }
+
+    public static bool RunUntil(Func<bool> done, float seconds)
+    {
+        Stopwatch aWatch = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (aWatch.Elapsed.TotalSeconds > seconds)
+                return false;
+            Player.Step(0.05f);
+            Thread.Sleep(2);
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Runs the frames for that many seconds of game time.
+    /// </summary>
+    public static void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 0.05f)
+        {
+            Player.Step(0.05f);
+            Thread.Sleep(1);
+        }
+    }
+
+    public static bool Visible<T>()
+    {
+        return MonoSingleton<UIMgr>.Inst.Visible<T>();
+    }
+
+    public static T Screen<T>() where T : UI_Base
+    {
+        return (T)MonoSingleton<UIMgr>.Inst.GetUI<T>();
+    }
+
+    /// <summary>
+    /// Taps the object at this path below the screen's root, after the screen's tweens have run.
+    /// </summary>
+    public static void Tap<T>(string path) where T : UI_Base
+    {
+        Transform aTarget = path == "" ? Screen<T>().transform : Screen<T>().transform.Find(path);
+        Assert.True(aTarget != null, typeof(T).Name + "/" + path + " not found");
+        Player.Tap(aTarget.gameObject);
+        Wait(1f);
+    }
+
+    /// <summary>
+    /// The start (J1) and an account login (J2) with the seed account, ending on the main screen.
+    /// </summary>
+    public void Login(string account = "test", string password = "1234")
+    {
+        Tap<UI_Welcome>("Sprite_Start");
+        Assert.True(RunUntil(() => Visible<UI_Login>(), 10f), "no login screen");
+        UI_Login aLogin = Screen<UI_Login>();
+        aLogin.Input_AC.value = account;
+        aLogin.Input_PW.value = password;
+        Tap<UI_Login>("Button_Login");
+        Assert.True(RunUntil(() => Visible<UI_Main>(), 20f), "no main screen");
+        Wait(2f);
+    }
+}
