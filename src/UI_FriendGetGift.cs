@@ -35,8 +35,8 @@ public class UI_FriendGetGift : UI_Base
     private GetGiftItem[,] mGetGiftItemAy;
 
     /// <summary>
-    /// Wanted gifts sent with 5/8 and applied to the role once the reply succeeds; null while no
-    /// change is waiting.
+    /// Wanted gifts sent with 5/8 and applied to the role by SetGiftSpace, when the reply succeeds
+    /// or when this screen reopens after UI_SelectGift; null while no change is waiting.
     /// </summary>
     private byte[] mSendWantGift;
     private int mSelectIndex;
@@ -53,7 +53,6 @@ public class UI_FriendGetGift : UI_Base
 
     protected override void OnOpenUI(object[] paramList)
     {
-        mSendWantGift = null;
         SetGiftSpace();
         UpdateUI();
         base.OnOpenUI(paramList);

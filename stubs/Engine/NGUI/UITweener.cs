@@ -97,12 +97,14 @@ public abstract class UITweener : MonoBehaviour
 
 	public void PlayReverse() { Play(false); }
 
-	// Starts playing toward the end (forward) or the start (reverse) from the current factor.
+	// Starts playing toward the end (forward) or the start (reverse) from the current factor and
+	// steps it once at once, so a tween already at that end finishes (and calls onFinished) within
+	// the call, even on an inactive object.
 	public void Play(bool forward)
 	{
 		mDirection = forward ? 1f : -1f;
 		enabled = true;
-		Sample(mFactor, false);
+		Update();
 	}
 
 	// Puts the tween back at the start of its current direction; the delay counts again.

@@ -58,20 +58,25 @@ namespace UnityEngine
 		}
 
 		// A mouse drag that presses the first object, passes over the others and releases over the last.
+		// Mouse button 0 is held meanwhile, and one frame runs before each move, so behaviours that
+		// poll the button in Update see the drag.
 		public static void Drag(params GameObject[] path)
 		{
 			if (path.Length == 0) return;
 			GameObject first = path[0], last = path[0];
+			Input.SetMouseButton(0, true);
 			first.SendMessage("OnMouseEnter");
 			first.SendMessage("OnMouseOver");
 			first.SendMessage("OnMouseDown");
 			foreach (GameObject go in path.Skip(1))
 			{
+				Step(1f / 30f);
 				first.SendMessage("OnMouseDrag");
 				if (go != last) { last.SendMessage("OnMouseExit"); go.SendMessage("OnMouseEnter"); }
 				go.SendMessage("OnMouseOver");
 				last = go;
 			}
+			Input.SetMouseButton(0, false);
 			first.SendMessage("OnMouseUp");
 			if (last == first) first.SendMessage("OnMouseUpAsButton");
 			last.SendMessage("OnMouseExit");
