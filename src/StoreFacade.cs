@@ -56,6 +56,7 @@ public class StoreFacade : Singleton<StoreFacade>
 	
 	private void SetData()
 	{        
+		InitAndoridMarket();		//Google付款初始化
 		InitMyCard();				//MyCard初始化
 	}
 	

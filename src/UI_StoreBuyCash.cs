@@ -220,21 +220,30 @@ public class UI_StoreBuyCash : UI_Base
 		ItemController.UpdateTo(0, 0);
 	}
 
+	/// <summary>
+	/// One entry per store row (GData.StoreData, in table order).
+	/// </summary>
 	private bool CheckValidData(int dataIndex)
 	{
-		return true;
+		return dataIndex >= 0 && dataIndex < GData.StoreData.Count;
 	}
 
+	/// <summary>
+	/// Packs are numbered from 1 in table order: the first pack shows Store_gem_01.
+	/// </summary>
 	private void SetGemSprite(int dataIndex, int lineIndex, int itemIndex)
 	{
+		mStoreItemAy[lineIndex, itemIndex].Sprite_Gem.spriteName = string.Format("Store_gem_{0:00}", dataIndex + 1);
 	}
 
 	private void SetPrice(int dataIndex, int lineIndex, int itemIndex)
 	{
+		mStoreItemAy[lineIndex, itemIndex].Label_Price.text = GetPrice(dataIndex);
 	}
 
 	private void SetGemNum(int dataIndex, int lineIndex, int itemIndex)
 	{
+		mStoreItemAy[lineIndex, itemIndex].Label_Gem.text = GetStoneNum(dataIndex).ToString();
 	}
 
 	private void SetGiveGemNum(int dataIndex, int lineIndex, int itemIndex)
@@ -256,9 +265,34 @@ public class UI_StoreBuyCash : UI_Base
 		}
 	}
 
+	/// <summary>
+	/// The StoneNum (gems in the pack) of the store row at this position; 0 past the last row.
+	/// </summary>
 	private ushort GetStoneNum(int dataIndex)
 	{
+		int index = 0;
+		foreach (TStoreData data in GData.StoreData.Values)
+		{
+			if (index == dataIndex)
+			{
+				return data.StoneNum;
+			}
+			index++;
+		}
 		return 0;
+	}
+
+	/// <summary>
+	/// The pack's price is the text of its store row (StrNo); empty when the row is missing.
+	/// </summary>
+	private string GetPrice(int dataIndex)
+	{
+		ushort stoneNum = GetStoneNum(dataIndex);
+		if (!GData.StoreData.ContainsKey(stoneNum))
+		{
+			return string.Empty;
+		}
+		return Singleton<GString>.Inst[GData.StoreData[stoneNum].StrNo];
 	}
 
 	public void BuyCashFinished()
@@ -293,6 +327,17 @@ public class UI_StoreBuyCash : UI_Base
 		if (!Singleton<StoreSys>.Inst.EnableSavePoint())
 		{
 			return;
+		}
+		// The MyCard hint is shown only in the MyCard mode (SetMyCard); in the store mode (SetStore)
+		// the pack is bought through Google billing, whose product list follows the same order.
+		if (mMyCardHint.activeSelf)
+		{
+			ushort stoneNum = GetStoneNum(index);
+			Singleton<StoreFacade>.Inst.PurchaseMyCard(GetPrice(index), string.Format(Singleton<GString>.Inst[60429], stoneNum), stoneNum);
+		}
+		else
+		{
+			Singleton<StoreFacade>.Inst.PurchaseProduct(index);
 		}
 	}
 

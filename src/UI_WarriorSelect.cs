@@ -19,16 +19,13 @@ public class UI_WarriorSelect : UI_Base
 
     /// <summary>
     /// paramList[0] is the mode and paramList[1] the bag index as a short. Boxing means a plain int
-    /// here throws on the cast. A Combine open, or a bad index, returns before base.OnOpenUI, so
-    /// the screen is never shown.
+    /// here throws on the cast. A bad index returns before base.OnOpenUI, so the screen is not
+    /// shown.
     /// </summary>
     protected override void OnOpenUI(object[] paramList)
     {
         mKind = paramList.Length >= 1 ? (EWarriorBag)paramList[0] : EWarriorBag.Combine;
         mBagIndex = paramList.Length >= 2 ? (short)paramList[1] : (short)-1;
-
-        if (mKind == EWarriorBag.Combine)
-            return;
 
         // A negative index or one past the end of Warriors ends the open. The screen keeps its
         // earlier labels and fight data.

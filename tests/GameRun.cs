@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -15,7 +16,10 @@ public class GameRun : IDisposable
     public readonly GameServer Server;
     private readonly string mTemp;
 
-    public GameRun()
+    /// <summary>
+    /// seedFile: the game server's seed (default: stubs/Server/Seed.json).
+    /// </summary>
+    public GameRun(string seedFile = null)
     {
         Player.Reset();
         ClearSingletons();
@@ -27,7 +31,7 @@ public class GameRun : IDisposable
         Application.SetPaths(Path.Combine(mTemp, "persistent"), Path.Combine(mTemp, "streaming"));
 
         string aData = Program.FindDataRoot(AppContext.BaseDirectory);
-        Server = new GameServer(aData, 0);
+        Server = new GameServer(aData, 0, seedFile);
         Server.Start();
         TestAssets.Serve(aData);
         File.WriteAllText(Path.Combine(TestAssets.Root, "v1", "Data", "IP.json"),
@@ -100,6 +104,16 @@ public class GameRun : IDisposable
     public static T Screen<T>() where T : UI_Base
     {
         return (T)MonoSingleton<UIMgr>.Inst.GetUI<T>();
+    }
+
+    /// <summary>
+    /// The texts of the centre messages now shown.
+    /// </summary>
+    public static string[] CenterMessages()
+    {
+        if (!Visible<UI_CenterMsg>())
+            return new string[0];
+        return Screen<UI_CenterMsg>().GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
     }
 
     /// <summary>

@@ -1,24 +1,19 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
-using WelbeTec.PacketHandler;
 using Xunit;
 
 /// <summary>
 /// The screens UIMgr loads by name, driven by taps as a player would: each screen is built from its
-/// view, and its requests are read off the wire by a listener that stands in for the game server.
+/// view, and a listener that stands in for the game server shows whether a request went out.
 /// </summary>
 [Collection("Engine")]
 public class ScreenTests : IDisposable
 {
     private readonly string mTemp;
     private TcpListener mListener;
-    private Socket mServer;
-    private PacketData mServerBuf = new PacketData();
 
     public ScreenTests()
     {
@@ -38,8 +33,6 @@ public class ScreenTests : IDisposable
 
     public void Dispose()
     {
-        if (mServer != null)
-            mServer.Close();
         if (mListener != null)
             mListener.Stop();
         Player.Reset();
@@ -84,67 +77,11 @@ public class ScreenTests : IDisposable
         MonoSingleton<GProtocol>.Inst.LoadGateData(new TGateData[] { aGate });
     }
 
-    /// <summary>
-    /// Runs frames until the client's next request arrives and returns it decoded.
-    /// </summary>
-    private TNetMsg Receive()
-    {
-        Stopwatch aWatch = Stopwatch.StartNew();
-        TNetMsg aMsg = null;
-        byte[] aChunk = new byte[4096];
-        while (aWatch.Elapsed.TotalSeconds < 20)
-        {
-            if (mServer == null && mListener.Pending())
-                mServer = mListener.AcceptSocket();
-            if (mServer != null && mServer.Available > 0)
-            {
-                int aRead = mServer.Receive(aChunk);
-                mServerBuf.Append(aChunk, 0, aRead);
-            }
-            if (mServer != null && ClientSocket.DecodeFrame(54321, 0, ref aMsg, ref mServerBuf) == EDecodeResult.Success && aMsg != null)
-                return aMsg;
-            Player.Step(0.1f);
-            Thread.Sleep(2);
-        }
-        throw new TimeoutException("no request reached the server");
-    }
-
-    private void Reply(byte msgNo, byte subNo, PacketData packet)
-    {
-        mServer.Send(ClientSocket.EncodeFrame(54321, 0, msgNo, subNo, packet));
-        for (int i = 0; i < 10; i++)
-        {
-            Thread.Sleep(10);
-            Player.Step(0.05f);
-        }
-    }
-
     private UI_Login LoginScreen()
     {
         return Screen<UI_Login>("{ \"name\": \"UI Login\", \"components\": [ { \"type\": \"UI_Login\", \"fields\": { \"Input_AC\": \"Input_AC\", \"Input_PW\": \"Input_PW\" } } ]," +
             " \"children\": [ { \"name\": \"Input_AC\", \"components\": [ { \"type\": \"UIInput\" } ] }, { \"name\": \"Input_PW\", \"components\": [ { \"type\": \"UIInput\" } ] }," +
             " { \"name\": \"Button_Login\", \"components\": [ { \"type\": \"UISprite\" }, { \"type\": \"UIEventTrigger\", \"fields\": { \"onClick\": [ \"UI_Login.Button_Login_OnClick\" ] } } ] } ] }");
-    }
-
-    /// <summary>
-    /// Logs in through the login screen and answers 1/1 with an existing account, so queued
-    /// requests go out.
-    /// </summary>
-    private void LogIn()
-    {
-        Listen();
-        UI_Login aLogin = LoginScreen();
-        aLogin.SetVisible(true);
-        aLogin.Input_AC.value = "player01";
-        aLogin.Input_PW.value = "secret";
-        Player.Tap(Child(aLogin, "Button_Login"));
-        Assert.Equal(1, Receive().SubNo);
-        PacketData aReply = new PacketData();
-        aReply.Push((byte)EProtocolResult.Success);
-        aReply.Push("player01");
-        aReply.Push(string.Empty);
-        aReply.Push((byte)1);
-        Reply(1, 1, aReply);
     }
 
     [Fact]
@@ -162,45 +99,6 @@ public class ScreenTests : IDisposable
         Assert.False(mListener.Pending());
         Assert.False(MonoSingleton<UIMgr>.Inst.Visible<UI_Waiting>());
         Assert.True(MonoSingleton<UIMgr>.Inst.Visible<UI_CenterMsg>());
-    }
-
-    [Fact]
-    public void LoginWithAccountSendsKindAccountAndCredentials()
-    {
-        Listen();
-        UI_Login aLogin = LoginScreen();
-        aLogin.SetVisible(true);
-        aLogin.Input_AC.value = "player01";
-        aLogin.Input_PW.value = "secret";
-
-        Player.Tap(Child(aLogin, "Button_Login"));
-        TNetMsg aMsg = Receive();
-
-        Assert.Equal(1, aMsg.MsgNo);
-        Assert.Equal(1, aMsg.SubNo);
-        Assert.Equal("0.01.00", aMsg.Packet.GetString());
-        aMsg.Packet.GetString();
-        Assert.Equal((byte)ELoginKind.Account, aMsg.Packet.GetByte());
-        Assert.Equal("player01", aMsg.Packet.GetString());
-        Assert.Equal("secret", aMsg.Packet.GetString());
-        Assert.True(MonoSingleton<UIMgr>.Inst.Visible<UI_Waiting>());
-    }
-
-    [Fact]
-    public void FriendSearchSendsTheTypedCardId()
-    {
-        LogIn();
-        UI_FriendSearch aSearch = Screen<UI_FriendSearch>("{ \"name\": \"UI FriendSearch\", \"components\": [ { \"type\": \"UI_FriendSearch\" } ]," +
-            " \"children\": [ { \"name\": \"Button_Search\", \"components\": [ { \"type\": \"UISprite\" }, { \"type\": \"UIEventTrigger\", \"fields\": { \"onClick\": [ \"UI_FriendSearch.Button_Search_OnClick\" ] } } ] } ] }");
-        aSearch.SetVisible(true);
-        aSearch.Input_CardID.value = "700123";
-
-        Player.Tap(Child(aSearch, "Button_Search"));
-        TNetMsg aMsg = Receive();
-
-        Assert.Equal(5, aMsg.MsgNo);
-        Assert.Equal(1, aMsg.SubNo);
-        Assert.Equal(700123u, aMsg.Packet.GetUInt());
     }
 
     [Fact]

@@ -62,17 +62,19 @@ public class ViewTests : IDisposable
     }
 
     /// <summary>
-    /// Every "Type.Method" a view wires must name a method the handler's type takes no arguments
-    /// for, since that is how the event is delivered.
+    /// Every "Type.Method" a view wires must name a method of the handler's type that takes no
+    /// arguments, or, for an entry {"method": ..., "args": [...]}, one GameObject per argument,
+    /// since that is how the event is delivered.
     /// </summary>
     private static void AssertHandlers(string file, JContainer view)
     {
-        foreach (JValue aEntry in view.Descendants().OfType<JValue>().Where(v => v.Type == JTokenType.String && v.Parent is JArray a && a.Parent is JProperty p && p.Name.StartsWith("on")))
+        foreach (JToken aEntry in view.Descendants().Where(v => v.Parent is JArray a && a.Parent is JProperty p && p.Name.StartsWith("on")))
         {
-            string aText = (string)aEntry;
+            JArray aArgs = aEntry is JObject aObject ? (JArray)aObject["args"] : new JArray();
+            string aText = (string)(aEntry is JObject ? aEntry["method"] : aEntry);
             int aDot = aText.LastIndexOf('.');
             Type aType = aDot > 0 ? typeof(UI_Base).Assembly.GetType(aText.Substring(0, aDot)) : null;
-            MethodInfo aMethod = aType?.GetMethod(aText.Substring(aDot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            MethodInfo aMethod = aType?.GetMethod(aText.Substring(aDot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, aArgs.Select(a => typeof(GameObject)).ToArray(), null);
             Assert.True(aMethod != null, file + ": no handler " + aText);
         }
     }

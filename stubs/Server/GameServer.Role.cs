@@ -121,6 +121,18 @@ public partial class GameServer
 	}
 
 	/// <summary>
+	/// The stored role of an account; null if the account or its role does not exist.
+	/// </summary>
+	public TRoleData FindRole(string account)
+	{
+		lock (mLock)
+		{
+			TServerAccount found = FindAccount(account);
+			return found != null ? found.Role : null;
+		}
+	}
+
+	/// <summary>
 	/// A player by card ID: a role of an account, else one of the seed's other players; null if none.
 	/// </summary>
 	private TPlayerInfo FindPlayer(uint cardID)
@@ -205,6 +217,8 @@ public partial class GameServer
 			case ERoleData.Warrior_AllowNumber: data.Push(role.Warrior_AllowNumber); break;
 			case ERoleData.Friend_AllowNumber: data.Push(role.Friend_AllowNumber); break;
 			case ERoleData.PvP_Nation: data.Push((byte)role.PvP_Nation); break;
+			case ERoleData.PvP_WinCount: data.Push(role.PvP_WinCount); break;
+			case ERoleData.PvP_LoseCount: data.Push(role.PvP_LoseCount); break;
 			default: throw new ArgumentException("no push for " + kind);
 		}
 		Push(session, 1, 255, data);
@@ -257,10 +271,33 @@ public partial class GameServer
 		time.PushDouble(Now());
 		Push(session, 1, 6, time);
 
+		// A role that has not had today's login award gets the daily reset (1/254) and the first
+		// board cell it has not got, sent after the board (1/251) as today's award (1/253).
+		int today = -1;
+		if (!account.Role.IsGetLoginAward)
+		{
+			TRoleData role = account.Role;
+			role.LoginCount++;
+			role.IsGetLoginAward = true;
+			today = Array.FindIndex(role.LoginAward, a => !a.IsGet);
+			if (today >= 0)
+				role.LoginAward[today].IsGet = true;
+			PacketData reset = new PacketData();
+			reset.PushType(role.ForeverFlag, true);
+			Push(session, 1, 254, reset);
+		}
+
 		PacketData award = new PacketData();
 		for (int i = 0; i < 9; i++)
 			award.PushType(account.Role.LoginAward[i]);
 		Push(session, 1, 251, award);
+
+		if (today >= 0)
+		{
+			PacketData todayAward = Result(EProtocolResult.Success);
+			todayAward.Push((byte)today);
+			Push(session, 1, 253, todayAward);
+		}
 
 		PushFriends(session);
 
@@ -328,7 +365,8 @@ public partial class GameServer
 
 	/// <summary>
 	/// Create role: str name, u8 ECareer. The role is the seed's template with the career's leader
-	/// in slot 0 of deploy 0; the login reply follows with it.
+	/// in slot 0 of deploy 0 and its first day's login award in the board's first cell (the guide
+	/// shows it); the login reply follows with it.
 	/// </summary>
 	private void Protocol_001_002(TServerSession session, PacketData data)
 	{
@@ -348,6 +386,8 @@ public partial class GameServer
 		role.Warriors = new TWarriorSaveData[] { NewWarrior(mSeed.CareerWarriors[career - 1]) };
 		role.DeployData = new ushort[] { 0 };
 		Normalize(role);
+		role.LoginAward[0].IsGet = true;
+		role.IsGetLoginAward = true;
 		session.Account.Role = role;
 		SendLogin(session);
 	}
@@ -548,30 +588,63 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Soul exchange: u8 exchange ID.
+	/// Soul exchange: u8 exchange ID. The exchange row's warrior goes to the first free bag slot
+	/// (3/255), then the reply.
 	/// </summary>
 	private void Protocol_002_006(TServerSession session, PacketData data)
 	{
-		data.GetByte();
+		Newtonsoft.Json.Linq.JToken exchange = LoadTable("Exchange")[data.GetByte().ToString()];
+		if (exchange == null)
+		{
+			Reply(session, 2, 6, Result(EProtocolResult.ERR_Fail));
+			return;
+		}
+		if (AddWarriors(session, new List<ushort> { (ushort)exchange["WarriorID"] }) == null)
+		{
+			Reply(session, 2, 6, Result(EProtocolResult.ERR_WarriorSpace));
+			return;
+		}
 		Reply(session, 2, 6, Result(EProtocolResult.Success));
 	}
 
 	/// <summary>
-	/// Spending-tier award: u32 tier total.
+	/// Spending-tier award: u32 tier total. Claimed once, recorded in the tier's award flag.
 	/// </summary>
 	private void Protocol_002_007(TServerSession session, PacketData data)
 	{
-		data.GetUInt();
+		Newtonsoft.Json.Linq.JToken tier = LoadTable("Preferential")[data.GetUInt().ToString()];
+		if (tier == null)
+		{
+			Reply(session, 2, 7, Result(EProtocolResult.ERR_Fail));
+			return;
+		}
+		ushort flag = (ushort)tier["AwardFlag"];
+		if (GFunction.Check_ByteFlag(session.Account.Role.ForeverFlag, flag))
+		{
+			Reply(session, 2, 7, Result(EProtocolResult.ERR_Flag));
+			return;
+		}
+		SetForeverFlag(session, flag, true);
 		Reply(session, 2, 7, Result(EProtocolResult.Success));
 	}
 
 	/// <summary>
-	/// Expedition paid with money: u16 money.
+	/// Rapid expedition finish: u16 cash, as the client reckons it. The cash is spent and the
+	/// expedition is harvested at once (3/10).
 	/// </summary>
 	private void Protocol_002_008(TServerSession session, PacketData data)
 	{
-		data.GetUShort();
+		TRoleData role = session.Account.Role;
+		ushort cash = data.GetUShort();
+		if (role.ExpeditionKind == 0 || role.Cash < cash)
+		{
+			Reply(session, 2, 8, Result(role.ExpeditionKind == 0 ? EProtocolResult.ERR_Fail : EProtocolResult.ERR_Cash));
+			return;
+		}
+		role.Cash -= cash;
+		PushRole(session, ERoleData.Cash);
 		Reply(session, 2, 8, Result(EProtocolResult.Success));
+		Protocol_003_010(session, data);
 	}
 	#endregion
 }

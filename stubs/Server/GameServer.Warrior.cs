@@ -181,7 +181,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Sell: u8 n, n × i16. Each sold warrior brings its table SellMoney.
+	/// Sell: u8 n, n × i16. Each sold warrior brings its table SellMoney times its level, the sum
+	/// the sell screen shows.
 	/// </summary>
 	private void Protocol_003_005(TServerSession session, PacketData data)
 	{
@@ -190,7 +191,7 @@ public partial class GameServer
 		{
 			JToken row = mWarriorTable[session.Account.Role.Warriors[index].WarriorID.ToString()];
 			if (row != null)
-				session.Account.Role.Money += (uint)row["SellMoney"];
+				session.Account.Role.Money += (uint)row["SellMoney"] * session.Account.Role.Warriors[index].LV;
 		}
 		RemoveWarriors(session, indexes);
 		PushRole(session, ERoleData.Money);
@@ -228,7 +229,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Expedition start: u8 EExpeditionKind, u8 n, n × i16. The warriors get the expedition bit.
+	/// Expedition start: u8 EExpeditionKind, u8 n, n × i16. The warriors get the expedition bit;
+	/// every expedition ends one hour later (ExpeditionTime is the end time).
 	/// </summary>
 	private void Protocol_003_009(TServerSession session, PacketData data)
 	{
@@ -237,7 +239,7 @@ public partial class GameServer
 		foreach (short index in ReadIndexes(session, data))
 			GFunction.Set_ByteFlag(ref role.Warriors[index].StateFlag, GConst.Warrior_StateFlag_Expedition, true);
 		role.ExpeditionKind = kind;
-		role.ExpeditionTime = Now();
+		role.ExpeditionTime = Now() + 1.0 / 24;
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push(role.ExpeditionKind);
 		reply.PushDouble(role.ExpeditionTime);
@@ -301,6 +303,7 @@ public partial class GameServer
 		TStageTemporary temporary = new TStageTemporary();
 		temporary.CardID = role.CardId;
 		temporary.DramaID = dramaID;
+		temporary.GridAwards = StageAwards((ushort)drama["StageDataID"]);
 		for (int i = 0; i < 4; i++)
 		{
 			ushort index = role.DeployData[deploy * 4 + i];
@@ -324,6 +327,48 @@ public partial class GameServer
 		reply.Push(resume ? (byte)1 : (byte)0);
 		reply.PushType(temporary, true);
 		Reply(session, 4, 1, reply);
+	}
+
+	/// <summary>
+	/// The awards of a run on the map STAGE_%05d (Stage bundle), in grid order: an award grid takes
+	/// the first award of the StageAward row its value names, an enemy grid the first award of its
+	/// enemy's row, and the boss row, last, one award from the boss's row for its five grids.
+	/// </summary>
+	private List<TStageGridAward> StageAwards(ushort stageDataID)
+	{
+		List<TStageGridAward> awards = new List<TStageGridAward>();
+		string bundle = System.IO.Path.Combine(mDataRoot, "v1", "ResourcesAndroid", "Stage.json");
+		JToken map = System.IO.File.Exists(bundle) ? JObject.Parse(System.IO.File.ReadAllText(bundle))["STAGE_" + stageDataID.ToString("00000")] : null;
+		if (map == null)
+			return awards;
+		JObject awardTable = LoadTable("StageAward");
+		JObject enemyTable = LoadTable("EnemyGrid");
+		JArray grids = (JArray)JObject.Parse((string)map["text"])["Grids"];
+		TStageGridAward bossAward = null;
+		for (int i = 0; i < grids.Count; i++)
+		{
+			EGrid kind = (EGrid)(int)(grids[i]["Kind"] ?? 0);
+			string value = ((int)(grids[i]["Value"] ?? 0)).ToString();
+			JToken awardRow = kind == EGrid.Award ? awardTable[value] : null;
+			if ((kind == EGrid.Enemy || kind == EGrid.Boss) && enemyTable[value] != null)
+				awardRow = awardTable[((int)enemyTable[value]["AwardID"]).ToString()];
+			if (awardRow == null)
+				continue;
+			TStageGridAward award = new TStageGridAward();
+			award.GridIndex = (ushort)i;
+			award.Kind = (EAward)(int)awardRow["Awards"][0]["Kind"];
+			award.Value = (int)awardRow["Awards"][0]["Value"];
+			if (kind != EGrid.Boss)
+				awards.Add(award);
+			else if (bossAward == null)
+			{
+				award.GridIndex = (ushort)(i - i % GD.MAX_STAGE_ROW_GRID);
+				bossAward = award;
+			}
+		}
+		if (bossAward != null)
+			awards.Add(bossAward);
+		return awards;
 	}
 
 	/// <summary>
@@ -493,17 +538,36 @@ public partial class GameServer
 
 	/// <summary>
 	/// PvP result (StageMgr.SendPvPResult: bool win, ...): the outcome as sent, on the chosen
-	/// enemy; rank, points and nation unchanged.
+	/// enemy; rank, points and nation unchanged. The win or loss is counted on the role, and the
+	/// fight goes to the role's records (4/107: the enemy, StateFlag 1 attack won, 2 attack lost).
 	/// </summary>
 	private void Protocol_004_103(TServerSession session, PacketData data)
 	{
+		TServerAccount account = session.Account;
+		bool win = data.GetBool();
 		PacketData reply = new PacketData();
-		reply.Push(data.GetBool());
-		reply.Push(session.Account.EnemyIndex);
+		reply.Push(win);
+		reply.Push(account.EnemyIndex);
 		reply.Push((byte)0);
 		reply.Push((byte)0);
 		reply.Push((byte)0);
 		Reply(session, 4, 103, reply);
+		if (win)
+			account.Role.PvP_WinCount++;
+		else
+			account.Role.PvP_LoseCount++;
+		PushRole(session, win ? ERoleData.PvP_WinCount : ERoleData.PvP_LoseCount);
+		List<TPlayerInfo> enemies = Players(account.Enemies);
+		if (account.EnemyIndex < enemies.Count)
+		{
+			TPlayerInfo record = enemies[account.EnemyIndex];
+			record.StateFlag = win ? (byte)1 : (byte)2;
+			record.LoginTime = Now();
+			PacketData push = new PacketData();
+			PushPlayers(push, new List<TPlayerInfo> { record });
+			push.Compress();
+			Push(session, 4, 107, push);
+		}
 	}
 
 	/// <summary>
@@ -527,6 +591,32 @@ public partial class GameServer
 		PushPlayers(reply, Players(session.Account.Enemies));
 		reply.Compress();
 		Reply(session, 4, 105, reply);
+	}
+
+	/// <summary>
+	/// The season's turn (4/255): every role's nation, score, wins, losses and refresh count are
+	/// cleared, and the logged-in roles are told.
+	/// </summary>
+	public void PvPSeasonReset()
+	{
+		lock (mLock)
+		{
+			foreach (TServerAccount account in mSeed.Accounts)
+			{
+				if (account.Role == null)
+					continue;
+				account.Role.PvP_Nation = ENation.None;
+				account.Role.PvP_Score = 0;
+				account.Role.PvP_WinCount = 0;
+				account.Role.PvP_LoseCount = 0;
+				account.Role.PvP_RefreshCount = 0;
+			}
+			foreach (TServerSession session in mSessions)
+			{
+				if (session.Account != null)
+					Push(session, 4, 255, new PacketData());
+			}
+		}
 	}
 
 	/// <summary>

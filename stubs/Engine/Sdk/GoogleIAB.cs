@@ -1,6 +1,7 @@
 // Stand-in for the Google in-app billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo):
-// billing is not rebuilt, so it answers unpaid: billing is not supported, inventory queries fail,
-// purchases and consumes fail. Only a test's own call of a GoogleIABManager event reports anything else.
+// billing is not rebuilt, so it answers unpaid: the service binds and lists the products asked for, with
+// no owned purchases, and every purchase and consume fails. Only a test's own call of a GoogleIABManager
+// event reports anything else.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -33,14 +34,12 @@ public class GoogleIABManager : MonoBehaviour
 
 public class GoogleIAB
 {
-    private const string NoBilling = "billing service unavailable";
     private const string Unpaid = "unpaid";
 
     public static void init(string publicKey)
     {
-        Debug.Log("GoogleIAB.init: " + NoBilling);
-        if (GoogleIABManager.billingNotSupportedEvent != null)
-            GoogleIABManager.billingNotSupportedEvent(NoBilling);
+        if (GoogleIABManager.billingSupportedEvent != null)
+            GoogleIABManager.billingSupportedEvent();
     }
 
     public static void areSubscriptionsSupported()
@@ -49,8 +48,11 @@ public class GoogleIAB
 
     public static void queryInventory(string[] skus)
     {
-        if (GoogleIABManager.queryInventoryFailedEvent != null)
-            GoogleIABManager.queryInventoryFailedEvent(NoBilling);
+        List<GoogleSkuInfo> aSkus = new List<GoogleSkuInfo>();
+        foreach (string aSku in skus)
+            aSkus.Add(new GoogleSkuInfo { productId = aSku, description = string.Empty });
+        if (GoogleIABManager.queryInventorySucceededEvent != null)
+            GoogleIABManager.queryInventorySucceededEvent(new List<GooglePurchase>(), aSkus);
     }
 
     public static void purchaseProduct(string sku, string developerPayload)

@@ -1,5 +1,6 @@
 // Stand-in for the UniWebView plugin (in-game web page view): no browser is rebuilt; it keeps the page
-// address, margins and whether the view is shown. A load finishes on the next frame.
+// address, margins and whether the view is shown, and logs the page it loads and shows. A load finishes on
+// the next frame.
 using UnityEngine;
 
 public class UniWebViewEdgeInsets
@@ -51,16 +52,20 @@ public class UniWebView : MonoBehaviour
 
     public void Load()
     {
+        Debug.Log("UniWebView.Load: " + mUrl);
         mLoading = true;
     }
 
     public void Show()
     {
+        Debug.Log("UniWebView.Show: " + mUrl);
         isShown = true;
     }
 
     public void Hide()
     {
+        if (isShown)
+            Debug.Log("UniWebView.Hide: " + mUrl);
         isShown = false;
     }
 

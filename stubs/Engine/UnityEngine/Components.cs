@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's built-in components and art assets (UnityEngine): renderers, camera, colliders,
-// audio, animator, particles, and blank textures, sprites, clips, fonts and materials (nothing is drawn or played).
+// audio, animator, particles, and blank textures, sprites, clips, fonts and materials (nothing is drawn or played;
+// an animator's clips only keep time and send their events).
 using System;
 using System.Collections.Generic;
 
@@ -251,24 +252,79 @@ namespace UnityEngine
 		readonly Dictionary<string, object> mParams = new Dictionary<string, object>();
 		string mState = "";
 		float mStateTime;
+		// Seconds of the current state's clip already played (-1: none yet) and a count of state changes.
+		float mPlayed = -1f;
+		int mStateChanges;
+		[SerializeField] RuntimeAnimatorController mController;
 		public float speed { get; set; } = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		public RuntimeAnimatorController runtimeAnimatorController { get { return mController; } set { mController = value; } }
 		public bool GetBool(string name) { return mParams.TryGetValue(name, out object v) && v is bool b && b; }
 		public void SetBool(string name, bool value) { mParams[name] = value; }
 		public int GetInteger(string name) { return mParams.TryGetValue(name, out object v) && v is int i ? i : 0; }
 		public void SetInteger(string name, int value) { mParams[name] = value; }
 		public float GetFloat(string name) { return mParams.TryGetValue(name, out object v) && v is float f ? f : 0f; }
 		public void SetFloat(string name, float value) { mParams[name] = value; }
-		public void SetTrigger(string name) { mState = name; mStateTime = Time.time; }
+		public void SetTrigger(string name) { Play(name); }
 		public void ResetTrigger(string name) { }
-		public void Play(string stateName) { mState = stateName; mStateTime = Time.time; }
+		public void Play(string stateName) { mState = stateName; mStateTime = Time.time; mPlayed = -1f; mStateChanges++; }
 		public void Play(string stateName, int layer) { Play(stateName); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			return new AnimatorStateInfo { mName = mState, mNormalizedTime = Time.time - mStateTime };
 		}
+
+		// Plays the clip of the current state (the controller's clip of that name): its events whose time
+		// has come are sent to this object; at the clip's end the default state ("") follows.
+		internal void Tick()
+		{
+			AnimationClip clip = mController != null ? mController.Find(mState) : null;
+			if (clip == null) return;
+			int changes = mStateChanges;
+			float from = mPlayed;
+			mPlayed = (Time.time - mStateTime) * speed;
+			foreach (AnimationEvent e in clip.events)
+			{
+				if (e.time > from && e.time <= mPlayed) gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
+				if (changes != mStateChanges || mDestroyed) return;
+			}
+			if (mPlayed >= clip.length) { mState = ""; mPlayed = -1f; }
+		}
 	}
-	public class RuntimeAnimatorController : Object { }
+	// The animator's clips by state name. A view gives them as { "<state>": { "length": s, "events": { "<function>": s } } }.
+	public class RuntimeAnimatorController : Object
+	{
+		public AnimationClip[] animationClips = new AnimationClip[0];
+		internal AnimationClip Find(string state) { return Array.Find(animationClips, c => c.name == state); }
+		public static object FromView(Newtonsoft.Json.Linq.JToken value, GameObject owner)
+		{
+			if (!(value is Newtonsoft.Json.Linq.JObject states)) return null;
+			List<AnimationClip> clips = new List<AnimationClip>();
+			foreach (Newtonsoft.Json.Linq.JProperty state in states.Properties())
+			{
+				AnimationClip clip = new AnimationClip();
+				clip.name = state.Name;
+				clip.length = (float?)state.Value["length"] ?? 0f;
+				List<AnimationEvent> events = new List<AnimationEvent>();
+				if (state.Value["events"] is Newtonsoft.Json.Linq.JObject list)
+					foreach (Newtonsoft.Json.Linq.JProperty e in list.Properties())
+						events.Add(new AnimationEvent { functionName = e.Name, time = (float)e.Value });
+				events.Sort((a, b) => a.time.CompareTo(b.time));
+				clip.events = events.ToArray();
+				clips.Add(clip);
+			}
+			return new RuntimeAnimatorController { animationClips = clips.ToArray() };
+		}
+	}
+	public class AnimationClip : Object
+	{
+		public float length;
+		public AnimationEvent[] events = new AnimationEvent[0];
+	}
+	public sealed class AnimationEvent
+	{
+		public float time;
+		public string functionName = "";
+	}
 
 	public sealed class Animation : Behaviour
 	{

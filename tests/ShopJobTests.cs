@@ -1,0 +1,168 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Shop and summon jobs played from the start: summon warriors (G1), soul exchange (G2), buy energy
+/// and slots (G3), a prepaid card the server refuses (G4), a spending-tier reward (G5), and the
+/// buy-cash screen's packs bought through Google billing and MyCard, which answer unpaid (G6).
+/// </summary>
+[Collection("Engine")]
+public class ShopJobTests
+{
+    private static void OpenStore()
+    {
+        GameRun.Tap<UI_Main>("Buttom/Button_Store");
+        Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Store>(), 5f), "no store");
+    }
+
+    private static void OpenDraw()
+    {
+        GameRun.Tap<UI_Main>("Buttom/Button_Draw");
+        Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Draw>(), 5f), "no summon screen");
+    }
+
+    private static int CountWarriors(ushort warriorID)
+    {
+        return Singleton<GRole>.Inst.RoleData.Warriors.Count(w => w.WarriorID == warriorID);
+    }
+
+    [Fact]
+    public void CashSummonShowsNewWarrior()
+    {
+        using (GameRun aRun = new GameRun())
+        {
+            aRun.Login();
+            OpenDraw();
+            GameRun.Tap<UI_Draw>("CashButton");
+            GameRun.Tap<UI_CheckBox>("Button_1");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_BuyWarrior>(), 5f), "no door screen");
+            Assert.Single(Singleton<StoreSys>.Inst.WarriorIndexList);
+            TWarriorSaveData aNew = Singleton<GRole>.Inst.RoleData.Warriors[Singleton<StoreSys>.Inst.WarriorIndexList[0]];
+            Assert.True(GData.WarriorData.ContainsKey(aNew.WarriorID));
+            GameRun.Tap<UI_BuyWarrior>("Hand");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_LotteryResult>(), 10f), "no lottery result");
+            Assert.Equal(Singleton<GString>.Inst[(uint)GData.WarriorData[aNew.WarriorID].Name], GameRun.Screen<UI_LotteryResult>().Label_WarriorName.text);
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_WarriorInfo>(), 10f), "no warrior info after the reveal");
+        }
+    }
+
+    [Fact]
+    public void SoulExchangeGivesExchangeWarrior()
+    {
+        using (GameRun aRun = new GameRun())
+        {
+            aRun.Login();
+            OpenDraw();
+            GameRun.Tap<UI_Draw>("SoulButton");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_SoulExchange>(), 5f), "no soul exchange");
+            ushort aWarriorID = GData.ExchangeData.Values.First().WarriorID;
+            int aBefore = CountWarriors(aWarriorID);
+            GameRun.Tap<UI_SoulExchange>("Exchange");
+            GameRun.Tap<UI_CheckBox>("Button_1");
+            Assert.True(GameRun.RunUntil(() => GameRun.CenterMessages().Contains(Singleton<GString>.Inst[60326]), 5f), "no exchange message");
+            Assert.Equal(aBefore + 1, CountWarriors(aWarriorID));
+        }
+    }
+
+    [Fact]
+    public void BuyEnergyAndSlots()
+    {
+        using (GameRun aRun = new GameRun())
+        {
+            aRun.Login();
+            OpenStore();
+            GRole aRole = Singleton<GRole>.Inst;
+            Assert.True(aRole.RoleData.Energy < GFunction.Get_Role_MaxEN(aRole.RoleData.Level));
+            GameRun.Tap<UI_Store>("BuyPower");
+            GameRun.Tap<UI_CheckBox>("Button_1");
+            Assert.True(GameRun.RunUntil(() => aRole.RoleData.Energy == GFunction.Get_Role_MaxEN(aRole.RoleData.Level), 5f), "energy not refilled");
+            Assert.Contains(Singleton<GString>.Inst[60297], GameRun.CenterMessages());
+            GameRun.Tap<UI_Store>("BuyWarriorBag");
+            GameRun.Tap<UI_CheckBox>("Button_1");
+            GameRun.Tap<UI_Store>("BuyFriendSpace");
+            GameRun.Tap<UI_CheckBox>("Button_1");
+            Assert.Equal(2, GameRun.CenterMessages().Count(m => m == Singleton<GString>.Inst[60168]));
+        }
+    }
+
+    [Fact]
+    public void PrepaidCardIsRefused()
+    {
+        using (GameRun aRun = new GameRun())
+        {
+            aRun.Login();
+            OpenStore();
+            uint aCash = Singleton<GRole>.Inst.RoleData.Cash;
+            GameRun.Tap<UI_Store>("BuyMoney");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StoreBuyCash>(), 5f), "no buy-cash screen");
+            GameRun.Tap<UI_StoreBuyCash>("NineCard");
+            UI_StoreBuyCash aScreen = GameRun.Screen<UI_StoreBuyCash>();
+            aScreen.mInput_Acc.value = "ABCD1234";
+            aScreen.mInput_Pwd.value = "pw5678";
+            GameRun.Tap<UI_StoreBuyCash>("SavePoint");
+            Assert.True(GameRun.RunUntil(() => GameRun.CenterMessages().Contains(Singleton<GString>.Inst[(uint)EProtocolResult.ERR_CardError]), 5f), "no card error");
+            Assert.Equal(aCash, Singleton<GRole>.Inst.RoleData.Cash);
+        }
+    }
+
+    [Fact]
+    public void SpendingTierRewardIsClaimedOnce()
+    {
+        using (GameRun aRun = new GameRun())
+        {
+            aRun.Login();
+            OpenStore();
+            GameRun.Tap<UI_Store>("BuyPreferentialGifts");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StorePreferential>(), 5f), "no spending tiers");
+            TPreferentialData aTier = GData.PreferentialData.Values.First(t => t.TotalMoney <= Singleton<GRole>.Inst.RoleData.TotalSaveMoney);
+            UIButton aReceive = GameRun.Screen<UI_StorePreferential>().transform.Find("ScrollView/ItemController/Item/Button_Receive").GetComponent<UIButton>();
+            Assert.True(aReceive.isEnabled);
+            GameRun.Tap<UI_StorePreferential>("ScrollView/ItemController/Item/Button_Receive");
+            Assert.True(GameRun.RunUntil(() => Singleton<GRole>.Inst.ForeverFlag_Have(aTier.AwardFlag), 5f), "tier not claimed");
+            Assert.False(aReceive.isEnabled);
+        }
+    }
+
+    [Fact]
+    public void BuyCashPacksAnswerUnpaid()
+    {
+        string aAnswer = null;
+        Action<string> aFailed = e => aAnswer = e;
+        GoogleIABManager.purchaseFailedEvent += aFailed;
+        try
+        {
+            using (GameRun aRun = new GameRun())
+            {
+                aRun.Login();
+                OpenStore();
+                uint aCash = Singleton<GRole>.Inst.RoleData.Cash;
+                GameRun.Tap<UI_Store>("BuyMoney");
+                Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StoreBuyCash>(), 5f), "no buy-cash screen");
+                GameRun.Tap<UI_StoreBuyCash>("Tab_Store");
+                // The first cell is the first Store row: its gems and the price text of its row.
+                TStoreData aPack = GData.StoreData.Values.First();
+                Transform aItem = GameRun.Screen<UI_StoreBuyCash>().transform.Find("StoreDragObj/ScrollView/ItemController/Item");
+                Assert.Equal(aPack.StoneNum.ToString(), aItem.Find("Label_Gem").GetComponent<UILabel>().text);
+                Assert.Equal(Singleton<GString>.Inst[aPack.StrNo], aItem.Find("Label_Price").GetComponent<UILabel>().text);
+
+                GameRun.Tap<UI_StoreBuyCash>("StoreDragObj/ScrollView/ItemController/Item");
+                Assert.Equal("unpaid", aAnswer);
+                Assert.False(GameRun.Visible<UI_Waiting>());
+
+                aAnswer = null;
+                GameRun.Tap<UI_StoreBuyCash>("Tab_MyCard");
+                GameRun.Tap<UI_StoreBuyCash>("StoreDragObj/ScrollView/ItemController/Item");
+                Assert.Null(aAnswer);
+                // Both purchases ended: the one-purchase latch is free again and no cash came.
+                Assert.True(Singleton<StoreSys>.Inst.EnableSavePoint());
+                Assert.Equal(aCash, Singleton<GRole>.Inst.RoleData.Cash);
+            }
+        }
+        finally
+        {
+            GoogleIABManager.purchaseFailedEvent -= aFailed;
+        }
+    }
+}

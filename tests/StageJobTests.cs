@@ -1,0 +1,234 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// PvE stage jobs played from the start: browse groups (S1), pick a stage (S2), a helper (S3), a
+/// team and start (S4), the board (S5), remote dice (S6), the battle (S7), leaving (S8), the result
+/// (S9), a lost battle declined at revive, and the sweep of a cleared stage.
+/// </summary>
+[Collection("Engine")]
+public class StageJobTests
+{
+	private static StageMgr Mgr
+	{
+		get { return Singleton<StageMgr>.Inst; }
+	}
+
+	/// <summary>
+	/// S1, S2: the main screen's drama button, the first group, then the named drama.
+	/// </summary>
+	private static void OpenDrama(string dramaName)
+	{
+		GameRun.Tap<UI_Main>("Buttom/Button_Drama");
+		Assert.True(GameRun.Visible<UI_DramaGroup>());
+		Assert.Equal("Bandit Hills", GameRun.Screen<UI_DramaGroup>().transform.Find("ScrollView/ItemController/Item/Label_DramaGroupName").GetComponent<UILabel>().text);
+		GameRun.Tap<UI_DramaGroup>("ScrollView/ItemController/Item");
+		Assert.True(GameRun.Visible<UI_Drama>());
+		Assert.Equal("Bandit Hills", GameRun.Screen<UI_Drama>().Label_DramaGroupName.text);
+		Player.Tap(DramaItem(dramaName).Widget_Drama.gameObject);
+		GameRun.Wait(1f);
+	}
+
+	private static UI_Drama.DramaItem DramaItem(string dramaName)
+	{
+		foreach (UI_Drama.DramaItem aItem in GameRun.Screen<UI_Drama>().Dramas)
+		{
+			if (aItem.Widget_Drama.gameObject.activeSelf && aItem.Label_DramaName.text == dramaName)
+				return aItem;
+		}
+		Assert.Fail("no drama " + dramaName);
+		return null;
+	}
+
+	/// <summary>
+	/// S3, S4: the first helper (a friend) through its info, then team 1 starts the stage (4/1);
+	/// ends on the board with the drama talk closed.
+	/// </summary>
+	private static void ChooseHelperAndStart()
+	{
+		Assert.True(GameRun.Visible<UI_Assist>());
+		GameRun.Tap<UI_Assist>("ScrollView/ItemController/Item");
+		Assert.Equal("Friend", GameRun.Screen<UI_FriendInfo>().Label_PlayerName.text);
+		GameRun.Tap<UI_FriendInfo>("Button_Yes");
+		Assert.True(GameRun.Visible<UI_StageStart_Deploy>());
+		GameRun.Tap<UI_StageStart_Deploy>("Button_StartStage");
+		Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Stage>(), 20f), "no board");
+		while (GameRun.Screen<UI_Stage>().DramaTalk.activeSelf)
+			GameRun.Tap<UI_Stage>("DramaTalk");
+	}
+
+	/// <summary>
+	/// S6: the remote die of that value, paid with gems (4/6).
+	/// </summary>
+	private static void RemoteDice(int value)
+	{
+		GameRun.Tap<UI_Stage>("SwitchRemoteDice");
+		GameRun.Tap<UI_Stage>("Sprite_RemoteDiceBG/Sprite_RemoteDice_" + value);
+		Assert.True(GameRun.Visible<UI_CheckBox>());
+		GameRun.Tap<UI_CheckBox>("Button_1");
+	}
+
+	private static bool Adjacent(BattleAtkButtonController a, BattleAtkButtonController b)
+	{
+		Vector3 aDistance = a.transform.parent.localPosition - b.transform.parent.localPosition;
+		float aSpace = Mgr.Battle.AtkButtonSpace * 1.5f;
+		return a != b && Mathf.Abs(aDistance.x) <= aSpace && Mathf.Abs(aDistance.y) <= aSpace;
+	}
+
+	/// <summary>
+	/// S7, one player round: drags the longest chain of neighbouring attack buttons that costs at
+	/// most three FP (one per run of one career) and waits for the next player round, the end or the
+	/// revive offer.
+	/// </summary>
+	private static void DragChain()
+	{
+		List<BattleAtkButtonController> aBest = new List<BattleAtkButtonController>();
+		foreach (BattleAtkButtonController aStart in Mgr.Battle.AtkButtons)
+		{
+			List<BattleAtkButtonController> aChain = new List<BattleAtkButtonController> { aStart };
+			int aCost = 1;
+			for (bool aGrown = true; aGrown; )
+			{
+				aGrown = false;
+				BattleAtkButtonController aLast = aChain[aChain.Count - 1];
+				foreach (BattleAtkButtonController aNext in Mgr.Battle.AtkButtons)
+				{
+					int aNextCost = aCost + (aNext.Career == aLast.Career ? 0 : 1);
+					if (!aChain.Contains(aNext) && Adjacent(aLast, aNext) && aNextCost <= Mathf.Min(3, Mgr.FP))
+					{
+						aChain.Add(aNext);
+						aCost = aNextCost;
+						aGrown = true;
+						break;
+					}
+				}
+			}
+			if (aChain.Count > aBest.Count)
+				aBest = aChain;
+		}
+		Player.Drag(aBest.ConvertAll(b => b.gameObject).ToArray());
+		GameRun.RunUntil(() => Mgr.Battle.State != BattleState.PlayerRound, 5f);
+		GameRun.RunUntil(() => Mgr.Battle.State == BattleState.PlayerRound || !GameRun.Visible<UI_Battle>() || GameRun.Visible<UI_CheckBox>(), 30f);
+	}
+
+	/// <summary>
+	/// S7: plays rounds until the enemy is beaten and the board (or the result) is back.
+	/// </summary>
+	private static void WinBattle()
+	{
+		Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Battle>() && Mgr.Battle.State == BattleState.PlayerRound, 20f), "no battle");
+		for (int i = 0; i < 40 && GameRun.Visible<UI_Battle>(); i++)
+			DragChain();
+		Assert.False(GameRun.Visible<UI_Battle>(), "battle not won, player HP " + Mgr.Battle.PlayerHP);
+	}
+
+	[Fact]
+	public void StageRunFromDiceAndBattleToResult()
+	{
+		using (GameRun aRun = new GameRun())
+		{
+			aRun.Login();
+			TRoleData aRole = Singleton<GRole>.Inst.RoleData;
+			uint aEnergy = aRole.Energy;
+			uint aMoney = aRole.Money;
+
+			OpenDrama("The Road In");
+			ChooseHelperAndStart();
+			Assert.Equal(aEnergy - 5, aRole.Energy);
+			Assert.Equal("x10", GameRun.Screen<UI_Stage>().Label_FP.text);
+
+			// Two steps: the chest at grid 7 (a stop award), then the enemy at grid 12.
+			RemoteDice(2);
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Battle>(), 20f), "no battle");
+			// The chest's award: five FP on the drama's ten.
+			Assert.True(Mgr.GetAward_GetAwardData(7, true, EGrid.Award).Get);
+			Assert.True(GameRun.RunUntil(() => Mgr.Battle.State == BattleState.PlayerRound, 20f), "no player round");
+			Assert.Equal("15", GameRun.Screen<UI_Battle>().transform.Find("Widget_FP/Label_FightPoint").GetComponent<UILabel>().text);
+			WinBattle();
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Stage>() && !Mgr.Stage.Role.IsWalking, 20f), "no board after the battle");
+			GameRun.Wait(1f);
+			Assert.Equal("x1", GameRun.Screen<UI_Stage>().Label_KillCount.text);
+			Assert.Equal(12, Mgr.NowGridIndex);
+
+			// S5: the dice walk on to the boss row (grid 22).
+			while (!GameRun.Visible<UI_Battle>())
+			{
+				GameRun.RunUntil(() => !GameRun.Screen<UI_Stage>().Drawing && !Mgr.Stage.Role.IsWalking, 10f);
+				GameRun.Tap<UI_Stage>("Dice/Sprite_Dice_1");
+				GameRun.RunUntil(() => GameRun.Visible<UI_Battle>() || !Mgr.Stage.Role.IsWalking, 20f);
+				GameRun.Wait(4f);
+			}
+			Assert.Equal(22, Mgr.NowGridIndex);
+			WinBattle();
+
+			// S9: the clear report 4/3 and its result screen.
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageEnd>(), 20f), "no stage result");
+			UI_StageEnd aEnd = GameRun.Screen<UI_StageEnd>();
+			Assert.Equal("The Road In", aEnd.Label_Stage_Name.text);
+			Assert.True(GameRun.RunUntil(() => aEnd.Label_Award_Money_Value.text == "200", 10f), "money shown " + aEnd.Label_Award_Money_Value.text);
+			Assert.True(GFunction.Check_ByteFlag(aRole.ForeverFlag, 1001));
+			Assert.Equal(aMoney + 200, aRole.Money);
+			Assert.Equal(0, Singleton<GRole>.Inst.GameSetting.StageTemporary.DramaID);
+
+			// S2, sweep: the cleared drama is swept for its energy (4/5), straight to a result.
+			// Taps during the count-up are ignored.
+			for (int i = 0; i < 10 && GameRun.Visible<UI_StageEnd>(); i++)
+				GameRun.Tap<UI_StageEnd>("Sprite_Mask");
+			Assert.True(GameRun.RunUntil(() => !GameRun.Visible<UI_StageEnd>() && GameRun.Visible<UI_Main>(), 10f), "no main screen after the result");
+			OpenDrama("The Road In");
+			Assert.True(DramaItem("The Road In").Sprite_Complete.gameObject.activeSelf);
+			Player.Tap(DramaItem("The Road In").Button_Sweep.gameObject);
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageEnd>(), 10f), "no sweep result");
+			Assert.Equal(aEnergy - 10, aRole.Energy);
+			Assert.Equal(aMoney + 400, aRole.Money);
+		}
+	}
+
+	[Fact]
+	public void LostBattleDeclinedAtReviveEndsStage()
+	{
+		using (GameRun aRun = new GameRun())
+		{
+			aRun.Login();
+			// The camp's enemy at grid 12 outclasses the team.
+			OpenDrama("Camp Raid");
+			ChooseHelperAndStart();
+			RemoteDice(2);
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Battle>() && Mgr.Battle.State == BattleState.PlayerRound, 20f), "no battle");
+			for (int i = 0; i < 30 && !GameRun.Visible<UI_CheckBox>(); i++)
+				DragChain();
+
+			// S7 revive offer (StageContinue), declined: the run ends (254/7 → 4/4).
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_CheckBox>(), 10f), "no revive offer");
+			Assert.Equal(0u, Mgr.Battle.PlayerHP);
+			GameRun.Tap<UI_CheckBox>("Button_2");
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Main>() && !GameRun.Visible<UI_Battle>(), 10f), "stage not ended");
+			Assert.False(GameRun.Visible<UI_Stage>());
+			Assert.False(Mgr.Battle.gameObject.activeSelf);
+			Assert.Equal(0, Singleton<GRole>.Inst.GameSetting.StageTemporary.DramaID);
+			Assert.False(GFunction.Check_ByteFlag(Singleton<GRole>.Inst.RoleData.ForeverFlag, 1002));
+		}
+	}
+
+	[Fact]
+	public void LeaveStageFromMenu()
+	{
+		using (GameRun aRun = new GameRun())
+		{
+			aRun.Login();
+			OpenDrama("The Road In");
+			ChooseHelperAndStart();
+
+			// S8: the menu's exit, confirmed (254/7 → 4/4).
+			GameRun.Tap<UI_Stage>("Button_Menu");
+			Assert.True(GameRun.Visible<UI_StageMenu>());
+			GameRun.Tap<UI_StageMenu>("Button_Exit");
+			GameRun.Tap<UI_CheckBox>("Button_1");
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Main>() && !GameRun.Visible<UI_Stage>(), 10f), "stage not left");
+			Assert.False(GameRun.Visible<UI_StageMenu>());
+			Assert.False(Mgr.Stage.gameObject.activeSelf);
+			Assert.Equal(0, Singleton<GRole>.Inst.GameSetting.StageTemporary.DramaID);
+		}
+	}
+}
