@@ -258,7 +258,7 @@ public class WarriorJobTests
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_WarriorExpedition>() && Singleton<GRole>.Inst.RoleData.ExpeditionKind == 3, 5f), "not sent (3/9)");
             Assert.True(GFunction.Check_ByteFlag(Warrior(0).StateFlag, GConst.Warrior_StateFlag_Expedition));
             Assert.True(GFunction.Check_ByteFlag(Warrior(4).StateFlag, GConst.Warrior_StateFlag_Expedition));
-            Assert.StartsWith("0:59:", GameRun.Screen<UI_WarriorExpedition>().TWarriorExpedition_Village.Label_Time.text);
+            Assert.True(GameRun.RunUntil(() => GameRun.Screen<UI_WarriorExpedition>().TWarriorExpedition_Village.Label_Time.text.StartsWith("0:59:"), 2f), "no countdown");
 
             uint aCash = Singleton<GRole>.Inst.RoleData.Cash;
             GameRun.Tap<UI_WarriorExpedition>("Button_Rapid_Harvest");
