@@ -49,9 +49,10 @@ namespace UnityEngine
 			return null;
 		}
 
-		// An NGUI-style tap: press, release, click.
+		// An NGUI-style tap: press, release, click; a hidden object cannot be tapped.
 		public static void Tap(GameObject go)
 		{
+			if (!go.activeInHierarchy) return;
 			go.SendMessage("OnPress", true);
 			go.SendMessage("OnPress", false);
 			go.SendMessage("OnClick");
