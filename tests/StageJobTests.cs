@@ -18,7 +18,7 @@ public class StageJobTests
 	/// <summary>
 	/// S1, S2: the main screen's drama button, the first group, then the named drama.
 	/// </summary>
-	private static void OpenDrama(string dramaName)
+	private static void OpenDrama(string dramaName, bool pick = true)
 	{
 		GameRun.Tap<UI_Main>("Buttom/Button_Drama");
 		Assert.True(GameRun.Visible<UI_DramaGroup>());
@@ -26,6 +26,8 @@ public class StageJobTests
 		GameRun.Tap<UI_DramaGroup>("ScrollView/ItemController/Item");
 		Assert.True(GameRun.Visible<UI_Drama>());
 		Assert.Equal("Bandit Hills", GameRun.Screen<UI_Drama>().Label_DramaGroupName.text);
+		if (!pick)
+			return;
 		Player.Tap(DramaItem(dramaName).Widget_Drama.gameObject);
 		GameRun.Wait(1f);
 	}
@@ -176,7 +178,7 @@ public class StageJobTests
 			for (int i = 0; i < 10 && GameRun.Visible<UI_StageEnd>(); i++)
 				GameRun.Tap<UI_StageEnd>("Sprite_Mask");
 			Assert.True(GameRun.RunUntil(() => !GameRun.Visible<UI_StageEnd>() && GameRun.Visible<UI_Main>(), 10f), "no main screen after the result");
-			OpenDrama("The Road In");
+			OpenDrama("The Road In", false);
 			Assert.True(DramaItem("The Road In").Sprite_Complete.gameObject.activeSelf);
 			Player.Tap(DramaItem("The Road In").Button_Sweep.gameObject);
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageEnd>(), 10f), "no sweep result");
