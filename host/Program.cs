@@ -1,7 +1,8 @@
 // The start program: plays the Unity player's part for the game's scripts. It builds the scene the code expects
 // (the object tagged UIController, then the root object holding GameMgr), runs frames in real time at about
 // 30 fps, and between frames runs the commands read from standard input:
-//   tap <path> | type <path> <text> | drag <path> <path> ... | wait <seconds> | screen | pause | resume | quit
+//   tap <path> | hold <path> <seconds> | type <path> <text> | drag <path> <path> ... | key <KeyCode> | wait <seconds>
+//   | screen | pause | resume | quit
 // Paths are '/'-paths from the scene roots; quote a path that holds spaces ("UIController/UI Welcome(Clone)/Start").
 using System;
 using System.Collections.Concurrent;
@@ -16,6 +17,10 @@ using UnityEngine;
 static class Program
 {
 	static readonly BlockingCollection<string> sCommands = new BlockingCollection<string>();
+	// What a command holds down until a time: a pressed object (hold) or a key (key, one frame).
+	static GameObject sHeld;
+	static KeyCode? sKey;
+	static double sReleaseAt;
 
 	static void Main()
 	{
@@ -37,6 +42,13 @@ static class Program
 			double now = clock.Elapsed.TotalSeconds;
 			Player.Step((float)(now - last));
 			last = now;
+			if ((sHeld != null || sKey != null) && now >= sReleaseAt)
+			{
+				if (sHeld != null) sHeld.SendMessage("OnPress", false);
+				if (sKey != null) Input.SetKey(sKey.Value, false);
+				sHeld = null;
+				sKey = null;
+			}
 			while (!Player.QuitRequested && now >= waitUntil && sCommands.TryTake(out string command))
 				waitUntil = Execute(command.Trim(), now);
 			int sleep = (int)((now + 1.0 / 30 - clock.Elapsed.TotalSeconds) * 1000);
@@ -69,6 +81,16 @@ static class Program
 				case "tap":
 					GameObject go = Find(args.Count == 2 ? args[1] : command.Substring(4).Trim());
 					if (go != null) Player.Tap(go);
+					break;
+				case "hold":
+					sHeld = Find(args[1]);
+					if (sHeld != null) sHeld.SendMessage("OnPress", true);
+					sReleaseAt = now + double.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture);
+					break;
+				case "key":
+					sKey = (KeyCode)Enum.Parse(typeof(KeyCode), args[1], true);
+					Input.SetKey(sKey.Value, true);
+					sReleaseAt = now;
 					break;
 				case "type":
 					GameObject field = Find(args[1]);

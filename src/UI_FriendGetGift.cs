@@ -160,6 +160,15 @@ public class UI_FriendGetGift : UI_Base
         MonoSingleton<GProtocol>.Inst.SendMsg(5, 10, packet, true);
     }
 
+    /// <summary>
+    /// Today's gifts to friends are given on UI_FriendGiveGift.
+    /// </summary>
+    public void Button_GiveGift_OnClick()
+    {
+        Singleton<AudioMgr>.Inst.PlaySound(19);
+        MonoSingleton<UIMgr>.Inst.OpenUI<UI_FriendGiveGift>();
+    }
+
     public void Button_WantGift_OnClick()
     {
         Singleton<AudioMgr>.Inst.PlaySound(19);

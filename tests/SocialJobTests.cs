@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -118,29 +116,20 @@ public class SocialJobTests
     [Fact]
     public void GiveTodaysGiftToFriend()
     {
-        string aSeedFile = Path.Combine(Path.GetTempPath(), "social-seed-" + Guid.NewGuid().ToString("N") + ".json");
-        JObject aSeed = JObject.Parse(File.ReadAllText(Path.Combine(Program.FindDataRoot(AppContext.BaseDirectory), "..", "stubs", "Server", "Seed.json")));
-        aSeed["Accounts"][0]["TodayGift"] = new JArray(1, 2, 3, 4);
-        File.WriteAllText(aSeedFile, aSeed.ToString());
-        try
+        using (GameRun aRun = new GameRun())
         {
-            using (GameRun aRun = new GameRun(aSeedFile))
-            {
-                aRun.Login();
-                MonoSingleton<UIMgr>.Inst.OpenUI<UI_FriendGiveGift>();
-                Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_FriendGiveGift>(), 5f), "no give-gift screen");
-                GameRun.Wait(1f);
-                Row<UI_FriendGiveGift>("GiftView/GiftController", "Label_Item", "MoneyX500");
-                Tap(Row<UI_FriendGiveGift>("ScrollView/ItemController", "Label_Name", "Friend").transform.Find("Button_Give").gameObject);
+            aRun.Login();
+            OpenSocial();
+            GameRun.Tap<UI_Social>("Button_Gift");
+            GameRun.Tap<UI_FriendGetGift>("Button_GiveGift");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_FriendGiveGift>(), 5f), "no give-gift screen");
+            GameRun.Wait(1f);
+            Row<UI_FriendGiveGift>("GiftView/GiftController", "Label_Item", "MoneyX500");
+            Tap(Row<UI_FriendGiveGift>("ScrollView/ItemController", "Label_Name", "Friend").transform.Find("Button_Give").gameObject);
 
-                Assert.Contains(100002u, Singleton<GRole>.Inst.HaveSendGiftList);
-                Assert.Null(CenterMessage());
-                Assert.Throws<Exception>(() => Row<UI_FriendGiveGift>("ScrollView/ItemController", "Label_Name", "Friend"));
-            }
-        }
-        finally
-        {
-            File.Delete(aSeedFile);
+            Assert.Contains(100002u, Singleton<GRole>.Inst.HaveSendGiftList);
+            Assert.Null(CenterMessage());
+            Assert.Throws<Exception>(() => Row<UI_FriendGiveGift>("ScrollView/ItemController", "Label_Name", "Friend"));
         }
     }
 
