@@ -138,6 +138,8 @@ public class HubJobTests
         string aSeedFile = Path.Combine(Path.GetTempPath(), "daily-seed-" + Guid.NewGuid().ToString("N") + ".json");
         JObject aSeed = JObject.Parse(File.ReadAllText(Path.Combine(Program.FindDataRoot(AppContext.BaseDirectory), "..", "stubs", "Server", "Seed.json")));
         aSeed["Accounts"][0]["Role"]["IsGetLoginAward"] = false;
+        // Full energy for level 3 (PlayerGrow), so no restore request adds a point of its own.
+        aSeed["Accounts"][0]["Role"]["Energy"] = 23;
         File.WriteAllText(aSeedFile, aSeed.ToString());
         try
         {
@@ -148,6 +150,7 @@ public class HubJobTests
                 Assert.True(GameRun.Visible<UI_LoginAward>());
                 Assert.Equal(4, Singleton<GRole>.Inst.RoleData.LoginCount);
                 Assert.True(Singleton<GRole>.Inst.RoleData.LoginAward[2].IsGet);
+                Assert.Equal(23 + GData.LoginAwardData[Singleton<GRole>.Inst.RoleData.LoginAward[2].ID].Num, Singleton<GRole>.Inst.RoleData.Energy);
                 // The third cell completes the top row: today's card and the row's three cards.
                 Assert.Equal(new[] { 2, 0, 1, 2 }, Singleton<StoreSys>.Inst.OpenLoginAwardList.ToArray());
                 Assert.Equal(1f, GameRun.Screen<UI_LoginAward>().SpriteLine[0].fillAmount);
@@ -176,9 +179,11 @@ public class HubJobTests
                 .Single(b => b.name == "Button_Receive" && b.isEnabled);
             ushort aRewardID = (ushort)aReceive.ButtonInfo.GetType().GetField("RewardID").GetValue(aReceive.ButtonInfo);
             ushort aFlag = GData.TargetRewardData[aRewardID].ForeverFlag;
+            uint aCoin = Singleton<GRole>.Inst.RoleData.Friend_Coin;
 
             Player.Tap(aReceive.gameObject);
             Assert.True(GameRun.RunUntil(() => GameRun.CenterMessages().Contains(Text(60451)), 5f), "no success message");
+            Assert.Equal(aCoin + GData.TargetRewardData[aRewardID].AwardValue, Singleton<GRole>.Inst.RoleData.Friend_Coin);
             Assert.True(Singleton<GRole>.Inst.ForeverFlag_Have(aFlag));
             Assert.True(GFunction.Check_ByteFlag(aRun.Server.FindRole("test").ForeverFlag, aFlag));
             Assert.False(aReceive.gameObject.activeSelf);

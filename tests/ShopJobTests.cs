@@ -119,8 +119,10 @@ public class ShopJobTests
             TPreferentialData aTier = GData.PreferentialData.Values.First(t => t.TotalMoney <= Singleton<GRole>.Inst.RoleData.TotalSaveMoney);
             UIButton aReceive = GameRun.Screen<UI_StorePreferential>().transform.Find("ScrollView/ItemController/Item/Button_Receive").GetComponent<UIButton>();
             Assert.True(aReceive.isEnabled);
+            uint aCash = Singleton<GRole>.Inst.RoleData.Cash;
             GameRun.Tap<UI_StorePreferential>("ScrollView/ItemController/Item/Button_Receive");
             Assert.True(GameRun.RunUntil(() => Singleton<GRole>.Inst.ForeverFlag_Have(aTier.AwardFlag), 5f), "tier not claimed");
+            Assert.Equal(aCash + aTier.TpreferentialAy.First(a => a.AwardKind == EAward.Cash).AwardNum, Singleton<GRole>.Inst.RoleData.Cash);
             Assert.False(aReceive.isEnabled);
         }
     }

@@ -148,8 +148,10 @@ public class SocialJobTests
             Assert.Equal("EnergyX5", aGift.Label_WantGiftTwo.text);
             Assert.Equal(3, Singleton<GRole>.Inst.RoleData.WantGift[1]);
 
+            uint aMoney = Singleton<GRole>.Inst.RoleData.Money;
             Tap(Row<UI_FriendGetGift>("ScrollView/ItemController", "Label_Name", "Friend").transform.Find("Button_Get").gameObject);
             Assert.Empty(Singleton<GRole>.Inst.GiveMeGiftList);
+            Assert.Equal(aMoney + GData.GiftData[1].Num, Singleton<GRole>.Inst.RoleData.Money);
             GameRun.Tap<UI_Previous>("Button_Previous");
             Assert.False(GameRun.Screen<UI_Social>().Label_GiftHint.gameObject.activeSelf);
         }
@@ -166,10 +168,12 @@ public class SocialJobTests
             UI_Previous aPrevious = GameRun.Screen<UI_Previous>();
             Assert.Equal("Mailbox (2/100)", aPrevious.Label_Message.text);
 
+            uint aMoney = Singleton<GRole>.Inst.RoleData.Money;
             Tap(Row<UI_MailBox>("ScrollView/ItemController", "Label_MailContent", "MoneyX500"));
             GameRun.Tap<UI_MailInfo>("Button_Yes");
             GameObject aClaimed = Row<UI_MailBox>("ScrollView/ItemController", "Label_MailContent", "MoneyX500");
             Assert.True(aClaimed.transform.Find("Button_Del").gameObject.activeSelf);
+            Assert.Equal(aMoney + 500, Singleton<GRole>.Inst.RoleData.Money);
             Tap(aClaimed.transform.Find("Button_Del").gameObject);
             GameRun.Tap<UI_CheckBox>("Button_1");
             Assert.Equal("Mailbox (1/100)", aPrevious.Label_Message.text);

@@ -189,31 +189,54 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Collect gifts: u8 1 (all) or u8 2, u8 SaveIndex (one).
+	/// Collect gifts: u8 1 (all) or u8 2, u8 SaveIndex (one). Each collected gift grants its Gift
+	/// row's Kind/Num; a gift whose warrior finds no free bag slot stays (ERR_WarriorSpace, with the
+	/// SaveIndexes still pending when collecting all).
 	/// </summary>
 	private void Protocol_005_010(TServerSession session, PacketData data)
 	{
 		TServerAccount account = session.Account;
+		Newtonsoft.Json.Linq.JObject giftTable = LoadTable("Gift");
 		byte kind = data.GetByte();
 		PacketData reply = new PacketData();
 		reply.Push(kind);
 		if (kind == 1)
 		{
-			account.Gifts.Clear();
-			reply.Push((byte)EProtocolResult.Success);
+			account.Gifts.RemoveAll(g => GrantGift(session, giftTable, g));
+			reply.Push(account.Gifts.Count == 0 ? (byte)EProtocolResult.Success : (byte)EProtocolResult.ERR_WarriorSpace);
+			if (account.Gifts.Count > 0)
+			{
+				reply.Push((byte)account.Gifts.Count);
+				foreach (TServerGift gift in account.Gifts)
+					reply.Push(gift.SaveIndex);
+			}
 		}
 		else
 		{
 			byte saveIndex = data.GetByte();
-			int removed = account.Gifts.RemoveAll(g => g.SaveIndex == saveIndex);
-			reply.Push(removed > 0 ? (byte)EProtocolResult.Success : (byte)EProtocolResult.ERR_Gift_Null);
+			TServerGift gift = account.Gifts.Find(g => g.SaveIndex == saveIndex);
+			EProtocolResult result = gift == null ? EProtocolResult.ERR_Gift_Null : EProtocolResult.Success;
+			if (gift != null && !GrantGift(session, giftTable, gift))
+				result = EProtocolResult.ERR_WarriorSpace;
+			if (result == EProtocolResult.Success)
+				account.Gifts.Remove(gift);
+			reply.Push((byte)result);
 			reply.Push(saveIndex);
 		}
 		Reply(session, 5, 10, reply);
 	}
 
 	/// <summary>
-	/// Claim a mail: u8 SaveIndex.
+	/// Grants a gift's Gift row (Kind/Num); false when its warrior finds no free bag slot.
+	/// </summary>
+	private bool GrantGift(TServerSession session, Newtonsoft.Json.Linq.JObject giftTable, TServerGift gift)
+	{
+		Newtonsoft.Json.Linq.JToken row = giftTable[gift.GiftID.ToString()];
+		return row == null || GrantAward(session, (EAward)(int)row["Kind"], (uint)row["Num"]);
+	}
+
+	/// <summary>
+	/// Claim a mail: u8 SaveIndex. The mail's AwardKind/Value is granted.
 	/// </summary>
 	private void Protocol_005_011(TServerSession session, PacketData data)
 	{
@@ -222,6 +245,11 @@ public partial class GameServer
 		if (mail == null || mail.State)
 		{
 			Reply(session, 5, 11, Result(EProtocolResult.ERR_Fail));
+			return;
+		}
+		if (!GrantAward(session, (EAward)mail.AwardKind, mail.Value))
+		{
+			Reply(session, 5, 11, Result(EProtocolResult.ERR_WarriorSpace));
 			return;
 		}
 		mail.State = true;

@@ -215,13 +215,54 @@ public partial class GameServer
 			case ERoleData.Cash: data.Push(role.Cash); break;
 			case ERoleData.Energy: data.Push(role.Energy); break;
 			case ERoleData.Warrior_AllowNumber: data.Push(role.Warrior_AllowNumber); break;
+			case ERoleData.Friend_Coin: data.Push(role.Friend_Coin); break;
 			case ERoleData.Friend_AllowNumber: data.Push(role.Friend_AllowNumber); break;
+			case ERoleData.PKTicket: data.Push(role.PvP_Ticket); break;
 			case ERoleData.PvP_Nation: data.Push((byte)role.PvP_Nation); break;
 			case ERoleData.PvP_WinCount: data.Push(role.PvP_WinCount); break;
 			case ERoleData.PvP_LoseCount: data.Push(role.PvP_LoseCount); break;
+			case ERoleData.PvP_Coin: data.Push(role.PvP_Coin); break;
 			default: throw new ArgumentException("no push for " + kind);
 		}
 		Push(session, 1, 255, data);
+	}
+
+	/// <summary>
+	/// Grants the awards a stored record or table row names, as (EAward, value) pairs. A warrior
+	/// award's value is the warrior ID (one warrior each), put in the first free bag slots (3/255);
+	/// the other kinds add their value to the role field and push it (1/255). Stage-only kinds
+	/// (fight and health points, dice, enemy, award data) change nothing here. False, and nothing
+	/// granted, when the bag has too few free slots for the warriors.
+	/// </summary>
+	private bool GrantAwards(TServerSession session, List<KeyValuePair<EAward, uint>> awards)
+	{
+		List<ushort> warriors = awards.FindAll(a => a.Key == EAward.Warrior).ConvertAll(a => (ushort)a.Value);
+		if (warriors.Count > 0 && AddWarriors(session, warriors) == null)
+			return false;
+		TRoleData role = session.Account.Role;
+		foreach (KeyValuePair<EAward, uint> award in awards)
+		{
+			switch (award.Key)
+			{
+				case EAward.Money: role.Money += award.Value; PushRole(session, ERoleData.Money); break;
+				case EAward.Cash: role.Cash += award.Value; PushRole(session, ERoleData.Cash); break;
+				case EAward.FriendCoin: role.Friend_Coin += (ushort)award.Value; PushRole(session, ERoleData.Friend_Coin); break;
+				case EAward.PvPCoin: role.PvP_Coin += (ushort)award.Value; PushRole(session, ERoleData.PvP_Coin); break;
+				case EAward.PvPTicket: role.PvP_Ticket += (ushort)award.Value; PushRole(session, ERoleData.PKTicket); break;
+				case EAward.Energy: role.Energy += (ushort)award.Value; PushRole(session, ERoleData.Energy); break;
+				case EAward.WarriorSpace: role.Warrior_AllowNumber += (ushort)award.Value; PushRole(session, ERoleData.Warrior_AllowNumber); break;
+				case EAward.FriendSpace: role.Friend_AllowNumber += (byte)award.Value; PushRole(session, ERoleData.Friend_AllowNumber); break;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// One award, as GrantAwards.
+	/// </summary>
+	private bool GrantAward(TServerSession session, EAward kind, uint value)
+	{
+		return GrantAwards(session, new List<KeyValuePair<EAward, uint>> { new KeyValuePair<EAward, uint>(kind, value) });
 	}
 
 	/// <summary>
@@ -297,6 +338,10 @@ public partial class GameServer
 			PacketData todayAward = Result(EProtocolResult.Success);
 			todayAward.Push((byte)today);
 			Push(session, 1, 253, todayAward);
+			// Today's cell grants its Bingo row's Kind/Num.
+			Newtonsoft.Json.Linq.JToken cell = LoadTable("Bingo")[account.Role.LoginAward[today].ID.ToString()];
+			if (cell != null)
+				GrantAward(session, (EAward)(int)cell["Kind"], (uint)cell["Num"]);
 		}
 
 		PushFriends(session);
@@ -471,7 +516,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Target reward: u16 reward ID. Claimed once, recorded in the reward's forever flag.
+	/// Target reward: u16 reward ID. Claimed once, recorded in the reward's forever flag; the row's
+	/// AwardKind/AwardValue is granted.
 	/// </summary>
 	private void Protocol_001_013(TServerSession session, PacketData data)
 	{
@@ -486,6 +532,11 @@ public partial class GameServer
 		if (GFunction.Check_ByteFlag(session.Account.Role.ForeverFlag, flag))
 		{
 			Reply(session, 1, 13, Result(EProtocolResult.ERR_Flag));
+			return;
+		}
+		if (!GrantAward(session, (EAward)(int)reward["AwardKind"], (uint)reward["AwardValue"]))
+		{
+			Reply(session, 1, 13, Result(EProtocolResult.ERR_WarriorSpace));
 			return;
 		}
 		SetForeverFlag(session, flag, true);
@@ -608,7 +659,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Spending-tier award: u32 tier total. Claimed once, recorded in the tier's award flag.
+	/// Spending-tier award: u32 tier total. Claimed once, recorded in the tier's award flag; each
+	/// TpreferentialAy entry is granted (a warrior entry: AwardNum warriors of ID AwardID).
 	/// </summary>
 	private void Protocol_002_007(TServerSession session, PacketData data)
 	{
@@ -622,6 +674,23 @@ public partial class GameServer
 		if (GFunction.Check_ByteFlag(session.Account.Role.ForeverFlag, flag))
 		{
 			Reply(session, 2, 7, Result(EProtocolResult.ERR_Flag));
+			return;
+		}
+		List<KeyValuePair<EAward, uint>> awards = new List<KeyValuePair<EAward, uint>>();
+		foreach (Newtonsoft.Json.Linq.JToken entry in tier["TpreferentialAy"])
+		{
+			EAward kind = (EAward)(int)entry["AwardKind"];
+			if (kind != EAward.Warrior)
+				awards.Add(new KeyValuePair<EAward, uint>(kind, (uint)entry["AwardNum"]));
+			else
+			{
+				for (uint i = 0; i < (uint)entry["AwardNum"]; i++)
+					awards.Add(new KeyValuePair<EAward, uint>(kind, (uint)entry["AwardID"]));
+			}
+		}
+		if (!GrantAwards(session, awards))
+		{
+			Reply(session, 2, 7, Result(EProtocolResult.ERR_WarriorSpace));
 			return;
 		}
 		SetForeverFlag(session, flag, true);
