@@ -15,17 +15,6 @@ using Xunit;
 [Collection("Engine")]
 public class ViewTests : IDisposable
 {
-    /// <summary>
-    /// Screens whose bundles must exist now; other screens UIMgr loads are checked once their
-    /// bundle file is there.
-    /// </summary>
-    private static readonly string[] Required =
-    {
-        "UI_Welcome", "UI_Login", "UI_CreateRole", "UI_Guide", "UI_Main", "UI_Previous", "UI_Other", "UI_Setting",
-        "UI_TextArea", "UI_Tutorial", "UI_OpenUrlInGame", "UI_LoginAward", "UI_LoginAwardInfo", "UI_TargetReward",
-        "UI_CollectionBook", "UI_Hint",
-    };
-
     private readonly string mRepo;
     private readonly string mTemp;
 
@@ -100,11 +89,9 @@ public class ViewTests : IDisposable
                 GameObject aView = Resources.Load("FirstUI/" + aName.Replace("UI_", "UI ")) as GameObject;
                 Assert.True(aView != null && aView.GetComponent(aName) != null, aName);
             }
-            foreach (string aName in aDownloaded.Union(Required))
+            foreach (string aName in aDownloaded)
             {
                 string aFile = Path.Combine(mRepo, "data", "v1", "ResourcesAndroid", aName + ".json");
-                if (!File.Exists(aFile) && !Required.Contains(aName))
-                    continue;
                 Assert.True(File.Exists(aFile), aFile);
                 JObject aBundle = JObject.Parse(File.ReadAllText(aFile));
                 Assert.Equal(new[] { aName.Replace("UI_", "UI ") }, aBundle.Properties().Select(p => p.Name).ToArray());

@@ -659,13 +659,14 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Spending-tier award: u32 tier total. Claimed once, recorded in the tier's award flag; each
-	/// TpreferentialAy entry is granted (a warrior entry: AwardNum warriors of ID AwardID).
+	/// Spending-tier award: u32 tier total. Only a role whose TotalSaveMoney reaches the tier's
+	/// TotalMoney may claim it, once, recorded in the tier's award flag; each TpreferentialAy entry is
+	/// granted (a warrior entry: AwardNum warriors of ID AwardID).
 	/// </summary>
 	private void Protocol_002_007(TServerSession session, PacketData data)
 	{
 		Newtonsoft.Json.Linq.JToken tier = LoadTable("Preferential")[data.GetUInt().ToString()];
-		if (tier == null)
+		if (tier == null || session.Account.Role.TotalSaveMoney < (uint)tier["TotalMoney"])
 		{
 			Reply(session, 2, 7, Result(EProtocolResult.ERR_Fail));
 			return;

@@ -45,22 +45,10 @@ public class UILabel : UIWidget
 		set { mFontSize = value; }
 	}
 
-	public int spacingY
-	{
-		get { return mSpacingY; }
-		set { mSpacingY = value; }
-	}
-
 	public Effect effectStyle
 	{
 		get { return mEffectStyle; }
 		set { mEffectStyle = value; }
-	}
-
-	public Overflow overflowMethod
-	{
-		get { return mOverflow; }
-		set { mOverflow = value; ResizeToText(); }
 	}
 
 	// Text as shown, without NGUI's colour and style tags.

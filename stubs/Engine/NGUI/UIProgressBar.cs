@@ -31,13 +31,6 @@ public class UIProgressBar : UIWidgetContainer
 		}
 	}
 
-	// The widget that shows the fill; a sprite's fill amount follows the value.
-	public UIWidget foregroundWidget
-	{
-		get { return mForeground; }
-		set { mForeground = value; ForceUpdate(); }
-	}
-
 	void Changed()
 	{
 		ForceUpdate();

@@ -42,16 +42,10 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return Folder(ref sPersistent, "GAME_DATA_PATH", "run/persistent"); } }
 		public static string streamingAssetsPath { get { return Folder(ref sStreaming, "GAME_STREAMING_PATH", "run/streaming"); } }
 		public static string dataPath { get { return Folder(ref sData, "GAME_APP_DATA_PATH", "run/app"); } }
-		public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
 		public static string absoluteURL { get { return ""; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static int targetFrameRate { get; set; } = 30;
-		public static bool runInBackground { get; set; }
 		public static int loadedLevel { get; internal set; }
-		public static string loadedLevelName { get { return loadedLevel.ToString(); } }
 		// Loads a level at the end of the frame: objects not kept by DontDestroyOnLoad are destroyed and
 		// Player.LevelBuilder builds the level's objects.
 		public static void LoadLevel(int index) { Scene.sPendingLevel = index; }
@@ -64,7 +58,6 @@ namespace UnityEngine
 	{
 		public static int width { get { return 640; } }
 		public static int height { get { return 1136; } }
-		public static float dpi { get { return 320f; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
@@ -77,15 +70,10 @@ namespace UnityEngine
 	public sealed class SystemInfo
 	{
 		public static string operatingSystem { get { return "Android OS (" + RuntimeInformation.OSDescription + ")"; } }
-		public static string deviceModel { get { return "Stand-in device"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
-		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
 	}
 
 	public sealed class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		static void Write(string level, object message) { Console.Out.WriteLine("[" + level + "] " + (message ?? "Null")); }
 		public static void Log(object message) { Write("Log", message); }
 		public static void Log(object message, Object context) { Write("Log", message); }
@@ -97,7 +85,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context) { Write("Exception", exception); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void Break() { }
 	}
 
 	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
@@ -114,7 +101,6 @@ namespace UnityEngine
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit); }
 		public static bool PlayFullScreenMovie(string path, Color bgColor) { return PlayFullScreenMovie(path, bgColor, FullScreenMovieControlMode.Full); }
 		public static bool PlayFullScreenMovie(string path) { return PlayFullScreenMovie(path, Color.black); }
-		public static void Vibrate() { }
 	}
 
 	public struct NetworkPlayer

@@ -19,11 +19,7 @@ namespace UnityEngine
 		[SerializeField] int mWidth = 64, mHeight = 64;
 		public virtual int width { get { return mWidth; } set { mWidth = value; } }
 		public virtual int height { get { return mHeight; } set { mHeight = value; } }
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
 	}
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public sealed class Texture2D : Texture
@@ -31,10 +27,7 @@ namespace UnityEngine
 		public Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-		public bool LoadImage(byte[] data) { return data != null; }
 		public void Apply() { }
-		public Color GetPixel(int x, int y) { return Color.clear; }
-		public void SetPixel(int x, int y, Color color) { }
 	}
 
 	public sealed class Sprite : Object
@@ -66,7 +59,6 @@ namespace UnityEngine
 		public void RequestCharactersInTexture(string characters) { }
 		public void RequestCharactersInTexture(string characters, int size) { }
 		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
-		public bool HasCharacter(char c) { return true; }
 	}
 	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 
@@ -84,7 +76,6 @@ namespace UnityEngine
 		public Color color { get { return mColor; } set { mColor = value; } }
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
-		public int renderQueue { get; set; } = 3000;
 	}
 
 	public class Renderer : Component
@@ -94,12 +85,8 @@ namespace UnityEngine
 		[SerializeField] bool mEnabled = true;
 		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
 		public Material material { get { return mMaterial ?? (mMaterial = new Material()); } set { mMaterial = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] sharedMaterials { get { return new[] { material }; } set { if (value != null && value.Length > 0) material = value[0]; } }
 		public int sortingLayerID { get { return mSortingLayerID; } set { mSortingLayerID = value; } }
 		public int sortingOrder { get { return mSortingOrder; } set { mSortingOrder = value; } }
-		public string sortingLayerName { get; set; } = "Default";
-		public bool isVisible { get { return mEnabled && gameObject.activeInHierarchy; } }
 	}
 
 	public sealed class SpriteRenderer : Renderer
@@ -113,14 +100,11 @@ namespace UnityEngine
 	public sealed class LineRenderer : Renderer
 	{
 		[SerializeField] Vector3[] mPositions = new Vector3[2];
-		public void SetVertexCount(int count) { Array.Resize(ref mPositions, count); }
 		public void SetPosition(int index, Vector3 position)
 		{
 			if (index >= mPositions.Length) Array.Resize(ref mPositions, index + 1);
 			mPositions[index] = position;
 		}
-		public void SetWidth(float start, float end) { }
-		public void SetColors(Color start, Color end) { }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -154,18 +138,9 @@ namespace UnityEngine
 			}
 		}
 		public static Camera current { get { return main; } }
-		public static Camera[] allCameras { get { return Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o); } }
-		public bool orthographic { get; set; } = true;
-		public float orthographicSize { get { return mOrthographicSize; } set { mOrthographicSize = value; } }
-		public int cullingMask { get; set; } = -1;
 		public float depth { get; set; }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public Color backgroundColor { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float pixelWidth { get { return Screen.width; } }
-		public float pixelHeight { get { return Screen.height; } }
 
 		// Orthographic mapping between screen pixels and the world around the camera.
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
@@ -181,7 +156,6 @@ namespace UnityEngine
 			return new Vector3((w.x - c.x) / (2f * mOrthographicSize * aspect) + 0.5f, (w.y - c.y) / (2f * mOrthographicSize) + 0.5f, w.z - c.z);
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
-		public Vector3 WorldToScreenPoint(Vector3 w) { return ViewportToScreenPoint(WorldToViewportPoint(w)); }
 	}
 
 	public class Collider : Component
@@ -210,8 +184,6 @@ namespace UnityEngine
 	{
 		[SerializeField] Vector2 mVelocity;
 		public Vector2 velocity { get { return mVelocity; } set { mVelocity = value; } }
-		public float gravityScale { get; set; } = 1f;
-		public bool isKinematic { get; set; }
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -226,8 +198,6 @@ namespace UnityEngine
 		public bool mute { get { return mMute; } set { mMute = value; } }
 		public float volume { get { return mVolume; } set { mVolume = Mathf.Clamp01(value); } }
 		public float time { get { return mTime; } set { mTime = value; } }
-		public float pitch { get; set; } = 1f;
-		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get { return mPlaying; } }
 		public void Play() { mPlaying = mClip != null; mTime = 0f; }
 		public void Play(ulong delay) { Play(); }
@@ -240,9 +210,7 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal string mName;
-		internal float mNormalizedTime;
 		public bool IsName(string name) { return mName == name; }
-		public float normalizedTime { get { return mNormalizedTime; } }
 		public float length { get { return 1f; } }
 	}
 
@@ -260,17 +228,15 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get { return mController; } set { mController = value; } }
 		public bool GetBool(string name) { return mParams.TryGetValue(name, out object v) && v is bool b && b; }
 		public void SetBool(string name, bool value) { mParams[name] = value; }
-		public int GetInteger(string name) { return mParams.TryGetValue(name, out object v) && v is int i ? i : 0; }
 		public void SetInteger(string name, int value) { mParams[name] = value; }
 		public float GetFloat(string name) { return mParams.TryGetValue(name, out object v) && v is float f ? f : 0f; }
 		public void SetFloat(string name, float value) { mParams[name] = value; }
 		public void SetTrigger(string name) { Play(name); }
-		public void ResetTrigger(string name) { }
 		public void Play(string stateName) { mState = stateName; mStateTime = Time.time; mPlayed = -1f; mStateChanges++; }
 		public void Play(string stateName, int layer) { Play(stateName); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { mName = mState, mNormalizedTime = Time.time - mStateTime };
+			return new AnimatorStateInfo { mName = mState };
 		}
 
 		// Plays the clip of the current state (the controller's clip of that name): its events whose time

@@ -43,7 +43,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public string tag { get { return mTag; } set { mTag = value; } }
 		public int layer { get { return mLayer; } set { mLayer = value; } }
-		public bool isStatic { get; set; }
 		public bool activeSelf { get { return mActiveSelf; } }
 		public bool activeInHierarchy
 		{
@@ -127,7 +126,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Scene.AllInScene().Where(g => g.mTag == tag && g.activeInHierarchy).ToArray();
@@ -141,7 +139,6 @@ namespace UnityEngine
 			}
 			return Scene.AllInScene().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
 	}
 
 	// Finds a type by simple name (nested types as Outer+Inner) in every loaded assembly.

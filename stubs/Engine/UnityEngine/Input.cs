@@ -8,10 +8,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -34,12 +31,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; private set; }
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
-		public static bool multiTouchEnabled { get; set; }
-		public static bool anyKey { get { lock (sKeys) return sKeys.Count > 0; } }
-		public static bool anyKeyDown { get { lock (sKeys) foreach (int f in sKeys.Values) if (f == Time.frameCount) return true; return false; } }
-		public static string inputString { get { return ""; } }
-		public static float GetAxis(string axisName) { return 0f; }
 
 		// Presses or releases a key or mouse button; a press counts as "down" during the next frame.
 		public static void SetKey(KeyCode key, bool pressed)
@@ -51,7 +42,6 @@ namespace UnityEngine
 			}
 		}
 		public static void SetMouseButton(int button, bool pressed) { SetKey(KeyCode.Mouse0 + button, pressed); }
-		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
 		internal static void Reset() { lock (sKeys) { sKeys.Clear(); sReleased.Clear(); } mousePosition = Vector3.zero; }
 
 		public static bool GetKey(KeyCode key) { lock (sKeys) return sKeys.ContainsKey(key); }
@@ -59,6 +49,5 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { lock (sKeys) return sReleased.TryGetValue(key, out int f) && f == Time.frameCount; }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 	}
 }

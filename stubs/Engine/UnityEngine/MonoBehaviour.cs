@@ -9,8 +9,6 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; }
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -36,11 +34,9 @@ namespace UnityEngine
 			if (co != null) co.mMethodName = methodName;
 			return co;
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { foreach (Coroutine co in Scene.sCoroutines) if (co.mOwner == this && co.mMethodName == methodName) co.mDone = true; }
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine co in Scene.sCoroutines) if (co.mOwner == this && co.mRoutine == routine) co.mDone = true; }
 		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.mOwner == this) routine.mDone = true; }
-		public void StopAllCoroutines() { foreach (Coroutine co in Scene.sCoroutines) if (co.mOwner == this) co.mDone = true; }
 
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -59,7 +55,6 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { foreach (Coroutine co in Scene.sCoroutines) if (co.mOwner == this && co.mMethodName != null && co.mMethodName.StartsWith("\0Invoke:", StringComparison.Ordinal)) co.mDone = true; }
 		public void CancelInvoke(string methodName) { StopCoroutine("\0Invoke:" + methodName); }
-		public bool IsInvoking(string methodName) { foreach (Coroutine co in Scene.sCoroutines) if (co.mOwner == this && !co.mDone && co.mMethodName == "\0Invoke:" + methodName) return true; return false; }
 	}
 
 	public class YieldInstruction { }
@@ -78,7 +73,6 @@ namespace UnityEngine
 		public bool isDone { get; internal set; } = true;
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -17,7 +17,6 @@ namespace UnityEngine
 		internal virtual void SetName(string value) { mName = value; }
 		public HideFlags hideFlags { get; set; }
 		internal Object CloneObject() { Object o = (Object)MemberwiseClone(); o.mId = ++sNextId; return o; }
-		public int GetInstanceID() { return mId; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && !this); }
 		public override int GetHashCode() { return mId; }
@@ -67,7 +66,6 @@ namespace UnityEngine
 
 	[Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public class Component : Object
 	{
@@ -87,7 +85,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public bool CompareTag(string tag) { return mGameObject.CompareTag(tag); }
 
@@ -120,7 +117,6 @@ namespace UnityEngine
 			get { return mEnabled; }
 			set { if (mEnabled == value) return; mEnabled = value; Scene.Refresh(this); }
 		}
-		public bool isActiveAndEnabled { get { return mEnabled && mGameObject != null && mGameObject.activeInHierarchy; } }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -51,8 +51,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue) { JToken v = Get(key); return v != null && v.Type == JTokenType.Float ? (float)v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { JToken v = Get(key); return v != null && v.Type == JTokenType.String ? (string)v : defaultValue; }
-		public static bool HasKey(string key) { return Get(key) != null; }
-		public static void DeleteKey(string key) { lock (sLock) { if (Values.Remove(key)) Write(); } }
 		public static void DeleteAll() { lock (sLock) { Values.Clear(); Write(); } }
 		public static void Save() { lock (sLock) { if (Values != null) Write(); } }
 	}

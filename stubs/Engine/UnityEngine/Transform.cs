@@ -16,7 +16,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
 		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
 		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
-		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
 		public Quaternion rotation
 		{
 			get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
@@ -41,8 +40,6 @@ namespace UnityEngine
 			return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
 		}
 		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 		public void Translate(Vector3 translation) { mLocalPosition += translation; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
@@ -84,17 +81,12 @@ namespace UnityEngine
 			return cur;
 		}
 		public Transform FindChild(string name) { return Find(name); }
-		public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.mParent) if (t == parent) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in mChildren.ToArray()) c.parent = null; }
-		public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (mParent == null) return;
 			mParent.mChildren.Remove(this);
 			mParent.mChildren.Insert(Mathf.Clamp(index, 0, mParent.mChildren.Count), this);
 		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public void LookAt(Vector3 worldPosition) { }
 		public void LookAt(Transform target) { }
 		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }

@@ -59,10 +59,8 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public bool isDone { get { return mDone; } }
 		public float progress { get { return mDone ? 1f : 0f; } }
-		public float uploadProgress { get { return mDone ? 1f : 0f; } }
 		public string error { get { return mDone ? mError : null; } }
 		public byte[] bytes { get { return mDone ? mBytes : new byte[0]; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
 		public string text
 		{
 			get
@@ -74,9 +72,7 @@ namespace UnityEngine
 		}
 		public AssetBundle assetBundle { get { return mBundle ?? (mBundle = mDone && mError == null ? AssetBundle.FromBytes(mBytes) : null); } }
 		public Texture2D texture { get { return new Texture2D(); } }
-		public AudioClip audioClip { get { return new AudioClip(); } }
 		public void Dispose() { if (!mDone) mCancel.Cancel(); }
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
 	}
 }

@@ -8,7 +8,6 @@ namespace zlib
         public const int Z_DEFAULT_COMPRESSION = -1;
 
         public const int Z_NO_FLUSH = 0;
-        public const int Z_FINISH = 4;
 
         public const int Z_OK = 0;
         public const int Z_STREAM_END = 1;
