@@ -535,8 +535,16 @@ public class GFunction {
     public static bool Check_Calendar_BonusTime(ushort calendarID) {
         if (!GData.DramaCalendarData.ContainsKey(calendarID)) return false;
 
+        TDramaCalendarData data = GData.DramaCalendarData[calendarID];
+        return Check_Calendar_Window(data.Bonus_Timing, data.Bonus_Year, data.Bonus_Month, data.Bonus_Day, data.Bonus_Time, data.Bonus_Durations);
+    }
 
-        switch (GData.DramaCalendarData[calendarID].Bonus_Timing) {
+    // Whether now falls in a calendar window: on its weekday, or for a date or daily window from the
+    // start minute (minutes since midnight: 90 gives 01:30) for hours whole hours, both ends inclusive.
+    // The daily window is anchored to today's date only, so a window that began yesterday and runs
+    // past midnight is not matched.
+    private static bool Check_Calendar_Window(ECalendarTiming timing, int year, int month, int day, int minute, int hours) {
+        switch (timing) {
             case ECalendarTiming.Monday:    return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Monday;
             case ECalendarTiming.Tuesday:   return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Tuesday;
             case ECalendarTiming.Wednesday: return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Wednesday;
@@ -545,19 +553,11 @@ public class GFunction {
             case ECalendarTiming.Saturday:  return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Saturday;
             case ECalendarTiming.Sunday:    return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Sunday;
             case ECalendarTiming.Date:
-                // Bonus_Time is in minutes since midnight: 90 gives 01:30. The duration is in
-                // whole hours, and both ends of the window are inclusive.
-                DateTime start = new DateTime(GData.DramaCalendarData[calendarID].Bonus_Year, GData.DramaCalendarData[calendarID].Bonus_Month, GData.DramaCalendarData[calendarID].Bonus_Day,
-                   GData.DramaCalendarData[calendarID].Bonus_Time / 60, GData.DramaCalendarData[calendarID].Bonus_Time % 60, 0);
-                DateTime end = start.AddHours(GData.DramaCalendarData[calendarID].Bonus_Durations);
-                return TimeSys.Inst.Now >= start && TimeSys.Inst.Now <= end;
+                DateTime start = new DateTime(year, month, day, minute / 60, minute % 60, 0);
+                return TimeSys.Inst.Now >= start && TimeSys.Inst.Now <= start.AddHours(hours);
             case ECalendarTiming.Daily:
-                // The daily window is anchored to today's date only, so a window that began
-                // yesterday and runs past midnight is not matched.
-                start = new DateTime(TimeSys.Inst.Now.Year, TimeSys.Inst.Now.Month, TimeSys.Inst.Now.Day,
-                   GData.DramaCalendarData[calendarID].Bonus_Time / 60, GData.DramaCalendarData[calendarID].Bonus_Time % 60, 0);
-                end = start.AddHours(GData.DramaCalendarData[calendarID].Bonus_Durations);
-                return TimeSys.Inst.Now >= start && TimeSys.Inst.Now <= end;
+                start = new DateTime(TimeSys.Inst.Now.Year, TimeSys.Inst.Now.Month, TimeSys.Inst.Now.Day, minute / 60, minute % 60, 0);
+                return TimeSys.Inst.Now >= start && TimeSys.Inst.Now <= start.AddHours(hours);
             default: return false;
         }
     }
@@ -572,28 +572,9 @@ public class GFunction {
     public static bool Check_Calendar_OpenTime(ushort calendarID, uint cardId) {
         if (!GData.DramaCalendarData.ContainsKey(calendarID)) return false;
 
-        int minute = Get_Calendar_OpenMinute(calendarID, cardId);
-        switch (GData.DramaCalendarData[calendarID].Open_Timing) {
-            case ECalendarTiming.Always:    return true;
-            case ECalendarTiming.Monday:    return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Monday;
-            case ECalendarTiming.Tuesday:   return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Tuesday;
-            case ECalendarTiming.Wednesday: return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Wednesday;
-            case ECalendarTiming.Thursday:  return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Thursday;
-            case ECalendarTiming.Friday:    return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Friday;
-            case ECalendarTiming.Saturday:  return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Saturday;
-            case ECalendarTiming.Sunday:    return TimeSys.Inst.Now.DayOfWeek == DayOfWeek.Sunday;
-            case ECalendarTiming.Date:
-                // Same window rule as the bonus: minutes since midnight, duration in hours, both ends inclusive.
-                DateTime start = new DateTime(GData.DramaCalendarData[calendarID].Open_Year, GData.DramaCalendarData[calendarID].Open_Month, GData.DramaCalendarData[calendarID].Open_Day,
-                   minute / 60, minute % 60, 0);
-                DateTime end = start.AddHours(GData.DramaCalendarData[calendarID].Open_Duration);
-                return TimeSys.Inst.Now >= start && TimeSys.Inst.Now <= end;
-            case ECalendarTiming.Daily:
-                start = new DateTime(TimeSys.Inst.Now.Year, TimeSys.Inst.Now.Month, TimeSys.Inst.Now.Day, minute / 60, minute % 60, 0);
-                end = start.AddHours(GData.DramaCalendarData[calendarID].Open_Duration);
-                return TimeSys.Inst.Now >= start && TimeSys.Inst.Now <= end;
-            default: return false;
-        }
+        TDramaCalendarData data = GData.DramaCalendarData[calendarID];
+        return data.Open_Timing == ECalendarTiming.Always
+            || Check_Calendar_Window(data.Open_Timing, data.Open_Year, data.Open_Month, data.Open_Day, Get_Calendar_OpenMinute(calendarID, cardId), data.Open_Duration);
     }
 
     // Open window as text: empty when always open, the weekday text 60517 (Monday) .. 60523
