@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,9 +18,9 @@ public class GameRun : IDisposable
     private readonly string mTemp;
 
     /// <summary>
-    /// seedFile: the game server's seed (default: stubs/Server/Seed.json).
+    /// changeRole: changes the seed account's role (stubs/Server/Seed.json) for this run only.
     /// </summary>
-    public GameRun(string seedFile = null)
+    public GameRun(Action<JObject> changeRole = null)
     {
         Player.Reset();
         ClearSingletons();
@@ -31,7 +32,15 @@ public class GameRun : IDisposable
         Application.SetPaths(Path.Combine(mTemp, "persistent"), Path.Combine(mTemp, "streaming"));
 
         string aData = Program.FindDataRoot(AppContext.BaseDirectory);
-        Server = new GameServer(aData, 0, seedFile);
+        string aSeedFile = null;
+        if (changeRole != null)
+        {
+            aSeedFile = Path.Combine(mTemp, "Seed.json");
+            JObject aSeed = JObject.Parse(File.ReadAllText(Path.Combine(aData, "..", "stubs", "Server", "Seed.json")));
+            changeRole((JObject)aSeed["Accounts"][0]["Role"]);
+            File.WriteAllText(aSeedFile, aSeed.ToString());
+        }
+        Server = new GameServer(aData, 0, aSeedFile);
         Server.Start();
         TestAssets.Serve(aData);
         File.WriteAllText(Path.Combine(TestAssets.Root, "v1", "Data", "IP.json"),

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -135,35 +133,27 @@ public class HubJobTests
     [Fact]
     public void DailyLoginRevealsTodaysCellAndItsLine()
     {
-        string aSeedFile = Path.Combine(Path.GetTempPath(), "daily-seed-" + Guid.NewGuid().ToString("N") + ".json");
-        JObject aSeed = JObject.Parse(File.ReadAllText(Path.Combine(Program.FindDataRoot(AppContext.BaseDirectory), "..", "stubs", "Server", "Seed.json")));
-        aSeed["Accounts"][0]["Role"]["IsGetLoginAward"] = false;
-        // Full energy for level 3 (PlayerGrow), so no restore request adds a point of its own.
-        aSeed["Accounts"][0]["Role"]["Energy"] = 23;
-        File.WriteAllText(aSeedFile, aSeed.ToString());
-        try
+        using (GameRun aRun = new GameRun(r =>
         {
-            using (GameRun aRun = new GameRun(aSeedFile))
-            {
-                aRun.Login();
-                Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_LoginAwardInfo>(), 5f), "no award reveal");
-                Assert.True(GameRun.Visible<UI_LoginAward>());
-                Assert.Equal(4, Singleton<GRole>.Inst.RoleData.LoginCount);
-                Assert.True(Singleton<GRole>.Inst.RoleData.LoginAward[2].IsGet);
-                Assert.Equal(23 + GData.LoginAwardData[Singleton<GRole>.Inst.RoleData.LoginAward[2].ID].Num, Singleton<GRole>.Inst.RoleData.Energy);
-                // The third cell completes the top row: today's card and the row's three cards.
-                Assert.Equal(new[] { 2, 0, 1, 2 }, Singleton<StoreSys>.Inst.OpenLoginAwardList.ToArray());
-                Assert.Equal(1f, GameRun.Screen<UI_LoginAward>().SpriteLine[0].fillAmount);
+            r["IsGetLoginAward"] = false;
+            // Full energy for level 3 (PlayerGrow), so no restore request adds a point of its own.
+            r["Energy"] = 23;
+        }))
+        {
+            aRun.Login();
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_LoginAwardInfo>(), 5f), "no award reveal");
+            Assert.True(GameRun.Visible<UI_LoginAward>());
+            Assert.Equal(4, Singleton<GRole>.Inst.RoleData.LoginCount);
+            Assert.True(Singleton<GRole>.Inst.RoleData.LoginAward[2].IsGet);
+            Assert.Equal(23 + GData.LoginAwardData[Singleton<GRole>.Inst.RoleData.LoginAward[2].ID].Num, Singleton<GRole>.Inst.RoleData.Energy);
+            // The third cell completes the top row: today's card and the row's three cards.
+            Assert.Equal(new[] { 2, 0, 1, 2 }, Singleton<StoreSys>.Inst.OpenLoginAwardList.ToArray());
+            Assert.Equal(1f, GameRun.Screen<UI_LoginAward>().SpriteLine[0].fillAmount);
 
-                for (int i = 0; i < 10 && GameRun.Visible<UI_LoginAwardInfo>(); i++)
-                    GameRun.Tap<UI_LoginAwardInfo>("Sprite_Mask");
-                Assert.False(GameRun.Visible<UI_LoginAwardInfo>());
-                Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_DramaGroup>(), 5f), "no drama group after the reveal");
-            }
-        }
-        finally
-        {
-            File.Delete(aSeedFile);
+            for (int i = 0; i < 10 && GameRun.Visible<UI_LoginAwardInfo>(); i++)
+                GameRun.Tap<UI_LoginAwardInfo>("Sprite_Mask");
+            Assert.False(GameRun.Visible<UI_LoginAwardInfo>());
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_DramaGroup>(), 5f), "no drama group after the reveal");
         }
     }
 

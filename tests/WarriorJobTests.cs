@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -20,17 +19,7 @@ public class WarriorJobTests
     /// </summary>
     private static GameRun Start(Action<JObject> changeRole = null)
     {
-        string aSeedFile = null;
-        if (changeRole != null)
-        {
-            aSeedFile = Path.Combine(Path.GetTempPath(), "warrior-seed-" + Guid.NewGuid().ToString("N") + ".json");
-            JObject aSeed = JObject.Parse(File.ReadAllText(Path.Combine(Program.FindDataRoot(AppContext.BaseDirectory), "..", "stubs", "Server", "Seed.json")));
-            changeRole((JObject)aSeed["Accounts"][0]["Role"]);
-            File.WriteAllText(aSeedFile, aSeed.ToString());
-        }
-        GameRun aRun = new GameRun(aSeedFile);
-        if (aSeedFile != null)
-            File.Delete(aSeedFile);
+        GameRun aRun = new GameRun(changeRole);
         aRun.Login();
         GameRun.Tap<UI_Main>("Buttom/Button_Warrior");
         Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Warrior>(), 5f), "no warrior menu");
