@@ -137,7 +137,7 @@ public class WarriorJobTests
     }
 
     [Fact]
-    public void CombineUsesUpMaterial()
+    public void CombineUsesUpMaterialAndPaysThePreviewedLevel()
     {
         using (GameRun aRun = Start())
         {
@@ -150,13 +150,16 @@ public class WarriorJobTests
             GameRun.Tap<UI_WarriorBag>("Button_Function");
             UI_WarriorCombine aCombine = GameRun.Screen<UI_WarriorCombine>();
             Assert.True(GameRun.Visible<UI_WarriorCombine>());
-            Assert.NotEqual("0", aCombine.Label_GetExp.text);
+            Assert.Equal("656", aCombine.Label_GetExp.text);
+            Assert.Equal("LV 6", aCombine.Label_Lv_Add.text);
+            Assert.Equal(GColor.FormatColor(GColor.White, "500"), aCombine.Label_Money.text);
 
             GameRun.Tap<UI_WarriorCombine>("Button_Combine");
 
             Assert.True(GameRun.RunUntil(() => Warrior(4).WarriorID == 0, 5f), "material not used up (3/254)");
             Assert.True(GameRun.RunUntil(() => aCombine.Label_GetExp.text == "0", 5f), "no combine result (3/1)");
-            Assert.Equal(1, Warrior(0).WarriorID);
+            Assert.Equal("LV 6", aCombine.Label_Lv.text);
+            Assert.Equal("4,500", GameRun.Screen<UI_Main>().Label_Money.text);
         }
     }
 
@@ -167,13 +170,18 @@ public class WarriorJobTests
         {
             SelectTarget("Button_Evolution", 1);
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_WarriorEvolution>(), 5f), "no evolution screen");
-            Assert.Equal("Owned: 1", GameRun.Screen<UI_WarriorEvolution>().Label_WarriorsHave[0].text);
+            UI_WarriorEvolution aEvolution = GameRun.Screen<UI_WarriorEvolution>();
+            Assert.Equal("Owned: 1", aEvolution.Label_WarriorsHave[0].text);
+            Assert.Equal("LV 1", aEvolution.EvoWarriorHead.Label_Info.text);
 
             GameRun.Tap<UI_WarriorEvolution>("Button_Evolution");
 
             Assert.True(GameRun.RunUntil(() => Warrior(0).WarriorID == 2, 5f), "not evolved (3/2)");
             Assert.True(GFunction.Check_ByteFlag(Singleton<GRole>.Inst.RoleData.CollectionBook, 2));
-            Assert.Equal(2, GameRun.Screen<UI_WarriorEvolution>().WarriorHead.FightData.ID);
+            Assert.Equal(2, aEvolution.WarriorHead.FightData.ID);
+            Assert.Equal("LV 1", aEvolution.WarriorHead.Label_Info.text);
+            Assert.Equal(0, Warrior(4).WarriorID);
+            Assert.Equal("2,000", GameRun.Screen<UI_Main>().Label_Money.text);
         }
     }
 
@@ -189,12 +197,14 @@ public class WarriorJobTests
             TapBagWarrior(30);
             GameRun.Tap<UI_WarriorBag>("Button_Function");
             Assert.True(GameRun.Visible<UI_WarriorEnhance>());
+            Assert.Equal(GColor.FormatColor(GColor.White, "600"), GameRun.Screen<UI_WarriorEnhance>().Label_Money.text);
 
             GameRun.Tap<UI_WarriorEnhance>("Button_Enhance");
 
             Assert.True(GameRun.RunUntil(() => Warrior(0).LimitLV == 2, 5f), "no limit break (3/3)");
             Assert.Equal(0, Warrior(4).WarriorID);
             Assert.Equal("2/5", GameRun.Screen<UI_WarriorEnhance>().Label_Enhance.text);
+            Assert.Equal("4,400", GameRun.Screen<UI_Main>().Label_Money.text);
         }
     }
 
@@ -235,6 +245,8 @@ public class WarriorJobTests
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_WarriorExpedition>(), 5f), "no expedition screen");
             GameRun.Tap<UI_WarriorExpedition>("Button_Harvest");
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_WarriorExpeditionInfo>(), 5f), "no harvest (3/10)");
+            Assert.Equal("X1000", GameRun.Screen<UI_WarriorExpeditionInfo>().Award[0].Label_Amount.text);
+            Assert.Equal("6,000", GameRun.Screen<UI_Main>().Label_Money.text);
             Assert.Equal(0, Singleton<GRole>.Inst.RoleData.ExpeditionKind);
             Assert.False(GFunction.Check_ByteFlag(Warrior(4).StateFlag, GConst.Warrior_StateFlag_Expedition));
             GameRun.Tap<UI_WarriorExpeditionInfo>("Button_Enter");
@@ -249,12 +261,12 @@ public class WarriorJobTests
             Assert.True(GFunction.Check_ByteFlag(Warrior(4).StateFlag, GConst.Warrior_StateFlag_Expedition));
             Assert.True(GameRun.RunUntil(() => GameRun.Screen<UI_WarriorExpedition>().TWarriorExpedition_Village.Label_Time.text.StartsWith("0:59:"), 2f), "no countdown");
 
-            uint aCash = Singleton<GRole>.Inst.RoleData.Cash;
             GameRun.Tap<UI_WarriorExpedition>("Button_Rapid_Harvest");
             GameRun.Tap<UI_CheckBox>("Button_1");
 
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_WarriorExpeditionInfo>(), 5f), "no rapid finish (2/8, 3/10)");
-            Assert.Equal(aCash - (uint)Singleton<StoreSys>.Inst.GetMoneyData(EMoney.WarriorExpedition_OneHour), Singleton<GRole>.Inst.RoleData.Cash);
+            Assert.Equal("99", GameRun.Screen<UI_Main>().Label_Cash.text);
+            Assert.Equal("7,000", GameRun.Screen<UI_Main>().Label_Money.text);
             Assert.Equal(0, Singleton<GRole>.Inst.RoleData.ExpeditionKind);
             Assert.False(GFunction.Check_ByteFlag(Warrior(0).StateFlag, GConst.Warrior_StateFlag_Expedition));
         }

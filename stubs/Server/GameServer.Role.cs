@@ -17,6 +17,10 @@ public class TServerSeed
 	public ushort[] CareerWarriors = new ushort[0];
 	public TRoleData NewRole = new TRoleData();
 	public uint[] NationExp = new uint[3];
+	/// <summary>
+	/// The awards of an hour's expedition, by EExpeditionKind (the WarriorExpedition table names none).
+	/// </summary>
+	public Dictionary<byte, List<TWarriorExpeditionAwardData>> ExpeditionAwards = new Dictionary<byte, List<TWarriorExpeditionAwardData>>();
 	public List<TPlayerInfo> Players = new List<TPlayerInfo>();
 	public List<TServerAccount> Accounts = new List<TServerAccount>();
 }
@@ -699,19 +703,23 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Rapid expedition finish: u16 cash, as the client reckons it. The cash is spent and the
-	/// expedition is harvested at once (3/10).
+	/// Rapid expedition finish: u16 cash, as the client reckons it. The price the screen shows, each
+	/// hour or part left at the Money table's WarriorExpedition_OneHour, is spent; the expedition
+	/// ends now and is harvested at once (3/10).
 	/// </summary>
 	private void Protocol_002_008(TServerSession session, PacketData data)
 	{
 		TRoleData role = session.Account.Role;
-		ushort cash = data.GetUShort();
+		data.GetUShort();
+		uint hours = (uint)Math.Max(0, Math.Ceiling((role.ExpeditionTime - Now()) * 24));
+		uint cash = hours * (uint)LoadTable("Money")[((int)EMoney.WarriorExpedition_OneHour).ToString()]["Value"];
 		if (role.ExpeditionKind == 0 || role.Cash < cash)
 		{
 			Reply(session, 2, 8, Result(role.ExpeditionKind == 0 ? EProtocolResult.ERR_Fail : EProtocolResult.ERR_Cash));
 			return;
 		}
 		role.Cash -= cash;
+		role.ExpeditionTime = Now();
 		PushRole(session, ERoleData.Cash);
 		Reply(session, 2, 8, Result(EProtocolResult.Success));
 		Protocol_003_010(session, data);

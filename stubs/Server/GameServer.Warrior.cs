@@ -82,8 +82,24 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Combine: i16 target, u8 n, n × i16 materials. The materials are used up; the target is
-	/// returned as stored.
+	/// Takes money (gold) from the role and pushes it (1/255). False, and nothing taken, when the
+	/// role has less.
+	/// </summary>
+	private static bool ChargeMoney(TServerSession session, uint money)
+	{
+		TRoleData role = session.Account.Role;
+		if (role.Money < money)
+			return false;
+		role.Money -= money;
+		PushRole(session, ERoleData.Money);
+		return true;
+	}
+
+	/// <summary>
+	/// Combine: i16 target, u8 n, n × i16 materials. The price UI_WarriorCombine shows (100 gold per
+	/// target level per material) is taken and the materials are used up. The target gains the exp
+	/// the screen previews (GFunction.Get_Warrior_Combine_Exp of each material, half again for one
+	/// of the target's element) and reaches the level of its exp table for that exp, to its MaxLV.
 	/// </summary>
 	private void Protocol_003_001(TServerSession session, PacketData data)
 	{
@@ -94,30 +110,74 @@ public partial class GameServer
 			Reply(session, 3, 1, Result(EProtocolResult.ERR_WarriorIndex));
 			return;
 		}
+		TWarriorSaveData warrior = session.Account.Role.Warriors[index];
+		if (!ChargeMoney(session, 100u * warrior.LV * (uint)materials.Count))
+		{
+			Reply(session, 3, 1, Result(EProtocolResult.ERR_Money));
+			return;
+		}
+		foreach (short material in materials)
+		{
+			TWarriorSaveData used = session.Account.Role.Warriors[material];
+			float rate = GData.WarriorData[warrior.WarriorID].Element == GData.WarriorData[used.WarriorID].Element ? 1.5f : 1f;
+			warrior.EXP += GFunction.RoundToUInt(GFunction.Get_Warrior_Combine_Exp(used.WarriorID, used.LV) * rate);
+		}
+		int level = Math.Min(GFunction.Get_Warrior_Lv(warrior.WarriorID, warrior.EXP), GData.WarriorData[warrior.WarriorID].MaxLV);
+		warrior.LV = (byte)Math.Max(warrior.LV, level);
 		RemoveWarriors(session, materials);
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push((byte)0);
 		reply.Push(index);
-		reply.PushType(session.Account.Role.Warriors[index]);
+		reply.PushType(warrior);
 		Reply(session, 3, 1, reply);
 	}
 
 	/// <summary>
-	/// Evolve: i16 index. The warrior becomes its table's UpgradeWarriorID.
+	/// Evolve: i16 index. The table's UpgradeMoney is taken and its UpgradeRequireAy warriors are
+	/// used up, the first in bag order of those UI_WarriorEvolution counts (not the target, not
+	/// locked, in no team). The warrior becomes its UpgradeWarriorID at level 1 with its limit
+	/// level, as the screen previews it.
 	/// </summary>
 	private void Protocol_003_002(TServerSession session, PacketData data)
 	{
+		TRoleData role = session.Account.Role;
 		short index = data.GetShort();
-		JToken row = ValidWarrior(session, index) ? mWarriorTable[session.Account.Role.Warriors[index].WarriorID.ToString()] : null;
+		JToken row = ValidWarrior(session, index) ? mWarriorTable[role.Warriors[index].WarriorID.ToString()] : null;
 		ushort upgrade = row == null ? (ushort)0 : (ushort)row["UpgradeWarriorID"];
 		if (upgrade == 0)
 		{
 			Reply(session, 3, 2, Result(EProtocolResult.ERR_WarriorEvolution));
 			return;
 		}
-		TWarriorSaveData warrior = session.Account.Role.Warriors[index];
+		List<short> required = new List<short>();
+		foreach (JToken require in row["UpgradeRequireAy"])
+		{
+			int need = (int)require["Num"];
+			for (short i = 0; i < role.Warriors.Length && need > 0; i++)
+			{
+				if (i == index || required.Contains(i) || role.Warriors[i].WarriorID != (ushort)require["WarriorID"]
+					|| GFunction.Check_ByteFlag(role.Warriors[i].StateFlag, EWarriorFlag.Disable) || Array.IndexOf(role.DeployData, (ushort)i) >= 0)
+					continue;
+				required.Add(i);
+				need--;
+			}
+			if (need > 0)
+			{
+				Reply(session, 3, 2, Result(EProtocolResult.ERR_NoHaveWarrior));
+				return;
+			}
+		}
+		if (!ChargeMoney(session, (uint)row["UpgradeMoney"]))
+		{
+			Reply(session, 3, 2, Result(EProtocolResult.ERR_Money));
+			return;
+		}
+		RemoveWarriors(session, required);
+		TWarriorSaveData warrior = role.Warriors[index];
 		warrior.WarriorID = upgrade;
-		GFunction.Set_ByteFlag(ref session.Account.Role.CollectionBook, upgrade, true);
+		warrior.LV = 1;
+		warrior.EXP = 0;
+		GFunction.Set_ByteFlag(ref role.CollectionBook, upgrade, true);
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push(index);
 		reply.PushType(warrior);
@@ -125,8 +185,9 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Enhance: i16 index, u8 n, n × i16 materials. The materials are used up and the limit level
-	/// goes up one, to the table's MaxLimitLV.
+	/// Enhance: i16 index, u8 n, n × i16 materials. The price UI_WarriorEnhance shows (the table's
+	/// LimitUpMoney per material) is taken, the materials are used up and the limit level goes up
+	/// one, to the table's MaxLimitLV.
 	/// </summary>
 	private void Protocol_003_003(TServerSession session, PacketData data)
 	{
@@ -142,6 +203,11 @@ public partial class GameServer
 		if (row != null && warrior.LimitLV >= (byte)row["MaxLimitLV"])
 		{
 			Reply(session, 3, 3, Result(EProtocolResult.ERR_WarriorLimitLV));
+			return;
+		}
+		if (!ChargeMoney(session, row == null ? 0 : (uint)row["LimitUpMoney"] * (uint)materials.Count))
+		{
+			Reply(session, 3, 3, Result(EProtocolResult.ERR_Money));
 			return;
 		}
 		RemoveWarriors(session, materials);
@@ -229,8 +295,13 @@ public partial class GameServer
 	}
 
 	/// <summary>
+	/// How long every expedition lasts.
+	/// </summary>
+	private const uint ExpeditionHours = 1;
+
+	/// <summary>
 	/// Expedition start: u8 EExpeditionKind, u8 n, n × i16. The warriors get the expedition bit;
-	/// every expedition ends one hour later (ExpeditionTime is the end time).
+	/// the expedition ends ExpeditionHours later (ExpeditionTime is the end time).
 	/// </summary>
 	private void Protocol_003_009(TServerSession session, PacketData data)
 	{
@@ -239,7 +310,7 @@ public partial class GameServer
 		foreach (short index in ReadIndexes(session, data))
 			GFunction.Set_ByteFlag(ref role.Warriors[index].StateFlag, GConst.Warrior_StateFlag_Expedition, true);
 		role.ExpeditionKind = kind;
-		role.ExpeditionTime = Now() + 1.0 / 24;
+		role.ExpeditionTime = Now() + ExpeditionHours / 24.0;
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push(role.ExpeditionKind);
 		reply.PushDouble(role.ExpeditionTime);
@@ -247,18 +318,36 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Expedition harvest (WarriorSubCommand.ExpeditionCalcuLate): the expedition ends; no awards
-	/// are listed.
+	/// Expedition harvest (WarriorSubCommand.ExpeditionCalcuLate), once the end time has passed:
+	/// the seed's awards of the kind (the WarriorExpedition table names none), each amount for every
+	/// hour away, are granted and listed (u8 n, n × (u8 EAward, u32 amount)); the expedition ends.
 	/// </summary>
 	private void Protocol_003_010(TServerSession session, PacketData data)
 	{
 		TRoleData role = session.Account.Role;
+		List<TWarriorExpeditionAwardData> awards;
+		if (role.ExpeditionKind == 0 || role.ExpeditionTime > Now() || !mSeed.ExpeditionAwards.TryGetValue(role.ExpeditionKind, out awards))
+		{
+			Reply(session, 3, 10, Result(EProtocolResult.ERR_Fail));
+			return;
+		}
+		List<KeyValuePair<EAward, uint>> grants = awards.ConvertAll(a => new KeyValuePair<EAward, uint>(a.Kind, a.Kind == EAward.Warrior ? a.Num : a.Num * ExpeditionHours));
+		if (!GrantAwards(session, grants))
+		{
+			Reply(session, 3, 10, Result(EProtocolResult.ERR_WarriorSpace));
+			return;
+		}
 		role.ExpeditionKind = 0;
 		role.ExpeditionTime = 0;
 		foreach (TWarriorSaveData warrior in role.Warriors)
 			GFunction.Set_ByteFlag(ref warrior.StateFlag, GConst.Warrior_StateFlag_Expedition, false);
 		PacketData reply = Result(EProtocolResult.Success);
-		reply.Push((byte)0);
+		reply.Push((byte)grants.Count);
+		foreach (KeyValuePair<EAward, uint> grant in grants)
+		{
+			reply.Push((byte)grant.Key);
+			reply.Push(grant.Value);
+		}
 		Reply(session, 3, 10, reply);
 	}
 	#endregion

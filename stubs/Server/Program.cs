@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the program that runs the asset server and the game server on this machine.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 
 public static class Program
@@ -15,6 +16,7 @@ public static class Program
             Console.Error.WriteLine("data folder not found (set GAME_DATA_ROOT)");
             return 1;
         }
+        LoadGameData(Path.Combine(aDataRoot, "v1", "Data"));
         int aAssetPort = ReadPort("ASSET_PORT", 7000);
         int aGamePort = ReadPort("GAME_PORT", 7010);
 
@@ -44,6 +46,36 @@ public static class Program
                 return aPath;
         }
         return null;
+    }
+
+    /// <summary>
+    /// Fills the game's tables (GData) from dir's tables, through the same bytes and loader the game
+    /// uses, so that the game server's calls to the game's functions (GFunction) read the rows the
+    /// screens read. In one process with the game, the game's own load fills them instead.
+    /// </summary>
+    private static void LoadGameData(string dir)
+    {
+        foreach (FieldInfo aField in typeof(GData).GetFields(BindingFlags.Public | BindingFlags.Static))
+        {
+            Type aType = aField.FieldType;
+            if (!aType.IsGenericType || aType.GetGenericTypeDefinition() != typeof(GData.DictionaryEx<,>))
+                continue;
+            object aTable = aField.GetValue(null);
+            string aKey = (string)aType.GetField("mFileName", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aTable);
+            string aPath = Path.Combine(dir, aKey + ".json");
+            if (!File.Exists(aPath))
+                continue;
+            try
+            {
+                byte[] aBytes = AssetServer.PackTable(aKey, File.ReadAllBytes(aPath));
+                object aRows = typeof(DataConverter).GetMethod("LoadTableData").MakeGenericMethod(aType.GetGenericArguments()[1]).Invoke(null, new object[] { aBytes, 0, aBytes.Length });
+                ((Delegate)aType.GetField("mCallback", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aTable)).DynamicInvoke(aRows);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[game] table " + aKey + " not loaded: " + (e.InnerException ?? e).Message);
+            }
+        }
     }
 
     private static int ReadPort(string name, int fallback)
