@@ -4,6 +4,7 @@
 //   tap <path> | hold <path> <seconds> | type <path> <text> | drag <path> <path> ... | key <KeyCode> | wait <seconds>
 //   | screen | pause | resume | quit
 // Paths are '/'-paths from the scene roots; quote a path that holds spaces ("UIController/UI Welcome(Clone)/Start").
+// Siblings that share a name are told apart by an index from 1 after the name (Item(Clone)[2]).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -187,8 +188,16 @@ static class Program
 
 	static string PathOf(Transform t)
 	{
-		string path = t.name;
-		for (Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+		string path = NameOf(t);
+		for (Transform p = t.parent; p != null; p = p.parent) path = NameOf(p) + "/" + path;
 		return path.Contains(' ') ? "\"" + path + "\"" : path;
+	}
+
+	// The name, with [n] after it when siblings share it: the n-th (from 1) of them.
+	static string NameOf(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		List<Transform> same = t.parent.Cast<Transform>().Where(c => c.name == t.name).ToList();
+		return same.Count > 1 ? t.name + "[" + (same.IndexOf(t) + 1) + "]" : t.name;
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's main loop (UnityEngine): the host and tests drive frames, taps, drags
 // and pause through this class.
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -36,14 +37,22 @@ namespace UnityEngine
 			QuitRequested = false;
 		}
 
-		// Finds a GameObject (active or not) by '/'-path from the scene roots.
+		// Finds a GameObject (active or not) by '/'-path from the scene roots. A name followed by [n] is the
+		// n-th (from 1) of the children sharing that name; a name alone is the first.
 		public static GameObject Find(string path)
 		{
-			string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+			string[] parts = path.Trim('/').Split('/');
 			foreach (GameObject root in Scene.sRoots.ToArray())
 			{
 				if (root.name != parts[0]) continue;
-				Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+				Transform t = root.transform;
+				for (int i = 1; i < parts.Length && t != null; i++)
+				{
+					Match m = Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
+					string name = m.Success ? m.Groups[1].Value : parts[i];
+					int n = m.Success ? int.Parse(m.Groups[2].Value) : 1;
+					t = t.Cast<Transform>().Where(c => c.name == name).Skip(n - 1).FirstOrDefault();
+				}
 				if (t != null) return t.gameObject;
 			}
 			return null;
