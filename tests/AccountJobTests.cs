@@ -56,6 +56,11 @@ public class AccountJobTests
         using (GameRun aRun = new GameRun())
         {
             UI_Login aLogin = OpenLogin();
+            // An empty account is refused by the screen itself; the server would answer "register first".
+            aLogin.Input_AC.value = string.Empty;
+            GameRun.Tap<UI_Login>("Button_Login");
+            Assert.True(MessageShown(Text(EProtocolResult.ERR_Illegal_Account)));
+
             aLogin.Input_AC.value = "test";
             aLogin.Input_PW.value = "4321";
             GameRun.Tap<UI_Login>("Button_Login");

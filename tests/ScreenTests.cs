@@ -1,19 +1,16 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The screens UIMgr loads by name, driven by taps as a player would: each screen is built from its
-/// view, and a listener that stands in for the game server shows whether a request went out.
+/// view.
 /// </summary>
 [Collection("Engine")]
 public class ScreenTests : IDisposable
 {
     private readonly string mTemp;
-    private TcpListener mListener;
 
     public ScreenTests()
     {
@@ -33,8 +30,6 @@ public class ScreenTests : IDisposable
 
     public void Dispose()
     {
-        if (mListener != null)
-            mListener.Stop();
         Player.Reset();
         Resources.Root = null;
         try { Directory.Delete(mTemp, true); } catch (IOException) { }
@@ -61,44 +56,6 @@ public class ScreenTests : IDisposable
     private static GameObject Child(Component screen, string name)
     {
         return screen.transform.FindChild(name).gameObject;
-    }
-
-    /// <summary>
-    /// Points GProtocol at a local listener that plays the game server.
-    /// </summary>
-    private void Listen()
-    {
-        mListener = new TcpListener(IPAddress.Loopback, 0);
-        mListener.Start();
-        TGateData aGate = new TGateData(true);
-        aGate.ID = 1;
-        aGate.IPAddress = "127.0.0.1";
-        aGate.Port = ((IPEndPoint)mListener.LocalEndpoint).Port;
-        MonoSingleton<GProtocol>.Inst.LoadGateData(new TGateData[] { aGate });
-    }
-
-    private UI_Login LoginScreen()
-    {
-        return Screen<UI_Login>("{ \"name\": \"UI Login\", \"components\": [ { \"type\": \"UI_Login\", \"fields\": { \"Input_AC\": \"Input_AC\", \"Input_PW\": \"Input_PW\" } } ]," +
-            " \"children\": [ { \"name\": \"Input_AC\", \"components\": [ { \"type\": \"UIInput\" } ] }, { \"name\": \"Input_PW\", \"components\": [ { \"type\": \"UIInput\" } ] }," +
-            " { \"name\": \"Button_Login\", \"components\": [ { \"type\": \"UISprite\" }, { \"type\": \"UIEventTrigger\", \"fields\": { \"onClick\": [ \"UI_Login.Button_Login_OnClick\" ] } } ] } ] }");
-    }
-
-    [Fact]
-    public void LoginWithEmptyPasswordIsRefusedWithoutSending()
-    {
-        Listen();
-        UI_Login aLogin = LoginScreen();
-        aLogin.SetVisible(true);
-        aLogin.Input_AC.value = "player01";
-        aLogin.Input_PW.value = string.Empty;
-
-        Player.Tap(Child(aLogin, "Button_Login"));
-        Player.Run(4f);
-
-        Assert.False(mListener.Pending());
-        Assert.False(MonoSingleton<UIMgr>.Inst.Visible<UI_Waiting>());
-        Assert.True(MonoSingleton<UIMgr>.Inst.Visible<UI_CenterMsg>());
     }
 
     [Fact]

@@ -121,7 +121,12 @@ public class StageJobTests
 	{
 		Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Battle>() && Mgr.Battle.State == BattleState.PlayerRound, 20f), "no battle");
 		for (int i = 0; i < 40 && GameRun.Visible<UI_Battle>(); i++)
+		{
 			DragChain();
+			// The chain's combo label is gone by the next round (ComboShow_End).
+			if (Mgr.Battle.State == BattleState.PlayerRound)
+				Assert.Equal(1, GameRun.Screen<UI_Battle>().Label_Combo.transform.parent.childCount);
+		}
 		Assert.False(GameRun.Visible<UI_Battle>(), "battle not won, player HP " + Mgr.Battle.PlayerHP);
 	}
 

@@ -107,24 +107,4 @@ public class ViewTests : IDisposable
         // Unknown component types, fields and paths are reported by the loader as "View '...'".
         Assert.DoesNotContain("View '", aLog.ToString());
     }
-
-    [Fact]
-    public void LoginTapWithEmptyAccountShowsTheCentreMessage()
-    {
-        GameObject aUIRoot = new GameObject("UI Root");
-        aUIRoot.tag = "UIController";
-        CoroutineManager.StartCoroutineEx(MonoSingleton<UIMgr>.Inst.LoadFirstUI());
-        Player.Run(0.2f);
-
-        UI_Login aLogin = ((GameObject)UnityEngine.Object.Instantiate(LoadBundleView("UI_Login"))).GetComponent<UI_Login>();
-        aLogin.CompleteLoad();
-        aLogin.SetVisible(true);
-        aLogin.Input_AC.value = string.Empty;
-        Player.Tap(aLogin.transform.FindChild("Button_Login").gameObject);
-        Player.Step(0.05f);
-
-        Assert.True(MonoSingleton<UIMgr>.Inst.Visible<UI_CenterMsg>());
-        UILabel aMessage = MonoSingleton<UIMgr>.Inst.GetUI<UI_CenterMsg>().transform.FindChild("Message(Clone)").GetComponentInChildren<UILabel>();
-        Assert.Equal(Singleton<GString>.Inst[(uint)EProtocolResult.ERR_Illegal_Account], aMessage.text);
-    }
 }
