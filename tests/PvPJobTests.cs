@@ -10,10 +10,11 @@ using Xunit;
 public class PvPJobTests
 {
     /// <summary>
-    /// Main story → events → the PvP tab of the drama groups.
+    /// Main story → events → training → the PvP tab of the drama groups.
     /// </summary>
     private static void OpenPvPTab()
     {
+        GameRun.Tap<UI_DramaGroup>("Button_Switch");
         GameRun.Tap<UI_DramaGroup>("Button_Switch");
         GameRun.Tap<UI_DramaGroup>("Button_Switch");
     }

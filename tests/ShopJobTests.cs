@@ -49,6 +49,20 @@ public class ShopJobTests
     }
 
     [Fact]
+    public void CashSummonShortOfGemsOffersTopUp()
+    {
+        using (GameRun aRun = new GameRun(r => r["Cash"] = 1))
+        {
+            aRun.Login();
+            OpenDraw();
+            GameRun.Tap<UI_Draw>("CashButton");
+            GameRun.Tap<UI_CheckBox>("Button_1");
+            Assert.Equal("Not enough gems to summon.", GameRun.Screen<UI_CheckBox>().Label_Content.text);
+            Assert.Equal("Buy gems", GameRun.Screen<UI_CheckBox>().Label_Button_1.text);
+        }
+    }
+
+    [Fact]
     public void SoulExchangeGivesExchangeWarrior()
     {
         using (GameRun aRun = new GameRun())
@@ -119,6 +133,7 @@ public class ShopJobTests
             TPreferentialData aTier = GData.PreferentialData.Values.First(t => t.TotalMoney <= Singleton<GRole>.Inst.RoleData.TotalSaveMoney);
             UIButton aReceive = GameRun.Screen<UI_StorePreferential>().transform.Find("ScrollView/ItemController/Item/Button_Receive").GetComponent<UIButton>();
             Assert.True(aReceive.isEnabled);
+            Assert.Equal("10 gems, 1000 money, 10 energy, 50 friend points, Training Doll", aReceive.transform.parent.Find("Label_Reward_Explane").GetComponent<UILabel>().text);
             uint aCash = Singleton<GRole>.Inst.RoleData.Cash;
             GameRun.Tap<UI_StorePreferential>("ScrollView/ItemController/Item/Button_Receive");
             Assert.True(GameRun.RunUntil(() => Singleton<GRole>.Inst.ForeverFlag_Have(aTier.AwardFlag), 5f), "tier not claimed");

@@ -72,7 +72,7 @@ public class SocialJobTests
             OpenSocial();
             GameRun.Tap<UI_Social>("Button_FriendAdd");
             Tap(Row<UI_FriendApply>("ScrollView/ItemController", "Label_Name", "Visitor").transform.Find("Button_Accept").gameObject);
-            Assert.Equal("Friend added.", CenterMessage());
+            Assert.Equal("Friend request answered.", CenterMessage());
             Assert.Equal("0", GameRun.Screen<UI_FriendApply>().Label_ApplyCount.text);
 
             GameRun.Tap<UI_Previous>("Button_Previous");

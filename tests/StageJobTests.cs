@@ -214,6 +214,29 @@ public class StageJobTests
 	}
 
 	[Fact]
+	public void EventAndTechTabsThenTechStageWithNoHelper()
+	{
+		using (GameRun aRun = new GameRun())
+		{
+			aRun.Login();
+			GameRun.Tap<UI_Main>("Buttom/Button_Drama");
+			Transform aGroup = GameRun.Screen<UI_DramaGroup>().transform.Find("ScrollView/ItemController/Item");
+			GameRun.Tap<UI_DramaGroup>("Button_Switch");
+			Assert.Equal("Bandit Raid", aGroup.Find("Label_DramaGroupName").GetComponent<UILabel>().text);
+			Assert.Equal("12/1 00:00 ~ 5/23 00:00", aGroup.Find("Label_Time").GetComponent<UILabel>().text);
+			GameRun.Tap<UI_DramaGroup>("Button_Switch");
+			Assert.Equal("Training Grounds", aGroup.Find("Label_DramaGroupName").GetComponent<UILabel>().text);
+			GameRun.Tap<UI_DramaGroup>("ScrollView/ItemController/Item");
+			Player.Tap(DramaItem("Solo Drill").Widget_Drama.gameObject);
+			GameRun.Wait(1f);
+			Assert.Equal("No helper", GameRun.Screen<UI_Assist>().transform.Find("ScrollView/ItemController/Item/Label_Name").GetComponent<UILabel>().text);
+			GameRun.Tap<UI_Assist>("ScrollView/ItemController/Item");
+			GameRun.Tap<UI_StageStart_Deploy>("Button_StartStage");
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Stage>(), 20f), "no board");
+		}
+	}
+
+	[Fact]
 	public void LeaveStageFromMenu()
 	{
 		using (GameRun aRun = new GameRun())
