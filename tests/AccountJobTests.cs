@@ -51,7 +51,7 @@ public class AccountJobTests
     }
 
     [Fact]
-    public void LoginIsRefusedForAWrongPasswordAndWithoutFacebook()
+    public void LoginIsRefusedForAWrongPasswordAndWithoutFacebookThenTheRightPasswordLogsIn()
     {
         using (GameRun aRun = new GameRun())
         {
@@ -67,6 +67,11 @@ public class AccountJobTests
             GameRun.Tap<UI_Login>("Button_Facebook");
             Assert.True(MessageShown(Text(EProtocolResult.ERR_FBnotLogin)));
             Assert.True(GameRun.Visible<UI_Login>());
+
+            aLogin.Input_PW.value = "1234";
+            GameRun.Tap<UI_Login>("Button_Login");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Main>(), 10f), "second attempt not logged in");
+            Assert.Equal("Tester", GameRun.Screen<UI_Main>().Label_Name.text);
         }
     }
 
@@ -95,6 +100,15 @@ public class AccountJobTests
             Assert.Equal("Hero1", GameRun.Screen<UI_Main>().Label_Name.text);
             Assert.Equal(9, Singleton<GRole>.Inst.RoleData.Warriors[0].WarriorID);
             Assert.Equal("Hero1", aRun.Server.FindRole("newbie").Name);
+
+            // The guide leads to the helper choice, which lists the seed's other players.
+            GameRun.Tap<UI_Guide>("Sprite_Mask");
+            GameRun.Tap<UI_Guide>("Talk");
+            GameRun.Tap<UI_DramaGroup>("ScrollView/ItemController/Item");
+            GameRun.Tap<UI_Drama>("ScrollView/ItemController/Item");
+            Assert.True(GameRun.Visible<UI_Assist>(), "no helper choice");
+            Assert.Equal(Text(70663), GameRun.Screen<UI_Guide>().Label_Talk.text);
+            Assert.Equal("Rival", GameRun.Screen<UI_Assist>().transform.Find("ScrollView/ItemController/Item/Label_Name").GetComponent<UILabel>().text);
         }
     }
 
@@ -193,7 +207,7 @@ public class AccountJobTests
     }
 
     [Fact]
-    public void GiftCodeIsRefusedWithTheCardError()
+    public void GiftCodeIsAcceptedOnceThenRefusedWithTheCardError()
     {
         using (GameRun aRun = new GameRun())
         {
@@ -201,9 +215,15 @@ public class AccountJobTests
             OpenOther();
             GameRun.Tap<UI_Other>("ItemExchange/GiftCard");
             Assert.Equal(Text(60278), GameRun.Screen<UI_EditBox>().Label_Title.text);
-            GameRun.Screen<UI_EditBox>().Input_Value.value = "ABC123";
+            GameRun.Screen<UI_EditBox>().Input_Value.value = "WELCOME";
             GameRun.Tap<UI_EditBox>("Button_Yes");
+            Assert.True(MessageShown(Text(60469)));
+            Assert.False(GameRun.Visible<UI_EditBox>());
+            Assert.Equal("6,000", GameRun.Screen<UI_Main>().Label_Money.text);
 
+            GameRun.Tap<UI_Other>("ItemExchange/GiftCard");
+            GameRun.Screen<UI_EditBox>().Input_Value.value = "WELCOME";
+            GameRun.Tap<UI_EditBox>("Button_Yes");
             Assert.True(MessageShown(Text(EProtocolResult.ERR_CardError)));
             Assert.True(GameRun.Visible<UI_EditBox>());
         }

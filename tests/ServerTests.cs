@@ -69,6 +69,8 @@ public class ServerTests : IDisposable
 		Login(ELoginKind.Account, "test", "wrong");
 		Assert.Equal(EProtocolResult.ERR_PassWordErr, (EProtocolResult)Wait(1, 1).GetByte());
 
+		// The refused login ended the connection; the next attempt reconnects.
+		Assert.True(mSocket.Connect());
 		Login(ELoginKind.Account, "test", "1234");
 		PacketData reply = Wait(1, 1);
 		Assert.Equal(EProtocolResult.Success, (EProtocolResult)reply.GetByte());

@@ -95,6 +95,12 @@ public class SocialJobTests
             aRun.Login();
             OpenSocial();
             GameRun.Tap<UI_Social>("Button_FriendSearch");
+            GameRun.Screen<UI_FriendSearch>().Input_CardID.value = "100001";
+            GameRun.Tap<UI_FriendSearch>("Button_Search");
+            Assert.Equal("Tester", GameRun.Screen<UI_FriendInfo>().Label_PlayerName.text);
+            GameRun.Tap<UI_FriendInfo>("Button_Yes");
+            Assert.Equal("You cannot add yourself.", CenterMessage());
+
             GameRun.Screen<UI_FriendSearch>().Input_CardID.value = "100004";
             GameRun.Tap<UI_FriendSearch>("Button_Search");
             Assert.True(GameRun.Visible<UI_FriendInfo>(), "no player found");
@@ -180,7 +186,7 @@ public class SocialJobTests
 
             GameRun.Tap<UI_MailBox>("Button_DeleteAll");
             Assert.Equal("There is no read mail to delete.", CenterMessage());
-            Tap(Row<UI_MailBox>("ScrollView/ItemController", "Label_MailContent", "X1"));
+            Tap(Row<UI_MailBox>("ScrollView/ItemController", "Label_MailContent", "Blade CaptainX1"));
             GameRun.Tap<UI_MailInfo>("Button_Yes");
             GameRun.Tap<UI_MailBox>("Button_DeleteAll");
             GameRun.Tap<UI_CheckBox>("Button_1");

@@ -5,16 +5,20 @@ using System.Collections.Generic;
 public partial class GameServer
 {
 	/// <summary>
-	/// Helpers offered for a stage: the friends, then the seed's other assists.
+	/// The helpers 5/254 lists: the assists that aren't friends (UI_Assist adds the friends itself).
+	/// </summary>
+	private static List<uint> Helpers(TServerAccount account)
+	{
+		return account.Assists.FindAll(c => !account.Friends.Contains(c));
+	}
+
+	/// <summary>
+	/// Helpers offered for a stage, in UI_Assist's order: the 5/254 helpers, then the friends.
 	/// </summary>
 	private List<TPlayerInfo> AssistList(TServerAccount account)
 	{
-		List<uint> cardIDs = new List<uint>(account.Friends);
-		foreach (uint cardID in account.Assists)
-		{
-			if (!cardIDs.Contains(cardID))
-				cardIDs.Add(cardID);
-		}
+		List<uint> cardIDs = Helpers(account);
+		cardIDs.AddRange(account.Friends);
 		return Players(cardIDs);
 	}
 
@@ -42,12 +46,12 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Search: u32 card ID.
+	/// Search: u32 card ID (the player's own card too; the client refuses to add itself).
 	/// </summary>
 	private void Protocol_005_001(TServerSession session, PacketData data)
 	{
 		uint cardID = data.GetUInt();
-		TPlayerInfo info = cardID == session.Account.Role.CardId ? null : FindPlayer(cardID);
+		TPlayerInfo info = FindPlayer(cardID);
 		if (info == null)
 		{
 			Reply(session, 5, 1, Result(EProtocolResult.ERR_Friend_ManID));

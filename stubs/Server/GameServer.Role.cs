@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 /// <summary>
 /// The seed file (Seed.json): accounts with their roles and social lists, the other players they
-/// meet, and the new-role template.
+/// meet, the gift codes and the new-role template.
 /// </summary>
 public class TServerSeed
 {
@@ -18,6 +18,7 @@ public class TServerSeed
 	public TRoleData NewRole = new TRoleData();
 	public uint[] NationExp = new uint[3];
 	public List<TPlayerInfo> Players = new List<TPlayerInfo>();
+	public List<TServerGiftCode> GiftCodes = new List<TServerGiftCode>();
 	public List<TServerAccount> Accounts = new List<TServerAccount>();
 }
 
@@ -44,6 +45,10 @@ public class TServerAccount
 	public List<uint> SentGift = new List<uint>();
 	public byte[] TodayGift = new byte[4];
 	public List<TMailInfo> Mails = new List<TMailInfo>();
+	/// <summary>
+	/// Gift codes this account has used.
+	/// </summary>
+	public List<string> UsedCodes = new List<string>();
 
 	/// <summary>
 	/// Drama of the run started by 4/1 and not ended yet (0: none).
@@ -57,6 +62,16 @@ public class TServerAccount
 	/// Index in the last enemy list of the opponent chosen by 4/102.
 	/// </summary>
 	[JsonIgnore] public byte EnemyIndex;
+}
+
+/// <summary>
+/// A gift code (UI_Other's gift code box) and the award it grants, as (EAward, value).
+/// </summary>
+public class TServerGiftCode
+{
+	public string Code;
+	public byte AwardKind;
+	public uint Value;
 }
 
 public class TServerGift
@@ -366,7 +381,7 @@ public partial class GameServer
 		Push(session, 5, 248, mails);
 
 		PacketData assists = new PacketData();
-		PushPlayers(assists, AssistList(account));
+		PushPlayers(assists, Players(Helpers(account)));
 		assists.Compress();
 		Push(session, 5, 254, assists);
 	}
@@ -374,7 +389,9 @@ public partial class GameServer
 
 	#region Account (1/x)
 	/// <summary>
-	/// Login: str version, str data version, u8 ELoginKind, str account, str password.
+	/// Login: str version, str data version, u8 ELoginKind, str account, str password. A refused
+	/// login ends the connection: the client sends 1/1 once per connection, so its next attempt
+	/// reconnects. A new account's helpers are the seed's other players.
 	/// </summary>
 	private void Protocol_001_001(TServerSession session, PacketData data)
 	{
@@ -389,19 +406,22 @@ public partial class GameServer
 			if (account != null)
 			{
 				Reply(session, 1, 1, Result(EProtocolResult.ERR_Login_HaveAccount));
+				session.Close();
 				return;
 			}
-			account = new TServerAccount { Account = name, Password = password };
+			account = new TServerAccount { Account = name, Password = password, Assists = mSeed.Players.ConvertAll(p => p.CardID) };
 			mSeed.Accounts.Add(account);
 		}
 		else if (account == null)
 		{
 			Reply(session, 1, 1, Result(EProtocolResult.ERR_Login_RegistFirst));
+			session.Close();
 			return;
 		}
 		else if (account.Password != password)
 		{
 			Reply(session, 1, 1, Result(EProtocolResult.ERR_PassWordErr));
+			session.Close();
 			return;
 		}
 		session.Account = account;
@@ -574,14 +594,28 @@ public partial class GameServer
 
 	#region Store (2/x)
 	/// <summary>
-	/// Prepaid card (u8 EStoreCard, str account, str password) or gift code (u8 0, str code): no
-	/// card is valid here, nothing is paid.
+	/// Prepaid card (u8 EStoreCard, str account, str password): no card is valid here, nothing is
+	/// paid. Gift code (u8 0, str code): a code the seed lists is accepted once per account and its
+	/// award granted; any other code, or a second use, is a card error.
 	/// </summary>
 	private void Protocol_002_001(TServerSession session, PacketData data)
 	{
+		TServerAccount account = session.Account;
+		byte kind = data.GetByte();
+		TServerGiftCode code = null;
+		if (kind == (byte)EStoreCard.Number)
+		{
+			string text = data.GetString();
+			code = mSeed.GiftCodes.Find(c => c.Code == text && !account.UsedCodes.Contains(c.Code));
+		}
+		EProtocolResult result = code == null ? EProtocolResult.ERR_CardError : EProtocolResult.Success;
+		if (code != null && !GrantAward(session, (EAward)code.AwardKind, code.Value))
+			result = EProtocolResult.ERR_WarriorSpace;
+		if (result == EProtocolResult.Success)
+			account.UsedCodes.Add(code.Code);
 		PacketData reply = new PacketData();
-		reply.Push(data.GetByte());
-		reply.Push((byte)EProtocolResult.ERR_CardError);
+		reply.Push(kind);
+		reply.Push((byte)result);
 		Reply(session, 2, 1, reply);
 	}
 
