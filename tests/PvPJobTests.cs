@@ -89,6 +89,11 @@ public class PvPJobTests
             Assert.Equal("Rival", aList.transform.Find("ScrollView/ItemController/Item/Label_Name").GetComponent<UILabel>().text);
             Assert.Equal("Helper", aList.transform.Find("ScrollView/ItemController/Item(Clone)/Label_Name").GetComponent<UILabel>().text);
             Assert.Equal(2, Singleton<GRole>.Inst.PvP_EnemyList.Count);
+            // The first refresh was free; the next one costs the Money table's PvPRefresh gem.
+            GameRun.Tap<UI_PvP_ChooseEnemy>("Button_Refresh");
+            Assert.Equal("Refresh opponents for 1 gems?", GameRun.Screen<UI_CheckBox>().Label_Content.text);
+            GameRun.Tap<UI_CheckBox>("Button_1");
+            Assert.True(GameRun.RunUntil(() => GameRun.Screen<UI_Main>().Label_Cash.text == "99", 5f), "refresh not paid");
         }
     }
 
@@ -114,6 +119,7 @@ public class PvPJobTests
             aRun.Login();
             OpenEnemyList();
             GameRun.Tap<UI_PvP_ChooseEnemy>("ScrollView/ItemController/Item/Button_Battle");
+            Assert.EndsWith("Reward: 1 PvP coins, 28 points", GameRun.Screen<UI_CheckBox>().Label_Content.text);
             GameRun.Tap<UI_CheckBox>("Button_1");
             // 4/102 → UI_PvP_BattleStart → StageMgr.StartBattle(OtherPlayer).
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Battle>(), 10f), "no battle");
@@ -129,7 +135,15 @@ public class PvPJobTests
                 GameRun.Wait(0.5f);
             }
             Assert.True(GameRun.Visible<UI_PvP_BattleEnd>(), "no result; state " + aBattle.State + " round " + aBattle.Round);
-            Assert.Equal("Rival", GameRun.Screen<UI_PvP_BattleEnd>().Label_Name.text);
+            // The fight is won: the promised reward, the points also to the nation's exp; one of the
+            // seed's 5 tickets used.
+            UI_PvP_BattleEnd aEnd = GameRun.Screen<UI_PvP_BattleEnd>();
+            Assert.Equal("Rival", aEnd.Label_Name.text);
+            Assert.Equal("28", aEnd.Label_Score.text);
+            Assert.Equal("1", aEnd.Label_PvPCoin.text);
+            Assert.Equal("Nation exp +28", aEnd.Label_NationExp.text);
+            Assert.Equal("28", aEnd.Label_ScoreExpRate.text);
+            Assert.Equal("4", GameRun.Screen<UI_Main>().Label_PvP.text);
             GRole aRole = Singleton<GRole>.Inst;
             Assert.Equal(1, aRole.RoleData.PvP_WinCount + aRole.RoleData.PvP_LoseCount);
             // The fight comes back as a record (4/107).

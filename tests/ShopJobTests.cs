@@ -45,6 +45,8 @@ public class ShopJobTests
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_LotteryResult>(), 10f), "no lottery result");
             Assert.Equal(Singleton<GString>.Inst[(uint)GData.WarriorData[aNew.WarriorID].Name], GameRun.Screen<UI_LotteryResult>().Label_WarriorName.text);
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_WarriorInfo>(), 10f), "no warrior info after the reveal");
+            // One summon's 5 gems (Money CashBuyWarrior) from the seed's 100.
+            Assert.Equal("95", GameRun.Screen<UI_Main>().Label_Cash.text);
         }
     }
 
@@ -63,27 +65,41 @@ public class ShopJobTests
             GameRun.Tap<UI_CheckBox>("Button_1");
             Assert.True(GameRun.RunUntil(() => GameRun.CenterMessages().Contains(Singleton<GString>.Inst[60326]), 5f), "no exchange message");
             Assert.Equal(aBefore + 1, CountWarriors(aWarriorID));
+            // The row's 10 PvP coins from the seed's 20.
+            Assert.Equal("PvP coins: 10", GameRun.Screen<UI_Previous>().Label_Message.text);
         }
     }
 
     [Fact]
     public void BuyEnergyAndSlots()
     {
-        using (GameRun aRun = new GameRun())
+        // 15 gems: three purchases of 5 (Money Power, WarriorSpace, FriendSpace), then too few.
+        using (GameRun aRun = new GameRun(r => r["Cash"] = 15))
         {
             aRun.Login();
             OpenStore();
             GRole aRole = Singleton<GRole>.Inst;
+            UILabel aCash = GameRun.Screen<UI_Main>().Label_Cash;
             Assert.True(aRole.RoleData.Energy < GFunction.Get_Role_MaxEN(aRole.RoleData.Level));
             GameRun.Tap<UI_Store>("BuyPower");
             GameRun.Tap<UI_CheckBox>("Button_1");
             Assert.True(GameRun.RunUntil(() => aRole.RoleData.Energy == GFunction.Get_Role_MaxEN(aRole.RoleData.Level), 5f), "energy not refilled");
             Assert.Contains(Singleton<GString>.Inst[60297], GameRun.CenterMessages());
+            Assert.Equal("10", aCash.text);
             GameRun.Tap<UI_Store>("BuyWarriorBag");
             GameRun.Tap<UI_CheckBox>("Button_1");
             GameRun.Tap<UI_Store>("BuyFriendSpace");
             GameRun.Tap<UI_CheckBox>("Button_1");
             Assert.Equal(2, GameRun.CenterMessages().Count(m => m == Singleton<GString>.Inst[60168]));
+            Assert.Equal("0", aCash.text);
+            // Each purchase added the 5 slots its offer names; with no gems left the store offers cash.
+            GameRun.Tap<UI_Store>("BuyFriendSpace");
+            Assert.Equal("Friend slots: 25", GameRun.Screen<UI_CheckBox>().Label_ContentTitle.text);
+            GameRun.Tap<UI_CheckBox>("Button_2");
+            GameRun.Tap<UI_Store>("BuyWarriorBag");
+            Assert.Equal("Warrior slots: 55", GameRun.Screen<UI_CheckBox>().Label_ContentTitle.text);
+            GameRun.Tap<UI_CheckBox>("Button_1");
+            Assert.Equal(Singleton<GString>.Inst[60323], GameRun.Screen<UI_CheckBox>().Label_Content.text);
         }
     }
 

@@ -5,7 +5,8 @@ using Xunit;
 /// <summary>
 /// PvE stage jobs played from the start: browse groups (S1), pick a stage (S2), a helper (S3), a
 /// team and start (S4), the board (S5), remote dice (S6), the battle (S7), leaving (S8), the result
-/// (S9), a lost battle declined at revive, and the sweep of a cleared stage.
+/// (S9) and its achievements, a lost battle revived once and then declined at revive, and the
+/// sweep of a cleared stage.
 /// </summary>
 [Collection("Engine")]
 public class StageJobTests
@@ -177,6 +178,15 @@ public class StageJobTests
 			// Taps during the count-up are ignored.
 			for (int i = 0; i < 10 && GameRun.Visible<UI_StageEnd>(); i++)
 				GameRun.Tap<UI_StageEnd>("Sprite_Mask");
+			// The drama's achievements the clear met: cleared, HP above 50%; two kills are not more than 2.
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageAchieve>(), 10f), "no achievements");
+			UI_StageAchieve aAchieve = GameRun.Screen<UI_StageAchieve>();
+			Assert.Equal("Clear the stage", aAchieve.Label_Achievement[0].text);
+			Assert.Equal("common_L_ON", aAchieve.Sprite_Achievement[0].spriteName);
+			Assert.Equal("Defeat more than 2 enemies", aAchieve.Label_Achievement[1].text);
+			Assert.Equal("common_L_OFF", aAchieve.Sprite_Achievement[1].spriteName);
+			Assert.Equal("common_L_ON", aAchieve.Sprite_Achievement[2].spriteName);
+			GameRun.Tap<UI_StageAchieve>("Sprite_Mask");
 			Assert.True(GameRun.RunUntil(() => !GameRun.Visible<UI_StageEnd>() && GameRun.Visible<UI_Main>(), 10f), "no main screen after the result");
 			OpenDrama("The Road In", false);
 			Assert.True(DramaItem("The Road In").Sprite_Complete.gameObject.activeSelf);
@@ -184,6 +194,8 @@ public class StageJobTests
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageEnd>(), 10f), "no sweep result");
 			Assert.Equal(aEnergy - 10, aRole.Energy);
 			Assert.Equal(aMoney + 400, aRole.Money);
+			// The remote die's 2 gems (Money RemoteDice) from the seed's 100.
+			Assert.Equal("98", GameRun.Screen<UI_Main>().Label_Cash.text);
 		}
 	}
 
@@ -201,8 +213,14 @@ public class StageJobTests
 			for (int i = 0; i < 30 && !GameRun.Visible<UI_CheckBox>(); i++)
 				DragChain();
 
-			// S7 revive offer (StageContinue), declined: the run ends (254/7 → 4/4).
+			// S7 revive offer (StageContinue), taken once, then declined: the run ends (254/7 → 4/4).
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_CheckBox>(), 10f), "no revive offer");
+			Assert.Equal("Revive for 5 gems?", GameRun.Screen<UI_CheckBox>().Label_Content.text);
+			GameRun.Tap<UI_CheckBox>("Button_1");
+			Assert.True(GameRun.RunUntil(() => Mgr.Battle.PlayerHP > 0 && !GameRun.Visible<UI_CheckBox>(), 10f), "not revived");
+			for (int i = 0; i < 30 && !GameRun.Visible<UI_CheckBox>(); i++)
+				DragChain();
+			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_CheckBox>(), 10f), "no second revive offer");
 			Assert.Equal(0u, Mgr.Battle.PlayerHP);
 			GameRun.Tap<UI_CheckBox>("Button_2");
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Main>() && !GameRun.Visible<UI_Battle>(), 10f), "stage not ended");
@@ -210,6 +228,8 @@ public class StageJobTests
 			Assert.False(Mgr.Battle.gameObject.activeSelf);
 			Assert.Equal(0, Singleton<GRole>.Inst.GameSetting.StageTemporary.DramaID);
 			Assert.False(GFunction.Check_ByteFlag(Singleton<GRole>.Inst.RoleData.ForeverFlag, 1002));
+			// The remote die's 2 gems and the revive's 5 from the seed's 100.
+			Assert.Equal("93", GameRun.Screen<UI_Main>().Label_Cash.text);
 		}
 	}
 

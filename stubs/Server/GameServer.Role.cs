@@ -221,7 +221,9 @@ public partial class GameServer
 			case ERoleData.PvP_Nation: data.Push((byte)role.PvP_Nation); break;
 			case ERoleData.PvP_WinCount: data.Push(role.PvP_WinCount); break;
 			case ERoleData.PvP_LoseCount: data.Push(role.PvP_LoseCount); break;
+			case ERoleData.PvP_Score: data.Push(role.PvP_Score); break;
 			case ERoleData.PvP_Coin: data.Push(role.PvP_Coin); break;
+			case ERoleData.StageFreeRemoteDice: data.Push(role.StageFreeRemoteDice); break;
 			default: throw new ArgumentException("no push for " + kind);
 		}
 		Push(session, 1, 255, data);
@@ -263,6 +265,35 @@ public partial class GameServer
 	private bool GrantAward(TServerSession session, EAward kind, uint value)
 	{
 		return GrantAwards(session, new List<KeyValuePair<EAward, uint>> { new KeyValuePair<EAward, uint>(kind, value) });
+	}
+
+	/// <summary>
+	/// The Money table's value of a kind, the price or amount StoreSys.GetMoneyData gives the
+	/// screens (0 when the table has no such row).
+	/// </summary>
+	private int MoneyData(EMoney kind)
+	{
+		Newtonsoft.Json.Linq.JToken row = LoadTable("Money")[((int)kind).ToString()];
+		return row == null ? 0 : (int)row["Value"];
+	}
+
+	/// <summary>
+	/// Takes a price from the role's Cash, Friend_Coin, PvP_Coin or PvP_Ticket and pushes the new
+	/// amount (1/255). False, and nothing taken, when the role has less.
+	/// </summary>
+	private static bool Charge(TServerSession session, ERoleData kind, int price)
+	{
+		TRoleData role = session.Account.Role;
+		switch (kind)
+		{
+			case ERoleData.Cash: if (role.Cash < price) return false; role.Cash -= (uint)price; break;
+			case ERoleData.Friend_Coin: if (role.Friend_Coin < price) return false; role.Friend_Coin -= (ushort)price; break;
+			case ERoleData.PvP_Coin: if (role.PvP_Coin < price) return false; role.PvP_Coin -= (ushort)price; break;
+			case ERoleData.PKTicket: if (role.PvP_Ticket < price) return false; role.PvP_Ticket -= (ushort)price; break;
+			default: throw new ArgumentException("no charge in " + kind);
+		}
+		PushRole(session, kind);
+		return true;
 	}
 
 	/// <summary>
@@ -574,6 +605,12 @@ public partial class GameServer
 
 	#region Store (2/x)
 	/// <summary>
+	/// Slots that one warrior-slot or friend-slot purchase adds, as the store's offers state them
+	/// ("Buy 5 warrior slots", "Buy 5 friend slots": texts 60166, 60170).
+	/// </summary>
+	private const byte BuySlots = 5;
+
+	/// <summary>
 	/// Prepaid card (u8 EStoreCard, str account, str password) or gift code (u8 0, str code): no
 	/// card is valid here, nothing is paid.
 	/// </summary>
@@ -586,11 +623,17 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Buy energy: filled to the level's maximum (PlayerGrow table).
+	/// Buy energy: the Money table's Power price in cash; energy is filled to the level's maximum
+	/// (PlayerGrow table).
 	/// </summary>
 	private void Protocol_002_002(TServerSession session, PacketData data)
 	{
 		TRoleData role = session.Account.Role;
+		if (!Charge(session, ERoleData.Cash, MoneyData(EMoney.Power)))
+		{
+			Reply(session, 2, 2, Result(EProtocolResult.ERR_Cash));
+			return;
+		}
 		Newtonsoft.Json.Linq.JToken grow = mPlayerGrowTable[role.Level.ToString()];
 		if (grow != null)
 			role.Energy = Math.Max(role.Energy, (ushort)grow["Energy"]);
@@ -598,26 +641,67 @@ public partial class GameServer
 		PushRole(session, ERoleData.Energy);
 	}
 
+	/// <summary>
+	/// Buy warrior slots: the Money table's WarriorSpace price in cash, for BuySlots slots.
+	/// </summary>
 	private void Protocol_002_003(TServerSession session, PacketData data)
 	{
+		if (!Charge(session, ERoleData.Cash, MoneyData(EMoney.WarriorSpace)))
+		{
+			Reply(session, 2, 3, Result(EProtocolResult.ERR_Cash));
+			return;
+		}
+		session.Account.Role.Warrior_AllowNumber += BuySlots;
 		Reply(session, 2, 3, Result(EProtocolResult.Success));
 		PushRole(session, ERoleData.Warrior_AllowNumber);
 	}
 
+	/// <summary>
+	/// Buy friend slots: the Money table's FriendSpace price in cash, for BuySlots slots.
+	/// </summary>
 	private void Protocol_002_004(TServerSession session, PacketData data)
 	{
+		if (!Charge(session, ERoleData.Cash, MoneyData(EMoney.FriendSpace)))
+		{
+			Reply(session, 2, 4, Result(EProtocolResult.ERR_Cash));
+			return;
+		}
+		session.Account.Role.Friend_AllowNumber += BuySlots;
 		Reply(session, 2, 4, Result(EProtocolResult.Success));
 		PushRole(session, ERoleData.Friend_AllowNumber);
 	}
 
 	/// <summary>
-	/// Summon: u8 WarriorBuyKind, u8 count. The new warriors are the table's first warrior IDs, in
-	/// the first free bag slots (3/255), then the reply lists their indexes.
+	/// Summon: u8 WarriorBuyKind, u8 count. The price is the one StoreSys.WarriorChecKAndBuy checks:
+	/// the kind's Money price per summon, or its own price for ten summons of a gem kind; friend-point
+	/// summons are paid in Friend_Coin, the others in cash. The new warriors are the table's first
+	/// warrior IDs, in the first free bag slots (3/255), then the reply lists their indexes.
 	/// </summary>
 	private void Protocol_002_005(TServerSession session, PacketData data)
 	{
-		data.GetByte();
+		StoreSys.WarriorBuyKind kind = (StoreSys.WarriorBuyKind)data.GetByte();
 		int count = data.GetByte();
+		EMoney price;
+		switch (kind)
+		{
+			case StoreSys.WarriorBuyKind.Cash: price = count == 10 ? EMoney.CashBuyWarrior_10Time : EMoney.CashBuyWarrior; break;
+			case StoreSys.WarriorBuyKind.FriendPoint: price = EMoney.FriendPointBuyWarrior; break;
+			case StoreSys.WarriorBuyKind.SPLottery: price = count == 10 ? EMoney.SPLottery_10Time : EMoney.SPLottery; break;
+			case StoreSys.WarriorBuyKind.DragonLottery: price = count == 10 ? EMoney.DragonLottery_10Time : EMoney.DragonLottery; break;
+			default: Reply(session, 2, 5, Result(EProtocolResult.ERR_Fail)); return;
+		}
+		if (Array.FindAll(session.Account.Role.Warriors, w => w.WarriorID == 0).Length < count)
+		{
+			Reply(session, 2, 5, Result(EProtocolResult.ERR_WarriorSpace));
+			return;
+		}
+		bool friendPoint = kind == StoreSys.WarriorBuyKind.FriendPoint;
+		bool tenPrice = count == 10 && !friendPoint;
+		if (!Charge(session, friendPoint ? ERoleData.Friend_Coin : ERoleData.Cash, MoneyData(price) * (tenPrice ? 1 : count)))
+		{
+			Reply(session, 2, 5, Result(friendPoint ? EProtocolResult.ERR_FriendCoin : EProtocolResult.ERR_Cash));
+			return;
+		}
 		List<ushort> ids = new List<ushort>();
 		foreach (Newtonsoft.Json.Linq.JProperty row in mWarriorTable.Properties())
 		{
@@ -626,11 +710,6 @@ public partial class GameServer
 			ids.Add((ushort)row.Value["ID"]);
 		}
 		List<short> indexes = AddWarriors(session, ids);
-		if (indexes == null)
-		{
-			Reply(session, 2, 5, Result(EProtocolResult.ERR_WarriorSpace));
-			return;
-		}
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push((byte)indexes.Count);
 		foreach (short index in indexes)
@@ -639,8 +718,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Soul exchange: u8 exchange ID. The exchange row's warrior goes to the first free bag slot
-	/// (3/255), then the reply.
+	/// Soul exchange: u8 exchange ID. The exchange row's PVPCoin is paid in PvP coins and its warrior
+	/// goes to the first free bag slot (3/255), then the reply.
 	/// </summary>
 	private void Protocol_002_006(TServerSession session, PacketData data)
 	{
@@ -650,11 +729,17 @@ public partial class GameServer
 			Reply(session, 2, 6, Result(EProtocolResult.ERR_Fail));
 			return;
 		}
-		if (AddWarriors(session, new List<ushort> { (ushort)exchange["WarriorID"] }) == null)
+		if (Array.FindIndex(session.Account.Role.Warriors, w => w.WarriorID == 0) < 0)
 		{
 			Reply(session, 2, 6, Result(EProtocolResult.ERR_WarriorSpace));
 			return;
 		}
+		if (!Charge(session, ERoleData.PvP_Coin, (int)exchange["PVPCoin"]))
+		{
+			Reply(session, 2, 6, Result(EProtocolResult.ERR_PvPCoin));
+			return;
+		}
+		AddWarriors(session, new List<ushort> { (ushort)exchange["WarriorID"] });
 		Reply(session, 2, 6, Result(EProtocolResult.Success));
 	}
 

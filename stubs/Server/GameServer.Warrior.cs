@@ -372,23 +372,44 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Revive in battle.
+	/// Revive in battle: the Money table's StageContinue price in cash.
 	/// </summary>
 	private void Protocol_004_002(TServerSession session, PacketData data)
 	{
-		Reply(session, 4, 2, Result(EProtocolResult.Success));
+		Reply(session, 4, 2, Result(Charge(session, ERoleData.Cash, MoneyData(EMoney.StageContinue)) ? EProtocolResult.Success : EProtocolResult.ERR_Cash));
 	}
 
 	/// <summary>
-	/// Stage clear (StageMgr.SendStageClear: u16 drama, then the run's counters). The drama's award
-	/// money and exp are added; its complete flag is set, the first time a first clear.
+	/// Stage clear (StageMgr.SendStageClear: u16 drama, u16 step, u16 kill, u16 skill, u32 rounds,
+	/// u16 boss rounds, bool battle, u32 HP, u32 max HP, ...). The drama's award money and exp are
+	/// added; its complete flag is set, the first time a first clear. The drama's achievements that
+	/// the report meets for the first time get their flags set and are listed last, for
+	/// UI_StageAchieve.
 	/// </summary>
 	private void Protocol_004_003(TServerSession session, PacketData data)
 	{
 		TServerAccount account = session.Account;
 		TRoleData role = account.Role;
 		ushort dramaID = data.GetUShort();
+		data.GetUShort();
+		ushort kill = data.GetUShort();
+		data.GetUShort();
+		data.GetUInt();
+		data.GetUShort();
+		data.GetBool();
+		uint hp = data.GetUInt();
+		uint maxHP = data.GetUInt();
 		JToken drama = mDramaTable[dramaID.ToString()];
+		List<ushort> achieved = new List<ushort>();
+		foreach (JToken achievement in drama == null ? new JArray() : drama["Achievements"])
+		{
+			ushort achievementFlag = (ushort)achievement["CompleteFlag"];
+			if (AchievementMet((EAchievementCondition)(int)achievement["Kind"], (uint)achievement["Value"], kill, hp, maxHP) && !GFunction.Check_ByteFlag(role.ForeverFlag, achievementFlag))
+			{
+				SetForeverFlag(session, achievementFlag, true);
+				achieved.Add(achievementFlag);
+			}
+		}
 		uint money = drama == null ? 0 : (uint)drama["AwardMoney"];
 		uint exp = drama == null ? 0 : (uint)drama["AwardEXP"];
 		ushort flag = drama == null ? (ushort)0 : (ushort)drama["CompleteFlag"];
@@ -408,9 +429,29 @@ public partial class GameServer
 		reply.Push((uint)0);
 		reply.Push(exp);
 		reply.Push((byte)0);
-		reply.Push((byte)0);
+		reply.Push((byte)achieved.Count);
+		foreach (ushort achievementFlag in achieved)
+			reply.Push(achievementFlag);
 		account.StageDrama = 0;
 		Reply(session, 4, 3, reply);
+	}
+
+	/// <summary>
+	/// Whether a clear meets an achievement condition as GFunction.Get_Achievement_Condition_String
+	/// states it (HP percents in tenths of a percent). Conditions on what the clear report does not
+	/// carry are not met.
+	/// </summary>
+	private static bool AchievementMet(EAchievementCondition kind, uint value, uint kill, uint hp, uint maxHP)
+	{
+		switch (kind)
+		{
+			case EAchievementCondition.Stage_Clear: return true;
+			case EAchievementCondition.Stage_Kill_GT: return kill > value;
+			case EAchievementCondition.Stage_Kill_LE: return kill <= value;
+			case EAchievementCondition.HP_Percent_GT: return hp * 1000L > value * (long)maxHP;
+			case EAchievementCondition.HP_Percent_LE: return hp * 1000L <= value * (long)maxHP;
+			default: return false;
+		}
 	}
 
 	/// <summary>
@@ -449,14 +490,26 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Remote dice: u8 value 1-6, echoed.
+	/// Remote dice: u8 value 1-6, echoed. A free remote dice is used if the role has one, else the
+	/// Money table's RemoteDice price is paid in cash (UI_Stage's offer).
 	/// </summary>
 	private void Protocol_004_006(TServerSession session, PacketData data)
 	{
+		TRoleData role = session.Account.Role;
 		byte dice = data.GetByte();
 		if (dice < 1 || dice > 6)
 		{
 			Reply(session, 4, 6, Result(EProtocolResult.ERR_Fail));
+			return;
+		}
+		if (role.StageFreeRemoteDice > 0)
+		{
+			role.StageFreeRemoteDice--;
+			PushRole(session, ERoleData.StageFreeRemoteDice);
+		}
+		else if (!Charge(session, ERoleData.Cash, MoneyData(EMoney.RemoteDice)))
+		{
+			Reply(session, 4, 6, Result(EProtocolResult.ERR_Cash));
 			return;
 		}
 		PacketData reply = Result(EProtocolResult.Success);
@@ -502,8 +555,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// PvP fight: u8 deploy index, u8 enemy SaveIndex. Answers with the deploy's warriors, the enemy
-	/// and the enemy's leader.
+	/// PvP fight: u8 deploy index, u8 enemy SaveIndex. A PvP ticket is used; answers with the
+	/// deploy's warriors, the enemy and the enemy's leader.
 	/// </summary>
 	private void Protocol_004_102(TServerSession session, PacketData data)
 	{
@@ -516,6 +569,11 @@ public partial class GameServer
 		if (!GFunction.Check_Role_DeployIndex(deploy) || enemyIndex < 0)
 		{
 			Reply(session, 4, 102, Result(EProtocolResult.Err_PvPBattle));
+			return;
+		}
+		if (!Charge(session, ERoleData.PKTicket, 1))
+		{
+			Reply(session, 4, 102, Result(EProtocolResult.ERR_PvPTicket));
 			return;
 		}
 		account.EnemyIndex = (byte)enemyIndex;
@@ -538,26 +596,45 @@ public partial class GameServer
 
 	/// <summary>
 	/// PvP result (StageMgr.SendPvPResult: bool win, ...): the outcome as sent, on the chosen
-	/// enemy; rank, points and nation unchanged. The win or loss is counted on the role, and the
-	/// fight goes to the role's records (4/107: the enemy, StateFlag 1 attack won, 2 attack lost).
+	/// enemy. A win brings the reward the fight's confirm box offered (GRole.PvP_GetAwardCoin,
+	/// PvP_GetAwardScore against that enemy): the coins, and the points to the role's score and its
+	/// nation's exp, pushed (1/255, 4/104) before the result lists them (nation exp, score, coins).
+	/// The win or loss is counted on the role, and the fight goes to the role's records (4/107:
+	/// the enemy, StateFlag 1 attack won, 2 attack lost).
 	/// </summary>
 	private void Protocol_004_103(TServerSession session, PacketData data)
 	{
 		TServerAccount account = session.Account;
+		TRoleData role = account.Role;
 		bool win = data.GetBool();
+		List<TPlayerInfo> enemies = Players(account.Enemies);
+		int score = 0;
+		int coin = 0;
+		if (win && account.EnemyIndex < enemies.Count)
+		{
+			GRole reward = new GRole { RoleData = role };
+			score = reward.PvP_GetAwardScore(enemies[account.EnemyIndex]);
+			coin = reward.PvP_GetAwardCoin();
+			role.PvP_Score += (ushort)score;
+			role.PvP_Coin += (ushort)coin;
+			if (GFunction.Check_NationIndex((int)role.PvP_Nation - 1))
+				mSeed.NationExp[(int)role.PvP_Nation - 1] += (uint)score;
+			PushRole(session, ERoleData.PvP_Score);
+			PushRole(session, ERoleData.PvP_Coin);
+			Protocol_004_104(session, data);
+		}
+		if (win)
+			role.PvP_WinCount++;
+		else
+			role.PvP_LoseCount++;
+		PushRole(session, win ? ERoleData.PvP_WinCount : ERoleData.PvP_LoseCount);
 		PacketData reply = new PacketData();
 		reply.Push(win);
 		reply.Push(account.EnemyIndex);
-		reply.Push((byte)0);
-		reply.Push((byte)0);
-		reply.Push((byte)0);
+		reply.Push((byte)score);
+		reply.Push((byte)score);
+		reply.Push((byte)coin);
 		Reply(session, 4, 103, reply);
-		if (win)
-			account.Role.PvP_WinCount++;
-		else
-			account.Role.PvP_LoseCount++;
-		PushRole(session, win ? ERoleData.PvP_WinCount : ERoleData.PvP_LoseCount);
-		List<TPlayerInfo> enemies = Players(account.Enemies);
 		if (account.EnemyIndex < enemies.Count)
 		{
 			TPlayerInfo record = enemies[account.EnemyIndex];
@@ -582,10 +659,22 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Enemy list refresh: the account's enemies (compressed).
+	/// Enemy list refresh: the account's enemies (compressed). The first refresh is free; each one
+	/// raises the refresh count, and once it is not 0 a refresh costs the Money table's PvPRefresh
+	/// price in cash (UI_PvP_ChooseEnemy's offer).
 	/// </summary>
 	private void Protocol_004_105(TServerSession session, PacketData data)
 	{
+		TRoleData role = session.Account.Role;
+		if (role.PvP_RefreshCount != 0 && !Charge(session, ERoleData.Cash, MoneyData(EMoney.PvPRefresh)))
+		{
+			PacketData refused = Result(EProtocolResult.ERR_Cash);
+			refused.Compress();
+			Reply(session, 4, 105, refused);
+			return;
+		}
+		if (role.PvP_RefreshCount < byte.MaxValue)
+			role.PvP_RefreshCount++;
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push(session.Account.Role.PvP_RefreshCount);
 		PushPlayers(reply, Players(session.Account.Enemies));

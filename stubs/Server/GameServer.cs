@@ -50,6 +50,10 @@ public partial class GameServer
 		mDramaTable = LoadTable("Drama");
 		mPlayerGrowTable = LoadTable("PlayerGrow");
 		mTargetRewardTable = LoadTable("TargetReward");
+		// GData's PvP rank rows, which the game's PvP reward functions (GRole.PvP_GetAwardScore)
+		// read; a client in the same process loads the same rows.
+		foreach (TPvPRankData rank in LoadTable("PvPRank").ToObject<Dictionary<byte, TPvPRankData>>().Values)
+			GData.PvPRankData.Add(rank.Lv, rank);
 		LoadSeed(seedFile ?? Environment.GetEnvironmentVariable("GAME_SEED_FILE") ?? FindSeed(AppContext.BaseDirectory));
 		foreach (MethodInfo method in typeof(GameServer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
 		{
