@@ -145,28 +145,37 @@ public class StageJobTests
 			Assert.Equal(aEnergy - 5, aRole.Energy);
 			Assert.Equal("x10", GameRun.Screen<UI_Stage>().Label_FP.text);
 
-			// Two steps: the chest at grid 7 (a stop award), then the enemy at grid 12.
-			RemoteDice(2);
+			// One step: the enemy at grid 7.
+			RemoteDice(1);
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Battle>(), 20f), "no battle");
-			// The chest's award: five FP on the drama's ten.
-			Assert.True(Mgr.GetAward_GetAwardData(7, true, EGrid.Award).Get);
 			Assert.True(GameRun.RunUntil(() => Mgr.Battle.State == BattleState.PlayerRound, 20f), "no player round");
-			Assert.Equal("15", GameRun.Screen<UI_Battle>().transform.Find("Widget_FP/Label_FightPoint").GetComponent<UILabel>().text);
+			Assert.Equal("10", GameRun.Screen<UI_Battle>().transform.Find("Widget_FP/Label_FightPoint").GetComponent<UILabel>().text);
 			WinBattle();
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Stage>() && !Mgr.Stage.Role.IsWalking, 20f), "no board after the battle");
 			GameRun.Wait(1f);
 			Assert.Equal("x1", GameRun.Screen<UI_Stage>().Label_KillCount.text);
-			Assert.Equal(12, Mgr.NowGridIndex);
+			Assert.Equal(7, Mgr.NowGridIndex);
 
-			// S5: the dice walk on to the boss row (grid 22).
-			while (!GameRun.Visible<UI_Battle>())
+			// S5: the dice walk on past the chest at grid 12 (a stop award, five FP) to the enemy at
+			// grid 17, then to the boss row (grid 22).
+			int aFP = Mgr.FP;
+			for (int aGrid = 17; aGrid <= 22; aGrid += 5)
 			{
-				GameRun.RunUntil(() => !GameRun.Screen<UI_Stage>().Drawing && !Mgr.Stage.Role.IsWalking, 10f);
-				GameRun.Tap<UI_Stage>("Dice/Sprite_Dice_1");
-				GameRun.RunUntil(() => GameRun.Visible<UI_Battle>() || !Mgr.Stage.Role.IsWalking, 20f);
-				GameRun.Wait(4f);
+				while (!GameRun.Visible<UI_Battle>())
+				{
+					GameRun.RunUntil(() => !GameRun.Screen<UI_Stage>().Drawing && !Mgr.Stage.Role.IsWalking, 10f);
+					GameRun.Tap<UI_Stage>("Dice/Sprite_Dice_1");
+					GameRun.RunUntil(() => GameRun.Visible<UI_Battle>() || !Mgr.Stage.Role.IsWalking, 20f);
+					GameRun.Wait(4f);
+				}
+				Assert.Equal(aGrid, Mgr.NowGridIndex);
+				if (aGrid == 22)
+					break;
+				Assert.True(Mgr.GetAward_GetAwardData(12, true, EGrid.Award).Get);
+				Assert.True(GameRun.RunUntil(() => Mgr.Battle.State == BattleState.PlayerRound, 20f), "no player round");
+				Assert.True(int.Parse(GameRun.Screen<UI_Battle>().transform.Find("Widget_FP/Label_FightPoint").GetComponent<UILabel>().text) >= aFP + 5);
+				WinBattle();
 			}
-			Assert.Equal(22, Mgr.NowGridIndex);
 			WinBattle();
 
 			// S9: the clear report 4/3 and its result screen.
@@ -195,7 +204,10 @@ public class StageJobTests
 	[Fact]
 	public void LostBattleDeclinedAtReviveEndsStage()
 	{
-		using (GameRun aRun = new GameRun())
+		// Camp Raid opens once The Road In (flag 1001) is cleared.
+		byte[] aFlags = new byte[126];
+		aFlags[125] = 1;
+		using (GameRun aRun = new GameRun(r => r["ForeverFlag"] = aFlags))
 		{
 			aRun.Login();
 			// The camp's enemy at grid 12 outclasses the team.

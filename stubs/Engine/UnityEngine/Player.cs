@@ -58,13 +58,17 @@ namespace UnityEngine
 			return null;
 		}
 
-		// An NGUI-style tap: press, release, click; a hidden object cannot be tapped.
+		// A tap: the NGUI press, release and click, and the mouse down, up and up-as-button that a touch
+		// gives an object with a collider; a hidden object cannot be tapped.
 		public static void Tap(GameObject go)
 		{
 			if (!go.activeInHierarchy) return;
 			go.SendMessage("OnPress", true);
 			go.SendMessage("OnPress", false);
 			go.SendMessage("OnClick");
+			go.SendMessage("OnMouseDown");
+			go.SendMessage("OnMouseUp");
+			go.SendMessage("OnMouseUpAsButton");
 		}
 
 		// A mouse drag that presses the first object, passes over the others and releases over the last.
