@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the stand-in servers (asset and game), then the game. The game reads typed commands on
-# standard input: tap <path>, type <path> <text>, drag <path> <path>..., wait <seconds>, screen,
-# pause, resume, quit.
+# standard input: tap <path>, hold <path> <seconds>, type <path> <text>, drag <path> <path>...,
+# key <KeyCode>, wait <seconds>, screen, pause, resume, quit.
 set -e
 cd "$(dirname "$0")"
 dotnet build Game.sln --nologo -v q >/dev/null
