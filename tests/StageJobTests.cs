@@ -208,8 +208,9 @@ public class StageJobTests
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageEnd>(), 10f), "no sweep result");
 			Assert.Equal(aEnergy - 10, aRole.Energy);
 			Assert.Equal(aMoney + 400, aRole.Money);
-			// The remote die's 2 gems (Money RemoteDice) from the seed's 100.
-			Assert.Equal("98", GameRun.Screen<UI_Main>().Label_Cash.text);
+			// The remote die's 2 gems (Money RemoteDice) from the seed's 100, and the first clear's 1
+			// (Money DramaComplete).
+			Assert.Equal("99", GameRun.Screen<UI_Main>().Label_Cash.text);
 		}
 	}
 

@@ -457,9 +457,9 @@ public partial class GameServer
 	/// <summary>
 	/// Stage clear (StageMgr.SendStageClear: u16 drama, u16 step, u16 kill, u16 skill, u32 rounds,
 	/// u16 boss rounds, bool battle, u32 HP, u32 max HP, ...). The drama's award money and exp are
-	/// added; its complete flag is set, the first time a first clear. The drama's achievements that
-	/// the report meets for the first time get their flags set and are listed last, for
-	/// UI_StageAchieve.
+	/// added; its complete flag is set, the first time a first clear, which earns the Money table's
+	/// DramaComplete cash that UI_StageEnd shows. The drama's achievements that the report meets for
+	/// the first time get their flags set and are listed last, for UI_StageAchieve.
 	/// </summary>
 	private void Protocol_004_003(TServerSession session, PacketData data)
 	{
@@ -495,6 +495,11 @@ public partial class GameServer
 		role.Exp += exp;
 		PushRole(session, ERoleData.Money);
 		PushRole(session, ERoleData.Exp);
+		if (firstComplete)
+		{
+			role.Cash += (uint)MoneyData(EMoney.DramaComplete);
+			PushRole(session, ERoleData.Cash);
+		}
 		PacketData reply = new PacketData();
 		reply.Push(dramaID);
 		reply.Push(account.AssistIndex);
