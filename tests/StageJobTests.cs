@@ -140,10 +140,13 @@ public class StageJobTests
 			TRoleData aRole = Singleton<GRole>.Inst.RoleData;
 			uint aEnergy = aRole.Energy;
 			uint aMoney = aRole.Money;
+			uint aFriendCoin = aRole.Friend_Coin;
 
 			OpenDrama("The Road In");
 			ChooseHelperAndStart();
 			Assert.Equal(aEnergy - 5, aRole.Energy);
+			// The friend points the helper list shows for a friend (Money UseFriendGivePoint).
+			Assert.Equal(aFriendCoin + (uint)Singleton<StoreSys>.Inst.GetMoneyData(EMoney.UseFriendGivePoint), aRole.Friend_Coin);
 			Assert.Equal("x10", GameRun.Screen<UI_Stage>().Label_FP.text);
 
 			// One step: the enemy at grid 7.

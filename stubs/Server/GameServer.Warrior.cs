@@ -341,7 +341,8 @@ public partial class GameServer
 	#region Stage
 	/// <summary>
 	/// Stage start: u16 drama, u8 deploy index, bool assist is a friend, u8 assist SaveIndex. The
-	/// drama's energy is spent; the run holds the deploy's warriors and the assist's leader last.
+	/// drama's energy is spent and the friend points UI_Assist shows for the helper are earned; the
+	/// run holds the deploy's warriors and the assist's leader last.
 	/// firstPlay is 1 when the same drama's run is still open (the client keeps its saved run).
 	/// </summary>
 	private void Protocol_004_001(TServerSession session, PacketData data)
@@ -350,7 +351,7 @@ public partial class GameServer
 		TRoleData role = account.Role;
 		ushort dramaID = data.GetUShort();
 		byte deploy = data.GetByte();
-		data.GetBool();
+		bool assistFriend = data.GetBool();
 		byte assistSaveIndex = data.GetByte();
 		JToken drama = mDramaTable[dramaID.ToString()];
 		if (drama == null)
@@ -393,6 +394,11 @@ public partial class GameServer
 			{
 				account.AssistIndex = (byte)i;
 				temporary.Deploy[4] = assists[i].LeaderData;
+				if (!resume)
+				{
+					role.Friend_Coin += (ushort)MoneyData(assistFriend ? EMoney.UseFriendGivePoint : EMoney.UseStrangerGivePoint);
+					PushRole(session, ERoleData.Friend_Coin);
+				}
 				break;
 			}
 		}
