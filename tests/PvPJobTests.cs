@@ -127,12 +127,12 @@ public class PvPJobTests
             BattleController aBattle = Singleton<StageMgr>.Inst.Battle;
             Assert.True(aBattle.IsPvP);
             Assert.Equal("Rival", Singleton<GRole>.Inst.PvP_EnemyInfo.Name);
-            // Each player round, one attack button is dragged until the fight ends (4/103).
+            // Each player round, a chain of attack buttons is dragged until the fight ends (4/103).
             System.Diagnostics.Stopwatch aWatch = System.Diagnostics.Stopwatch.StartNew();
             while (!GameRun.Visible<UI_PvP_BattleEnd>() && aWatch.Elapsed.TotalSeconds < 60)
             {
                 if (aBattle.State == BattleState.PlayerRound)
-                    Player.Drag(aBattle.AtkButtons[0].gameObject);
+                    StageJobTests.DragChain();
                 GameRun.Wait(0.5f);
             }
             Assert.True(GameRun.Visible<UI_PvP_BattleEnd>(), "no result; state " + aBattle.State + " round " + aBattle.Round);

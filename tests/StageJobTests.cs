@@ -84,7 +84,7 @@ public class StageJobTests
 	/// most three FP (one per run of one career) and waits for the next player round, the end or the
 	/// revive offer.
 	/// </summary>
-	private static void DragChain()
+	internal static void DragChain()
 	{
 		List<BattleAtkButtonController> aBest = new List<BattleAtkButtonController>();
 		foreach (BattleAtkButtonController aStart in Mgr.Battle.AtkButtons)
@@ -125,8 +125,13 @@ public class StageJobTests
 		{
 			DragChain();
 			// The chain's combo label is gone by the next round (ComboShow_End).
+			// The used orbs have fallen back on top of their columns: every slot is at one of the three row heights.
 			if (Mgr.Battle.State == BattleState.PlayerRound)
+			{
 				Assert.Equal(1, GameRun.Screen<UI_Battle>().Label_Combo.transform.parent.childCount);
+				foreach (BattleAtkButtonController aButton in Mgr.Battle.AtkButtons)
+					Assert.Contains(Mathf.Round(aButton.transform.parent.localPosition.y * 100f) / 100f, new[] { 0f, -1.14f, -2.28f });
+			}
 		}
 		Assert.False(GameRun.Visible<UI_Battle>(), "battle not won, player HP " + Mgr.Battle.PlayerHP);
 	}

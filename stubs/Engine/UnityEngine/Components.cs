@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's built-in components and art assets (UnityEngine): renderers, camera, colliders,
-// audio, animator, particles, and blank textures, sprites, clips, fonts and materials (nothing is drawn or played;
-// an animator's clips only keep time and send their events).
+// 2D gravity on bodies that rest on the colliders below them, audio, animator, particles, and blank textures,
+// sprites, clips, fonts and materials (nothing is drawn or played; an animator's clips only keep time and send
+// their events).
 using System;
 using System.Collections.Generic;
 
@@ -172,18 +173,71 @@ namespace UnityEngine
 		public Vector3 center { get { return mCenter; } set { mCenter = value; } }
 	}
 
-	public class Collider2D : Behaviour { public bool isTrigger { get; set; } }
+	// A 2D collider's bounds are the axis-aligned box of its size (scaled with its object) around the object.
+	public class Collider2D : Behaviour
+	{
+		public bool isTrigger { get; set; }
+		internal virtual Vector2 Size { get { return Vector2.zero; } }
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Size)); } }
+	}
 	public sealed class BoxCollider2D : Collider2D
 	{
 		[SerializeField] Vector2 mSize = Vector2.one;
 		public Vector2 size { get { return mSize; } set { mSize = value; } }
+		internal override Vector2 Size { get { return mSize; } }
 	}
-	public sealed class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
+	public sealed class CircleCollider2D : Collider2D
+	{
+		public float radius { get; set; } = 0.5f;
+		internal override Vector2 Size { get { return new Vector2(radius * 2f, radius * 2f); } }
+	}
 
 	public sealed class Rigidbody2D : Component
 	{
 		[SerializeField] Vector2 mVelocity;
+		[SerializeField] float mGravityScale = 1f;
 		public Vector2 velocity { get { return mVelocity; } set { mVelocity = value; } }
+		public float gravityScale { get { return mGravityScale; } set { mGravityScale = value; } }
+	}
+
+	public static class Physics2D
+	{
+		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+
+		// One step of dt seconds: every body in the scene gains gravity times its gravityScale and moves by its
+		// velocity; a body with a collider stops, at velocity 0, on top of a collider below it that it reaches
+		// (lowest bodies move first, so a stack settles in one step). Colliders without a body stay where they are.
+		internal static void Simulate(float dt)
+		{
+			const float skin = 0.001f;
+			List<Collider2D> colliders = new List<Collider2D>();
+			List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+			foreach (GameObject go in Scene.AllInScene())
+				if (go.activeInHierarchy)
+					foreach (Component c in go.mComponents)
+					{
+						if (c is Collider2D col && col.mEnabled && !col.isTrigger) colliders.Add(col);
+						else if (c is Rigidbody2D body) bodies.Add(body);
+					}
+			bodies.Sort((a, b) => a.transform.position.y.CompareTo(b.transform.position.y));
+			foreach (Rigidbody2D body in bodies)
+			{
+				body.velocity += gravity * body.gravityScale * dt;
+				Vector3 p = body.transform.position + (Vector3)(body.velocity * dt);
+				Collider2D own = colliders.Find(c => c.gameObject == body.gameObject);
+				if (own != null)
+				{
+					Bounds b = own.bounds;
+					foreach (Collider2D other in colliders)
+					{
+						Bounds o = other.bounds;
+						if (other.gameObject == body.gameObject || o.max.x <= b.min.x + skin || o.min.x >= b.max.x - skin || o.max.y > b.min.y + skin) continue;
+						if (p.y - b.extents.y < o.max.y) { p.y = o.max.y + b.extents.y; body.velocity = Vector2.zero; }
+					}
+				}
+				body.transform.position = p;
+			}
+		}
 	}
 
 	public sealed class AudioSource : Behaviour

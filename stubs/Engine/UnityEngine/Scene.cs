@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's scene and frame loop internals (UnityEngine): the scene roots, lifecycle
-// calls by method name (Awake, OnEnable, Start, Update, ...), animator clips, coroutine resumption and
-// end-of-frame destruction.
+// calls by method name (Awake, OnEnable, Start, Update, ...), the 2D physics step after FixedUpdate, animator
+// clips, coroutine resumption and end-of-frame destruction.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -101,6 +101,7 @@ namespace UnityEngine
 				if (go.activeInHierarchy) foreach (Component c in go.mComponents) if (c is MonoBehaviour mb && mb.mEnabled && mb.mAwoken) list.Add(mb);
 			foreach (MonoBehaviour mb in list) if (!mb.mStartCalled && Runs(mb)) { mb.mStartCalled = true; Invoke(mb, "Start", null, false); }
 			foreach (MonoBehaviour mb in list) if (mb.mStartCalled && Runs(mb)) Invoke(mb, "FixedUpdate", null, false);
+			Physics2D.Simulate(Time.deltaTime);
 			foreach (MonoBehaviour mb in list) if (mb.mStartCalled && Runs(mb)) Invoke(mb, "Update", null, false);
 			foreach (GameObject go in AllInScene())
 				if (go.activeInHierarchy) foreach (Component c in go.mComponents.ToArray()) if (c is Animator an && an.mEnabled && !an.mDestroyed) an.Tick();
