@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 
 /// <summary>
@@ -15,6 +16,10 @@ public class TServerSeed
 	/// The leader warrior a new role gets, indexed by (int)ECareer - 1 (UI_CreateRole's models).
 	/// </summary>
 	public ushort[] CareerWarriors = new ushort[0];
+	/// <summary>
+	/// The warriors a new role's bag holds besides its leader.
+	/// </summary>
+	public ushort[] NewRoleWarriors = new ushort[0];
 	public TRoleData NewRole = new TRoleData();
 	public uint[] NationExp = new uint[3];
 	/// <summary>
@@ -482,7 +487,7 @@ public partial class GameServer
 		TRoleData role = JsonConvert.DeserializeObject<TRoleData>(JsonConvert.SerializeObject(mSeed.NewRole));
 		role.CardId = mSeed.NextCardId++;
 		role.Name = name;
-		role.Warriors = new TWarriorSaveData[] { NewWarrior(mSeed.CareerWarriors[career - 1]) };
+		role.Warriors = new TWarriorSaveData[] { NewWarrior(mSeed.CareerWarriors[career - 1]) }.Concat(mSeed.NewRoleWarriors.Select(NewWarrior)).ToArray();
 		role.DeployData = new ushort[] { 0 };
 		Normalize(role);
 		role.LoginAward[0].IsGet = true;
