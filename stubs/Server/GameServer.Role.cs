@@ -732,7 +732,7 @@ public partial class GameServer
 			case StoreSys.WarriorBuyKind.DragonLottery: price = count == 10 ? EMoney.DragonLottery_10Time : EMoney.DragonLottery; break;
 			default: Reply(session, 2, 5, Result(EProtocolResult.ERR_Fail)); return;
 		}
-		if (Array.FindAll(session.Account.Role.Warriors, w => w.WarriorID == 0).Length < count)
+		if (FreeSlots(session.Account.Role) < count)
 		{
 			Reply(session, 2, 5, Result(EProtocolResult.ERR_WarriorSpace));
 			return;
@@ -771,7 +771,7 @@ public partial class GameServer
 			Reply(session, 2, 6, Result(EProtocolResult.ERR_Fail));
 			return;
 		}
-		if (Array.FindIndex(session.Account.Role.Warriors, w => w.WarriorID == 0) < 0)
+		if (FreeSlots(session.Account.Role) < 1)
 		{
 			Reply(session, 2, 6, Result(EProtocolResult.ERR_WarriorSpace));
 			return;

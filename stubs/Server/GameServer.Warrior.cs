@@ -18,6 +18,14 @@ public partial class GameServer
 	}
 
 	/// <summary>
+	/// The bag's free slots, checked before a price is taken for new warriors.
+	/// </summary>
+	private static int FreeSlots(TRoleData role)
+	{
+		return Array.FindAll(role.Warriors, w => w.WarriorID == 0).Length;
+	}
+
+	/// <summary>
 	/// Puts new warriors in the first free bag slots and pushes them (3/255). Null, and nothing
 	/// added, when the bag has too few free slots.
 	/// </summary>
