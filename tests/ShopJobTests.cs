@@ -47,6 +47,21 @@ public class ShopJobTests
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_WarriorInfo>(), 10f), "no warrior info after the reveal");
             // One summon's 5 gems (Money CashBuyWarrior) from the seed's 100.
             Assert.Equal("95", GameRun.Screen<UI_Main>().Label_Cash.text);
+
+            // Ten summons: the single result's name stays hidden, and Previous after the reveal
+            // leads back to the summon screen.
+            GameRun.Tap<UI_Previous>("Button_Previous");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Draw>(), 5f), "no summon screen after the single result");
+            GameRun.Tap<UI_Draw>("CashButton");
+            GameRun.Tap<UI_CheckBox>("Button_2");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_BuyWarrior>(), 5f), "no door screen");
+            GameRun.Tap<UI_BuyWarrior>("Hand");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_LotteryResult>(), 10f), "no lottery result");
+            UI_LotteryResult aResult = GameRun.Screen<UI_LotteryResult>();
+            Assert.False(aResult.Label_WarriorName.gameObject.activeInHierarchy);
+            Assert.True(GameRun.RunUntil(() => aResult.LotteryResultState == UI_LotteryResult.EResultState.End, 60f), "reveal not ended");
+            GameRun.Tap<UI_Previous>("Button_Previous");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Draw>() && !GameRun.Visible<UI_LotteryResult>(), 5f), "no summon screen after the ten summons");
         }
     }
 

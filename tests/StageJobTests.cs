@@ -200,25 +200,36 @@ public class StageJobTests
 			// Taps during the count-up are ignored.
 			for (int i = 0; i < 10 && GameRun.Visible<UI_StageEnd>(); i++)
 				GameRun.Tap<UI_StageEnd>("Sprite_Mask");
-			// The drama's achievements the clear met: cleared, HP above 50%; two kills are not more than 2.
+			// The drama's achievements the clear met: cleared, two kills, HP above 50%; all three pay
+			// the drama's achievement award once (GetAwardFlag).
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageAchieve>(), 10f), "no achievements");
 			UI_StageAchieve aAchieve = GameRun.Screen<UI_StageAchieve>();
 			Assert.Equal("Clear the stage", aAchieve.Label_Achievement[0].text);
-			Assert.Equal("common_L_ON", aAchieve.Sprite_Achievement[0].spriteName);
-			Assert.Equal("Defeat more than 2 enemies", aAchieve.Label_Achievement[1].text);
-			Assert.Equal("common_L_OFF", aAchieve.Sprite_Achievement[1].spriteName);
-			Assert.Equal("common_L_ON", aAchieve.Sprite_Achievement[2].spriteName);
+			Assert.Equal("Defeat more than 1 enemies", aAchieve.Label_Achievement[1].text);
+			foreach (UISprite aLight in aAchieve.Sprite_Achievement)
+				Assert.Equal("common_L_ON", aLight.spriteName);
+			Assert.True(GFunction.Check_ByteFlag(aRole.ForeverFlag, 1201));
 			GameRun.Tap<UI_StageAchieve>("Sprite_Mask");
 			Assert.True(GameRun.RunUntil(() => !GameRun.Visible<UI_StageEnd>() && GameRun.Visible<UI_Main>(), 10f), "no main screen after the result");
-			OpenDrama("The Road In", false);
-			Assert.True(DramaItem("The Road In").Sprite_Complete.gameObject.activeSelf);
-			Player.Tap(DramaItem("The Road In").Button_Sweep.gameObject);
-			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageEnd>(), 10f), "no sweep result");
-			Assert.Equal(aEnergy - 10, aRole.Energy);
-			Assert.Equal(aMoney + 400, aRole.Money);
-			// The remote die's 2 gems (Money RemoteDice) from the seed's 100, and the first clear's 1
-			// (Money DramaComplete).
-			Assert.Equal("99", GameRun.Screen<UI_Main>().Label_Cash.text);
+			// Two sweeps (4/5) lift the seed's 300 exp by 100 each to LV 4 (PlayerGrow 600): the
+			// second result shows the new energy and cost, the main screen the new level.
+			for (int aSweep = 1; aSweep <= 2; aSweep++)
+			{
+				OpenDrama("The Road In", false);
+				Assert.True(DramaItem("The Road In").Sprite_Complete.gameObject.activeSelf);
+				Player.Tap(DramaItem("The Road In").Button_Sweep.gameObject);
+				Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageEnd>(), 10f), "no sweep result");
+				Assert.Equal(aSweep == 2 ? "24" : string.Empty, GameRun.Screen<UI_StageEnd>().Label_Energy_New.text);
+				for (int i = 0; i < 20 && GameRun.Visible<UI_StageEnd>(); i++)
+					GameRun.Tap<UI_StageEnd>("Sprite_Mask");
+			}
+			Assert.Equal(aEnergy - 15, aRole.Energy);
+			Assert.Equal(aMoney + 600, aRole.Money);
+			Assert.Equal("4", GameRun.Screen<UI_Main>().Label_LV.text);
+			Assert.EndsWith("/24", GameRun.Screen<UI_Main>().Label_EN.text);
+			// The remote die's 2 gems (Money RemoteDice) from the seed's 100, the first clear's 1
+			// (Money DramaComplete) and the achievement award's 1, paid once.
+			Assert.Equal("100", GameRun.Screen<UI_Main>().Label_Cash.text);
 		}
 	}
 

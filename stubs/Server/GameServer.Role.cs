@@ -320,6 +320,22 @@ public partial class GameServer
 	}
 
 	/// <summary>
+	/// Adds exp to the role and pushes it (1/255); the role's level becomes the one GFunction.Get_Role_Lv
+	/// gives for the new exp (PlayerGrow table), pushed when it changes.
+	/// </summary>
+	private static void AddExp(TServerSession session, uint exp)
+	{
+		TRoleData role = session.Account.Role;
+		role.Exp += exp;
+		PushRole(session, ERoleData.Exp);
+		ushort level = GFunction.Get_Role_Lv(role.Exp);
+		if (level == role.Level)
+			return;
+		role.Level = level;
+		PushRole(session, ERoleData.Lv);
+	}
+
+	/// <summary>
 	/// 1/255 EnergyRestoreTime: the time the last energy point came back.
 	/// </summary>
 	private static void PushEnergyRestoreTime(TServerSession session, double time)

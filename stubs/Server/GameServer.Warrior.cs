@@ -506,14 +506,14 @@ public partial class GameServer
 		if (flag != 0)
 			SetForeverFlag(session, flag, true);
 		role.Money += money;
-		role.Exp += exp;
 		PushRole(session, ERoleData.Money);
-		PushRole(session, ERoleData.Exp);
+		AddExp(session, exp);
 		if (firstComplete)
 		{
 			role.Cash += (uint)MoneyData(EMoney.DramaComplete);
 			PushRole(session, ERoleData.Cash);
 		}
+		GrantAchievementAward(session, drama);
 		PacketData reply = new PacketData();
 		reply.Push(dramaID);
 		reply.Push(account.AssistIndex);
@@ -528,6 +528,23 @@ public partial class GameServer
 			reply.Push(achievementFlag);
 		account.StageDrama = 0;
 		Reply(session, 4, 3, reply);
+	}
+
+	/// <summary>
+	/// Once all of a drama's achievements are met, its achievement award (Achievement_AwardKind /
+	/// Achievement_AwardValue, as GrantAward) is granted and its GetAwardFlag set; only while that flag
+	/// is unset.
+	/// </summary>
+	private void GrantAchievementAward(TServerSession session, JToken drama)
+	{
+		TRoleData role = session.Account.Role;
+		if (drama == null || GFunction.Check_ByteFlag(role.ForeverFlag, (int)drama["GetAwardFlag"]))
+			return;
+		foreach (JToken achievement in drama["Achievements"])
+			if (!GFunction.Check_ByteFlag(role.ForeverFlag, (int)achievement["CompleteFlag"]))
+				return;
+		if (GrantAward(session, (EAward)(int)drama["Achievement_AwardKind"], (uint)drama["Achievement_AwardValue"]))
+			SetForeverFlag(session, (ushort)drama["GetAwardFlag"], true);
 	}
 
 	/// <summary>
@@ -569,10 +586,9 @@ public partial class GameServer
 		}
 		role.Energy -= cost;
 		role.Money += (uint)drama["AwardMoney"];
-		role.Exp += (uint)drama["AwardEXP"];
 		PushRole(session, ERoleData.Energy);
 		PushRole(session, ERoleData.Money);
-		PushRole(session, ERoleData.Exp);
+		AddExp(session, (uint)drama["AwardEXP"]);
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push(dramaID);
 		reply.Push((byte)0);

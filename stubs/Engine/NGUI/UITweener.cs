@@ -22,6 +22,10 @@ public abstract class UITweener : MonoBehaviour
 	// Value the caller keeps on the tween for its onFinished handler.
 	public object TriggerInfo;
 
+	// Play calls so far, and this tween's place among them: the scene updates tweens in that order.
+	static long sPlayCount = 0;
+	internal long mPlayOrder = 0;
+
 	bool mStarted = false;
 	float mDelayLeft = 0f;
 	float mFactor = 0f;
@@ -103,6 +107,7 @@ public abstract class UITweener : MonoBehaviour
 	public void Play(bool forward)
 	{
 		mDirection = forward ? 1f : -1f;
+		mPlayOrder = ++sPlayCount;
 		enabled = true;
 		Update();
 	}

@@ -102,6 +102,11 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in list) if (!mb.mStartCalled && Runs(mb)) { mb.mStartCalled = true; Invoke(mb, "Start", null, false); }
 			foreach (MonoBehaviour mb in list) if (mb.mStartCalled && Runs(mb)) Invoke(mb, "FixedUpdate", null, false);
 			Physics2D.Simulate(Time.deltaTime);
+			// Tweens take their places in the order they were played, so of those ending in one
+			// frame the one played first finishes first.
+			List<int> tweenSlots = Enumerable.Range(0, list.Count).Where(i => list[i] is UITweener).ToList();
+			List<MonoBehaviour> tweens = tweenSlots.Select(i => list[i]).OrderBy(t => ((UITweener)t).mPlayOrder).ToList();
+			for (int i = 0; i < tweenSlots.Count; i++) list[tweenSlots[i]] = tweens[i];
 			foreach (MonoBehaviour mb in list) if (mb.mStartCalled && Runs(mb)) Invoke(mb, "Update", null, false);
 			foreach (GameObject go in AllInScene())
 				if (go.activeInHierarchy) foreach (Component c in go.mComponents.ToArray()) if (c is Animator an && an.mEnabled && !an.mDestroyed) an.Tick();
