@@ -1601,7 +1601,7 @@ public class BattleController : MonoBehaviour
         // 指定敌人
         if (getCount == 1)
         {
-            if (GFunction.Check_Battle_WarriorIndex(FocusEnemyIndex))
+            if (getEnemy && GFunction.Check_Battle_WarriorIndex(FocusEnemyIndex))
             {
                 if (tWarriors[FocusEnemyIndex].Available)
                 {
