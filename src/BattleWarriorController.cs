@@ -1268,7 +1268,7 @@ public class BattleWarriorController : MonoBehaviour
 					for (int j = 0; j < Singleton<StageMgr>.Inst.Battle.EnemyWarriors.Length; j++)
 					{
 						if (Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].Available &&
-						    (float)(Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].HP / Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].MaxHP) >= (aiCondition.ValueA * 0.001f)) // HP植 % 大於設定值回傳true
+						    ((float)Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].HP / Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].MaxHP) >= (aiCondition.ValueA * 0.001f)) // HP植 % 大於設定值回傳true
 						{
 							condition = true;
 							break;
@@ -1290,7 +1290,7 @@ public class BattleWarriorController : MonoBehaviour
 					for (int j = 0; j < Singleton<StageMgr>.Inst.Battle.EnemyWarriors.Length; j++)
 					{
 						if (Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].Available &&
-						    (float)(Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].HP / Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].MaxHP) <= (aiCondition.ValueA * 0.001f))
+						    ((float)Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].HP / Singleton<StageMgr>.Inst.Battle.EnemyWarriors[j].MaxHP) <= (aiCondition.ValueA * 0.001f))
 						{
 							condition = true;
 							break;
@@ -1588,7 +1588,7 @@ public class BattleWarriorController : MonoBehaviour
 				break;
 			
 			// ValueA is a bit set of careers. Career 0 is skipped, and the check passes on the
-			// first flagged career that matches the have / have-not test against any orb.
+			// first flagged career that passes the have / have-not test over all orbs.
 			case EAICondition.AtkButton_EQ: // 檢查點擊區有/沒有 某屬性珠 for位元判斷
 				Debug.Log("AI Check All AtkButton Have Or Not Have " + aiCondition.ValueA);
 				
@@ -1603,6 +1603,7 @@ public class BattleWarriorController : MonoBehaviour
 					if (GFunction.Check_ByteFlag(careers, j) == false)
 						continue;
 					
+					condition = have == false;
 					for (int k = 0; k < Singleton<StageMgr>.Inst.Battle.AtkButtons.Length; k++)
 					{
 						if ((int)Singleton<StageMgr>.Inst.Battle.AtkButtons[k].Career == j &&
@@ -1611,10 +1612,10 @@ public class BattleWarriorController : MonoBehaviour
 							condition = true;
 							break;
 						}
-						else if ((int)Singleton<StageMgr>.Inst.Battle.AtkButtons[k].Career != j &&
+						else if ((int)Singleton<StageMgr>.Inst.Battle.AtkButtons[k].Career == j &&
 								 have == false)
 						{
-							condition = true;
+							condition = false;
 							break;
 						}
 					}
@@ -2510,7 +2511,7 @@ Debug.Log(Kind + "[" + WarriorIndex + "] SKill Add Status.");
 			
 			case EStatusTarget.SelfTeamRandomlyOne: // 執行者隊伍1位隨機角色 
 			{
-				BattleWarriorController[] warriors = target.Kind == EController.Player ? Singleton<StageMgr>.Inst.Battle.FriendlyWarriors : 
+				BattleWarriorController[] warriors = Kind == EController.Player ? Singleton<StageMgr>.Inst.Battle.FriendlyWarriors : 
 																						 Singleton<StageMgr>.Inst.Battle.EnemyWarriors;
 
 				// 隨機挑選直到找到可用角色
@@ -3393,7 +3394,7 @@ Debug.Log(Kind + "[" + WarriorIndex + "] Cure : " + value);
 			{
 				// The element shield can turn healing into damage or absorb it. It zeroes value,
 				// and the method then returns 0.
-				Status_Kind_TransformShield(status, true, EElement.None, ref value, (ushort)185);
+				Status_Kind_TransformShield(status, false, EElement.None, ref value, (ushort)185);
 			}	
 		}
 		
