@@ -1476,12 +1476,12 @@ public class GProtocol : MonoSingleton<GProtocol>
 			Singleton<GRole>.Inst.PvP_RecordList.Add(playerInfo);
 		}
 		// Records are sorted newest first by LoginTime, then capped at 50. Example: with 60
-		// records, 10 are removed starting at index 40.
+		// records, 10 are removed starting at index 50.
 		Singleton<GRole>.Inst.PvP_RecordList.Sort(delegate(TPlayerInfo x, TPlayerInfo y) { return y.LoginTime.CompareTo(x.LoginTime); });
 		if (Singleton<GRole>.Inst.PvP_RecordList.Count > 50)
 		{
 			var removeCount = Singleton<GRole>.Inst.PvP_RecordList.Count - 50;
-			var removeIndex = 50 - removeCount;
+			var removeIndex = 50;
 			Singleton<GRole>.Inst.PvP_RecordList.RemoveRange(removeIndex, removeCount);
 		}
 		var ui = MonoSingleton<UIMgr>.Inst.GetUI<UI_PvP_Record>() as UI_PvP_Record;
