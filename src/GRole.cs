@@ -1857,7 +1857,7 @@ public class GRole : Singleton<GRole>
         packet.Push((byte)GuideStep);
         MonoSingleton<GProtocol>.Inst.SendMsg(1, 7, packet, false);
 
-        if (!Guide_End)
+        if (!Guide_End || EndCallBack != null)
             MonoSingleton<UIMgr>.Inst.OpenUI<UI_Guide>(Pos, Width, Height, Punch, Modal, Text, TalkPos, ArrowTween, EndCallBack, FullScreen);
         return true;
     }
