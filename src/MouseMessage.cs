@@ -33,6 +33,11 @@ public class MouseMessage : MonoBehaviour
         }
     }
 
+    void OnMouseUpAsButton()
+    {
+        OnMouseClick();
+    }
+
     void OnMouseDown()
     {
         if (_TargetGameObject == null) {
