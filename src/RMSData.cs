@@ -140,6 +140,7 @@ public class RMSData
             if (AssetInfos.AssetInfos.Count == 0)
             {
                 Debug.Log("Load RMSData Error");
+                mLoadFinished = true;
                 yield break;
             }
 
@@ -269,11 +270,20 @@ public class RMSData
                     break;
                 //すでに使われているものなら終了フラグがついているものを待つ                               
                 case ELoadState.Loading:
-                    while (!mUsingAssetsList[aAssetsName].Asset == true)
+                    while (mUsingAssetsList[aAssetsName].State == ELoadState.Loading)
                     {
                         yield return null;
                     }
                     break;
+            }
+
+            if (!mUsingAssetsList[aAssetsName].Asset)
+            {
+                Debug.LogWarning("Asset Bundle Load Error : " + aAssetsName);
+                mWaitingAssetsList[aAssetsName] = Mathf.Max(mWaitingAssetsList[aAssetsName] - 1, 0);
+                if (mWaitingAssetsList[aAssetsName] <= 0)
+                    mUsingAssetsList.Remove(aAssetsName);
+                yield break;
             }
 
             resource.Obj = mUsingAssetsList[aAssetsName].Asset.Load(name, typeof(T));
