@@ -357,8 +357,13 @@ public class RMSGlobal
 			MemoryStream ms = new MemoryStream(data);
 			DESCryptoServiceProvider aCSP = new DESCryptoServiceProvider();
 			CryptoStream cs = new CryptoStream(ms, aCSP.CreateDecryptor(ENCRYPT_KEY, ENCRYPT_IV), CryptoStreamMode.Read);
-			byte[] result = new byte[data.Length];
-			cs.Read(result, 0, result.Length);
+			MemoryStream outMs = new MemoryStream();
+			byte[] buffer = new byte[data.Length];
+			int read;
+			while ((read = cs.Read(buffer, 0, buffer.Length)) > 0)
+				outMs.Write(buffer, 0, read);
+			byte[] result = outMs.ToArray();
+			outMs.Close();
 			cs.Close();
 			ms.Close();
 
