@@ -39,11 +39,15 @@ public class StageBGController : MonoBehaviour
 
         MainSprite = sprite; /// 把圖片儲存起來
 
+        foreach (SpriteRenderer oldRenderer in mBGRenderer)
+            if (oldRenderer != null)
+                Destroy(oldRenderer.gameObject);
         mBGRenderer.Clear(); /// 重置背景所使用到的圖片
 
         // The tile count is floor(1024 / sprite height), plus 2 if the sprite is shorter than 1024
-        // pixels and plus 1 otherwise. A 768-pixel sprite gives 1 + 2 = 3 tiles. mOffset is half
-        // the height difference from 1024, in world units: (768 - 1024) × 0.01 / 2 = -1.28.
+        // pixels and plus 1 otherwise, and never fewer than two. A 768-pixel sprite gives 1 + 2 = 3
+        // tiles. mOffset is half the height difference from 1024, in world units:
+        // (768 - 1024) × 0.01 / 2 = -1.28.
         int maxSpirte = 1024f > MainSprite.textureRect.height ? 2 : 1; /// 1024 是 ＷＩＤＥ的最大值
 
         ///---------------------------------------------------------------------------------
@@ -52,7 +56,7 @@ public class StageBGController : MonoBehaviour
         /// 因為ngui的預設攝影機只有filter到 -1024 ~ 1024 的ｘ軸範圍
         /// 所以超出範圍會被強迫拉伸 所以保持畫面的和諧以及品質
         /// 至少需要兩個圖片在ｙ軸方向不重複
-        int count = Mathf.FloorToInt(1024f / MainSprite.textureRect.height) + maxSpirte ;
+        int count = Mathf.Max(2, Mathf.FloorToInt(1024f / MainSprite.textureRect.height) + maxSpirte);
 
         /// 1 pixel 是 0.01 world position (ngui 原則)
         /// 偏移量只要超過解析度的第四分之一就會偏移背景到可以重用的狀態
