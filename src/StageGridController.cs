@@ -135,8 +135,19 @@ public class StageGridController : MonoBehaviour
 				DestroyImmediate (transform.FindChild("Object").gameObject);
 			}
 		}
-		// Only a child named "Object" is destroyed above; a "TriggedObject" child from an earlier
-		// call stays in the hierarchy while its reference is dropped here.
+		if (transform.FindChild ("TriggedObject") != null)
+		{
+			if (Application.isPlaying == true)
+			{
+				Destroy (transform.FindChild("TriggedObject").gameObject);
+			}
+			else
+			{
+				DestroyImmediate (transform.FindChild("TriggedObject").gameObject);
+			}
+		}
+		// The "Object" and "TriggedObject" children from an earlier call are destroyed above,
+		// and their references are dropped here.
 		GameObject_Object = null;
 		GameObject_TriggedObject = null;
 
