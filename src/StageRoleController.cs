@@ -150,10 +150,12 @@ public class StageRoleController : MonoBehaviour
 					if (Singleton<StageMgr>.Inst.Stage.MoveStep == 0)
 					{
 						int newIndex = NowGrid.GridIndex - 1;
-						if (newIndex < 0 || newIndex >= Singleton<StageMgr>.Inst.Stage.Grids.Count) { break; }
-						if (Singleton<StageMgr>.Inst.Stage.Grids[newIndex].GridKind == EGrid.Block) { break; }
-						if (Singleton<StageMgr>.Inst.Stage.Grids[newIndex].transform.localPosition.x >= transform.localPosition.x) { break; }
-						DestinationList.Add (Singleton<StageMgr>.Inst.Stage.Grids[newIndex]);
+						if (newIndex >= 0 && newIndex < Singleton<StageMgr>.Inst.Stage.Grids.Count
+						    && Singleton<StageMgr>.Inst.Stage.Grids[newIndex].GridKind != EGrid.Block
+						    && Singleton<StageMgr>.Inst.Stage.Grids[newIndex].transform.localPosition.x < transform.localPosition.x)
+						{
+							DestinationList.Add (Singleton<StageMgr>.Inst.Stage.Grids[newIndex]);
+						}
 					}
 					StartMove ();
 					Singleton<GRole>.Inst.NextGuide(EGuideTrigger.AutoEnemyDice);
@@ -162,10 +164,12 @@ public class StageRoleController : MonoBehaviour
 					if (Singleton<StageMgr>.Inst.Stage.MoveStep == 0)
 					{
 						int newIndex = NowGrid.GridIndex + 1;
-						if (newIndex < 0 || newIndex >= Singleton<StageMgr>.Inst.Stage.Grids.Count) { break; }
-						if (Singleton<StageMgr>.Inst.Stage.Grids[newIndex].GridKind == EGrid.Block) { break; }
-						if (Singleton<StageMgr>.Inst.Stage.Grids[newIndex].transform.localPosition.x <= transform.localPosition.x) { break; }
-						DestinationList.Add (Singleton<StageMgr>.Inst.Stage.Grids[newIndex]);
+						if (newIndex >= 0 && newIndex < Singleton<StageMgr>.Inst.Stage.Grids.Count
+						    && Singleton<StageMgr>.Inst.Stage.Grids[newIndex].GridKind != EGrid.Block
+						    && Singleton<StageMgr>.Inst.Stage.Grids[newIndex].transform.localPosition.x > transform.localPosition.x)
+						{
+							DestinationList.Add (Singleton<StageMgr>.Inst.Stage.Grids[newIndex]);
+						}
 					}
 					StartMove ();
 					Singleton<GRole>.Inst.NextGuide(EGuideTrigger.AutoEnemyDice);
@@ -175,11 +179,13 @@ public class StageRoleController : MonoBehaviour
 					{
 						// GridValue holds the index of the teleport's target tile.
 						int newIndex = NowGrid.GridValue;
-						if (newIndex < 0 || newIndex >= Singleton<StageMgr>.Inst.Stage.Grids.Count) { break; }
-						if (Singleton<StageMgr>.Inst.Stage.Grids[newIndex].GridKind == EGrid.Block) { break; }
-						DestinationList.Add (Singleton<StageMgr>.Inst.Stage.Grids[newIndex]);
-						Singleton<StageMgr>.Inst.Stage.Grids[newIndex].PlayEffect ("Effect_00016");
-						Singleton<AudioMgr>.Inst.PlaySound (29);
+						if (newIndex >= 0 && newIndex < Singleton<StageMgr>.Inst.Stage.Grids.Count
+						    && Singleton<StageMgr>.Inst.Stage.Grids[newIndex].GridKind != EGrid.Block)
+						{
+							DestinationList.Add (Singleton<StageMgr>.Inst.Stage.Grids[newIndex]);
+							Singleton<StageMgr>.Inst.Stage.Grids[newIndex].PlayEffect ("Effect_00016");
+							Singleton<AudioMgr>.Inst.PlaySound (29);
+						}
 					}
 					StartMove ();
 					break;
