@@ -53,7 +53,7 @@ public class TextChecker
         minLength *= 2;
         maxLength *= 2;
 
-        if (byteCount == 0)
+        if (byteCount == 0 || (minLength > 0 && byteCount < minLength))
         {
             return false;
         }
