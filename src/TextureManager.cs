@@ -49,6 +49,8 @@ public class TextureManager : Singleton<TextureManager>
 
         // RMS Loading
         mTextures[textureName].State = EResourceState.Loading;
+        TWaitPick aFirstPick = new TWaitPick(textureName, owner, reference);
+        mWaitPickers.Add(aFirstPick);
         ResObj aRMSObject = new ResObj();
         yield return CoroutineManager.StartCoroutineEx(Singleton<RMS>.Inst.LoadEx<Texture>(textureName, aRMSObject, null)).coroutine;
 
@@ -57,6 +59,7 @@ public class TextureManager : Singleton<TextureManager>
         if ((null == aRMSObject.Obj) || (false == (aRMSObject.Obj is Texture)))
         {
             mTextures.Remove(textureName);
+            mWaitPickers.Remove(aFirstPick);
             reference.mainTexture = null;
 
             Debug.LogWarning(string.Format("Texture \"{0}\" Not Found !!", textureName));
@@ -67,7 +70,10 @@ public class TextureManager : Singleton<TextureManager>
         mTextures[textureName].State = EResourceState.Ready;
 
         // Reference Counting
-        mTextures[textureName].Register(owner, reference);
+        if (true == mWaitPickers.Remove(aFirstPick))
+        {
+            mTextures[textureName].Register(owner, reference);
+        }
 
         // Wait List Library
         int aCount = mWaitPickers.Count;
@@ -131,6 +137,7 @@ public class TextureManager : Singleton<TextureManager>
         {
             this.mTextures[aKey].UnRegister(owner);
         }
+        this.mWaitPickers.RemoveAll(aPick => aPick.Owner == owner);
         return;
     }
 }
