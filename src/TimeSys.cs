@@ -5,6 +5,8 @@ public class TimeSys : Singleton<TimeSys>
     private DateTime mOldTime;
     private DateTime mNowTime;
     private double mServerTime;
+    private double mBaseServerTime;
+    private DateTime mSyncTime;
 
     /// <summary>
     /// Server time converted to ticks by GFunction.Get_DateTime_Tick.
@@ -29,6 +31,8 @@ public class TimeSys : Singleton<TimeSys>
         {
             this.mServerTime = value;
             this.mOldTime = DateTime.Now;
+            this.mBaseServerTime = value;
+            this.mSyncTime = this.mOldTime;
         }
     }
 
@@ -47,11 +51,11 @@ public class TimeSys : Singleton<TimeSys>
             return;
         }
         this.mNowTime = DateTime.Now;
-        TimeSpan t = this.mNowTime - this.mOldTime;
-        // Server time is stored as an OLE Automation date; it is converted to DateTime to add
-        // milliseconds and then converted back. Example: if 500 ms pass between frames, the server
-        // time moves forward 500 ms.
-        this.mServerTime = DateTime.FromOADate(this.mServerTime).AddMilliseconds(t.TotalMilliseconds).ToOADate();
+        // Server time is stored as an OLE Automation date; the value from the last sync is
+        // converted to DateTime, the real time elapsed since that sync is added, and the result is
+        // converted back.
+        // Example: if 500 ms pass between frames, the server time moves forward 500 ms.
+        this.mServerTime = DateTime.FromOADate(this.mBaseServerTime).Add(this.mNowTime - this.mSyncTime).ToOADate();
         this.mOldTime = this.mNowTime;
     }
 
