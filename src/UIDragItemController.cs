@@ -250,7 +250,7 @@ public class UIDragItemController : MonoBehaviour
 
                     aPos = mItemDefaultPosition + new Vector3(ItemWidth * aUpdateItemIndex, -(ItemHeight * aUpdateLineIndex), 0f);
 
-                    mItems[aArrayX, aArrayY].SetActive(OnItemUpdate != null && OnItemUpdate(aUpdateIndex, aUpdateArrayX, aUpdateArrayY));
+                    mItems[aArrayX, aArrayY].SetActive(aUpdateLineIndex >= 0 && aUpdateItemIndex >= 0 && OnItemUpdate != null && OnItemUpdate(aUpdateIndex, aUpdateArrayX, aUpdateArrayY));
                 }
 
                 mItems[aArrayX, aArrayY].transform.localPosition    = aPos;
