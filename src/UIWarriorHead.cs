@@ -59,12 +59,14 @@ public class UIWarriorHead : MonoBehaviour
         {
             Sprite_Statue.gameObject.SetActive(isStatue);
 
-            // A statue cell hides every child and returns, leaving the rest of the cell as it was.
+            // A statue cell hides every child but the statue and returns, leaving the rest of the
+            // cell as it was.
             if (isStatue)
             {
                 for (int i = 0; i < transform.childCount; i++)
                     transform.GetChild(i).gameObject.SetActive(false);
 
+                Sprite_Statue.gameObject.SetActive(true);
                 return;
             }
         }
@@ -146,7 +148,10 @@ public class UIWarriorHead : MonoBehaviour
             Sprite_Lock.gameObject.SetActive(isLock);
 
         if (Label_Count != null)
+        {
             Label_Count.text = count > 0 ? count.ToString() : string.Empty;
+            Label_Count.gameObject.SetActive(true);
+        }
 
         // The choose mark is tied to count, so any positive count both prints the number and shows
         // the mark.
