@@ -34,6 +34,7 @@ public class UI_ChooseAward : UI_Base
         if (!GData.WarriorData.ContainsKey(warriorID))
         {
             Singleton<StageMgr>.Inst.GetAward_End();
+            return;
         }
 
         Sprite_Award_New.spriteName = GFunction.Get_AwardWarrior_Sprite(GData.WarriorData[warriorID].Star);
