@@ -247,6 +247,9 @@ public class UI_CreateRole : UI_Base
         Check.gameObject.SetActive(true);
         Label_Check.text = describe;
 
+        if (mWarriors[(int)mDefaultCareer - 1] == null)
+            return;
+
         Transform warrior = ((GameObject)GameObject.Instantiate(mWarriors[(int)mDefaultCareer - 1])).transform;
         warrior.parent = CheckWarrior.transform;
         warrior.localPosition = Vector3.zero;
