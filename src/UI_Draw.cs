@@ -177,7 +177,7 @@ public class UI_Draw : UI_Base
             var Open_Year = GData.SPLotteryData[i].Open_Year;
             var Open_Month = GData.SPLotteryData[i].Open_Month;
             var Open_Day = GData.SPLotteryData[i].Open_Day;
-            // Dates are at midnight, so the last day counts only at its first instant; invalid
+            // Dates are at midnight, and the window runs through the whole last day; invalid
             // table dates throw.
             DateTime Open_Time = new DateTime(Open_Year, Open_Month, Open_Day, 0, 0, 0);
 
@@ -186,7 +186,7 @@ public class UI_Draw : UI_Base
             var Over_Day = GData.SPLotteryData[i].Over_Day;
             DateTime Over_Time = new DateTime(Over_Year, Over_Month, Over_Day, 0, 0, 0);
 
-            if (Open_Time <= Singleton<TimeSys>.Inst.Now && Singleton<TimeSys>.Inst.Now <= Over_Time)
+            if (Open_Time <= Singleton<TimeSys>.Inst.Now && Singleton<TimeSys>.Inst.Now < Over_Time.AddDays(1))
             {
                 SPLotteryButton.gameObject.SetActive(true);
                 // Dates are always formatted with the zh-tw short date pattern, whatever the
