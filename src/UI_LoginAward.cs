@@ -189,7 +189,7 @@ public class UI_LoginAward : UI_Base
 		Singleton<GRole>.Inst.RoleData.LoginAward[ Singleton<StoreSys>.Inst.TodayLoginAward ].IsGet = true;
 
 		// 라인 체크
-		new_line_index = this.CheckHaveLine();
+		new_line_index = this.CheckNewLine( Singleton<StoreSys>.Inst.TodayLoginAward );
 		// With no line, OpenLoginAwardList holds just today's cell.
 		if ( new_line_index <= 0 ) return;
 
@@ -334,6 +334,25 @@ public class UI_LoginAward : UI_Base
 		{
 			return -1;
 		}
+	}
+
+	private static readonly int[,] mLineCells = { { 0, 1, 2 }, { 3, 4, 5 }, { 6, 7, 8 }, { 0, 3, 6 }, { 1, 4, 7 }, { 2, 5, 8 }, { 0, 4, 8 }, { 2, 4, 6 } };
+
+	/// <summary>
+	/// Returns the number (1 to 8) of the first completed line that contains the given cell, or -1.
+	/// </summary>
+	private int CheckNewLine( int cell )
+	{
+		for ( int i = 0; i < mLineCells.GetLength( 0 ); ++i )
+		{
+			if ( mLineCells[ i, 0 ] != cell && mLineCells[ i, 1 ] != cell && mLineCells[ i, 2 ] != cell ) continue;
+
+			if ( Singleton<GRole>.Inst.RoleData.LoginAward[ mLineCells[ i, 0 ] ].IsGet && Singleton<GRole>.Inst.RoleData.LoginAward[ mLineCells[ i, 1 ] ].IsGet && Singleton<GRole>.Inst.RoleData.LoginAward[ mLineCells[ i, 2 ] ].IsGet )
+			{
+				return i + 1;
+			}
+		}
+		return -1;
 	}
 
 	/// <summary>
