@@ -82,7 +82,7 @@ public class UI_LotteryResult : UI_Base
       // next egg opens without rebuilding models.
       if (this.mLotteryResultState == UI_LotteryResult.EResultState.End)
       {
-        for (int index = 0; index < Singleton<StoreSys>.Inst.WarriorIndexList.Count; ++index)
+        for (int index = 0; index < Singleton<StoreSys>.Inst.WarriorIndexList.Count && index < this.mWarriorAy.Length; ++index)
         {
           if (GFunction.Check_Role_WarriorIndex(Singleton<StoreSys>.Inst.WarriorIndexList[index]))
           {
@@ -119,7 +119,7 @@ public class UI_LotteryResult : UI_Base
     yield return (object) new WaitForSeconds(0.15f);
     if (this.mLotteryResultState == UI_LotteryResult.EResultState.Start)
     {
-      for (int index = 0; index < Singleton<StoreSys>.Inst.WarriorIndexList.Count; ++index)
+      for (int index = 0; index < Singleton<StoreSys>.Inst.WarriorIndexList.Count && index < this.mEggAy.Length; ++index)
         this.mEggAy[index].gameObject.SetActive(true);
       for (int index = 0; index < this.mWarriorAy.Length; ++index)
         this.mWarriorAy[index].gameObject.SetActive(false);
@@ -162,7 +162,7 @@ public class UI_LotteryResult : UI_Base
     }
     else
     {
-      for (int index = 0; index < Singleton<StoreSys>.Inst.WarriorIndexList.Count; ++index)
+      for (int index = 0; index < Singleton<StoreSys>.Inst.WarriorIndexList.Count && index < this.mSpriteEggAy.Length; ++index)
       {
         if (GFunction.Check_Role_WarriorIndex(Singleton<StoreSys>.Inst.WarriorIndexList[index]) && GData.WarriorData.ContainsKey(Singleton<GRole>.Inst.RoleData.Warriors[(int) Singleton<StoreSys>.Inst.WarriorIndexList[index]].WarriorID))
         {
@@ -175,7 +175,7 @@ public class UI_LotteryResult : UI_Base
 
   private void SetWarriorEventTrigger()
   {
-    for (int index = 0; index < Singleton<StoreSys>.Inst.WarriorIndexList.Count; ++index)
+    for (int index = 0; index < Singleton<StoreSys>.Inst.WarriorIndexList.Count && index < this.mWarriorEventTriggerAy.Length; ++index)
     {
       if (GFunction.Check_Role_WarriorIndex(Singleton<StoreSys>.Inst.WarriorIndexList[index]))
         this.mWarriorEventTriggerAy[index].TriggerInfo = (object) Singleton<StoreSys>.Inst.WarriorIndexList[index];
