@@ -21,6 +21,7 @@ public class UI_StageAchieve : UI_Base
 		// screen at once through the mask handler. That path can still open the assist friend
 		// prompt.
 		ushort aDramaID = (paramList.Length >= 1) ? (ushort)paramList[0] : (ushort)0;
+		mAssistInfo = (paramList.Length >= 2) ? (TPlayerInfo)paramList[1] : null;
 		if(!GData.DramaData.ContainsKey(aDramaID))
 		{
 			Sprite_Mask_OnClick();
@@ -40,8 +41,6 @@ public class UI_StageAchieve : UI_Base
 			Sprite_Mask_OnClick();
 			return;
 		}
-
-		mAssistInfo = (paramList.Length >= 2) ? (TPlayerInfo)paramList[1] : null;
 
         Sprite_Award.gameObject.SetActive(GData.DramaData[aDramaID].Achievement_AwardKind != EAward.Warrior);
         Sprite_Award.spriteName = GFunction.Get_Award_Sprite(GData.DramaData[aDramaID].Achievement_AwardKind);
