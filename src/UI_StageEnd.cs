@@ -449,7 +449,7 @@ public class UI_StageEnd : UI_Base
 				ushort warriorID = item.WarriorID;
 				TWarriorData data = GData.WarriorData[warriorID];
 				
-				mShowWarriorExp[i] = item.EXP;
+				mShowWarriorExp[i] = item.EXP - Math.Min(addGetExp, item.EXP);
 				mShowWarriorLv[i] = (byte)GFunction.Get_Warrior_Lv(warriorID, mShowWarriorExp[i]);
 				mShowWarriorMaxExp[i] = GFunction.Get_Warrior_Exp(warriorID, (byte)Mathf.Max(mShowWarriorLv[i] - 1, 0));
 				mShowWarriorNextMaxExp[i] = GFunction.Get_Warrior_Exp(warriorID, mShowWarriorLv[i]);
