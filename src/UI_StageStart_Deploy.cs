@@ -161,7 +161,7 @@ public class UI_StageStart_Deploy : UI_Base
 		// The restriction check uses the assist leader's cost plus the team's cost, e.g. an assist
 		// of 12 and a team of 30 is checked as 42.
 		int num2 = (int)(this.aAssistCost + this.aDeployCost);
-		if (this.mDramaID != 0)
+		if (this.mDramaID != 0 && GData.DramaData.ContainsKey(this.mDramaID))
 		{
 			for (int i = 0; i < GData.DramaData[this.mDramaID].Restrictions.Length; i++)
 			{
@@ -239,9 +239,8 @@ public class UI_StageStart_Deploy : UI_Base
 			this.Sprite_AssistMask.enabled = false;
 		}
 		bool active = false;
-		// This indexes DramaData directly, so it throws if mDramaID is missing, unlike the guarded
-		// title lookup above.
-		for (int i = 0; i < GData.DramaData[this.mDramaID].Achievements.Length; i++)
+		// Like the title lookup above, this is skipped when mDramaID has no DramaData entry.
+		for (int i = 0; GData.DramaData.ContainsKey(this.mDramaID) && i < GData.DramaData[this.mDramaID].Achievements.Length; i++)
 		{
 			if (GData.DramaData[this.mDramaID].Achievements[i].Kind != EAchievementCondition.None)
 			{
