@@ -141,8 +141,12 @@ public class UI_Warrior : UI_Base
 	public void UpdateWarriorExpedition()
 	{
 		UI_WarriorExpedition ui = UIMgr.Inst.GetUI<UI_WarriorExpedition>() as UI_WarriorExpedition;	
-		// GetUI's result is used without a null check, so the expedition UI must already exist
-		// when this runs.
+		// When the expedition UI does not exist yet, the hint is hidden.
+		if (ui == null)
+		{
+			Label_WarriorExpeditionHint.gameObject.SetActive(false);
+			return;
+		}
 		int count = ui.CheckCanHarvest();
 		Label_WarriorExpeditionHint.gameObject.SetActive(count > 0? true : false);
 		// Counts above 99 show "99+" so the badge stays short; zero or less hides it.
