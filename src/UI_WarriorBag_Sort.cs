@@ -355,11 +355,12 @@ public class UI_WarriorBag_Sort : UI_Base
 	}
 	
 	/// <summary>
-	/// Expects UI_WarriorBag to be open. The cast result is used without a null check.
+	/// Refreshes UI_WarriorBag when it is open. Does nothing when the cast result is null.
 	/// </summary>
 	private void UpdateWarriorBag()
 	{
 		UI_WarriorBag wb_UI = MonoSingleton<UIMgr>.Inst.GetUI<UI_WarriorBag>() as UI_WarriorBag;
-		wb_UI.UpdateUI();
+		if( wb_UI != null )
+			wb_UI.UpdateUI();
 	}
 }
