@@ -157,8 +157,8 @@ public class UI_WarriorExpedition : UI_Base
         ClassifyItem(ref Township, ref TWarriorExpedition_Township);
         ClassifyItem(ref Village, ref TWarriorExpedition_Village);
 
-        // A destination with no config entry is hidden. Its ClassifyItem call above would already
-        // have thrown on the missing dictionary key, so these tabs expect every key to exist.
+        // A destination with no config entry is hidden. Its ClassifyItem call above leaves its
+        // LimitLv unset but still collects its components.
         if (!GData.WarriorExpeditionData.ContainsKey((byte)EExpeditionKind.City)) 
         {
             City.gameObject.SetActive(false);
@@ -190,16 +190,19 @@ public class UI_WarriorExpedition : UI_Base
         switch (ExpeditionItem.EExpeditionKind)
         {
             case EExpeditionKind.City:
-                ExpeditionItem.LimitLv = GData.WarriorExpeditionData[(byte)EExpeditionKind.City].LimitLv;
+                if (GData.WarriorExpeditionData.ContainsKey((byte)EExpeditionKind.City))
+                    ExpeditionItem.LimitLv = GData.WarriorExpeditionData[(byte)EExpeditionKind.City].LimitLv;
                 //取得各Object並設定成組織
                 GetItemConponent(ref ExpeditionGameObject, ref ExpeditionItem, 4);
                 break;
             case EExpeditionKind.Township:
-                ExpeditionItem.LimitLv = GData.WarriorExpeditionData[(byte)EExpeditionKind.Township].LimitLv;
+                if (GData.WarriorExpeditionData.ContainsKey((byte)EExpeditionKind.Township))
+                    ExpeditionItem.LimitLv = GData.WarriorExpeditionData[(byte)EExpeditionKind.Township].LimitLv;
                 GetItemConponent(ref ExpeditionGameObject, ref ExpeditionItem, 3);
                 break;
             case EExpeditionKind.Village:
-                ExpeditionItem.LimitLv = GData.WarriorExpeditionData[(byte)EExpeditionKind.Village].LimitLv;
+                if (GData.WarriorExpeditionData.ContainsKey((byte)EExpeditionKind.Village))
+                    ExpeditionItem.LimitLv = GData.WarriorExpeditionData[(byte)EExpeditionKind.Village].LimitLv;
                 GetItemConponent(ref ExpeditionGameObject, ref ExpeditionItem, 2);
                 break;
         }
