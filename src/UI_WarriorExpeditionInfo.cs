@@ -14,7 +14,7 @@ public class UI_WarriorExpeditionInfo : UI_Base
     protected override void OnOpenUI(object[] paramList)
     {
          // Any entries past 16 are not shown.
-         AwardList = paramList.Length >= 1 ? ((List<TWarriorExpeditionAwardData>)paramList[0]) : new List<TWarriorExpeditionAwardData>();
+         AwardList = paramList.Length >= 1 && paramList[0] != null ? ((List<TWarriorExpeditionAwardData>)paramList[0]) : new List<TWarriorExpeditionAwardData>();
 
          UnityEngine.Debug.Log("AwardListCont " + AwardList.Count);
          for (int i = 0; i < Award.Length; ++i )
