@@ -150,6 +150,8 @@ public class StageJobTests
 			OpenDrama("The Road In");
 			ChooseHelperAndStart();
 			Assert.Equal(aEnergy - 5, aRole.Energy);
+			short aLeader = Singleton<GRole>.Inst.Deploys[Singleton<GRole>.Inst.Deploy_LastIndex].WarriorIndex[0];
+			uint aLeaderExp = aRole.Warriors[aLeader].EXP;
 			// The friend points the helper list shows for a friend (Money UseFriendGivePoint).
 			Assert.Equal(aFriendCoin + (uint)Singleton<StoreSys>.Inst.GetMoneyData(EMoney.UseFriendGivePoint), aRole.Friend_Coin);
 			Assert.Equal("x10", GameRun.Screen<UI_Stage>().Label_FP.text);
@@ -195,6 +197,10 @@ public class StageJobTests
 			Assert.True(GFunction.Check_ByteFlag(aRole.ForeverFlag, 1001));
 			Assert.Equal(aMoney + 200, aRole.Money);
 			Assert.Equal(0, Singleton<GRole>.Inst.GameSetting.StageTemporary.DramaID);
+			// The team gains the drama's warrior exp (3/252) before the result, whose bars count up
+			// from the exp held before the stage.
+			Assert.Equal(aLeaderExp + 50, aRole.Warriors[aLeader].EXP);
+			Assert.True(GameRun.RunUntil(() => aEnd.Label_EXP_Add[0].gameObject.activeSelf, 10f), "no warrior exp count-up");
 
 			// S2, sweep: the cleared drama is swept for its energy (4/5), straight to a result.
 			// Taps during the count-up are ignored.

@@ -473,7 +473,8 @@ public partial class GameServer
 	/// u16 boss rounds, bool battle, u32 HP, u32 max HP, ...). The drama's award money and exp are
 	/// added; its complete flag is set, the first time a first clear, which earns the Money table's
 	/// DramaComplete cash that UI_StageEnd shows. The drama's achievements that the report meets for
-	/// the first time get their flags set and are listed last, for UI_StageAchieve.
+	/// the first time get their flags set and are listed last, for UI_StageAchieve. The team in use
+	/// gains the drama's warrior exp.
 	/// </summary>
 	private void Protocol_004_003(TServerSession session, PacketData data)
 	{
@@ -514,6 +515,8 @@ public partial class GameServer
 			PushRole(session, ERoleData.Cash);
 		}
 		GrantAchievementAward(session, drama);
+		if (drama != null)
+			AddWarriorExp(session, drama);
 		PacketData reply = new PacketData();
 		reply.Push(dramaID);
 		reply.Push(account.AssistIndex);
@@ -548,6 +551,35 @@ public partial class GameServer
 	}
 
 	/// <summary>
+	/// The drama's GetWarriorExp goes to each warrior of the team in use (Deploy_UseIndex), whose level
+	/// follows its exp to its MaxLV as in a combine. The team is pushed (3/252: u8 n, n × i16 index and
+	/// TWarriorSaveData) before the result, whose screen counts the exp bars up to it.
+	/// </summary>
+	private static void AddWarriorExp(TServerSession session, JToken drama)
+	{
+		TRoleData role = session.Account.Role;
+		List<short> indexes = new List<short>();
+		for (int i = 0; i < 4; i++)
+		{
+			ushort index = role.DeployData[role.Deploy_UseIndex * 4 + i];
+			if (GFunction.Check_Role_WarriorIndex(index) && GData.WarriorData.ContainsKey(role.Warriors[index].WarriorID))
+				indexes.Add((short)index);
+		}
+		PacketData data = new PacketData();
+		data.Push((byte)indexes.Count);
+		foreach (short index in indexes)
+		{
+			TWarriorSaveData warrior = role.Warriors[index];
+			warrior.EXP += (uint)drama["GetWarriorExp"];
+			int level = Math.Min(GFunction.Get_Warrior_Lv(warrior.WarriorID, warrior.EXP), GData.WarriorData[warrior.WarriorID].MaxLV);
+			warrior.LV = (byte)Math.Max(warrior.LV, level);
+			data.Push(index);
+			data.PushType(warrior);
+		}
+		Push(session, 3, 252, data);
+	}
+
+	/// <summary>
 	/// Whether a clear meets an achievement condition as GFunction.Get_Achievement_Condition_String
 	/// states it (HP percents in tenths of a percent). Conditions on what the clear report does not
 	/// carry are not met.
@@ -566,7 +598,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Sweep a cleared drama: u16 drama. Its energy is spent and its award money and exp added.
+	/// Sweep a cleared drama: u16 drama. Its energy is spent and its award money and exp added, and
+	/// its warrior exp to the team in use.
 	/// </summary>
 	private void Protocol_004_005(TServerSession session, PacketData data)
 	{
@@ -589,6 +622,7 @@ public partial class GameServer
 		PushRole(session, ERoleData.Energy);
 		PushRole(session, ERoleData.Money);
 		AddExp(session, (uint)drama["AwardEXP"]);
+		AddWarriorExp(session, drama);
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push(dramaID);
 		reply.Push((byte)0);
