@@ -158,6 +158,25 @@ public class HubJobTests
     }
 
     [Fact]
+    public void DailyLoginDrawsTheLineTodayCompletesBesideAnEarlierLine()
+    {
+        using (GameRun aRun = new GameRun(r =>
+        {
+            r["IsGetLoginAward"] = false;
+            r["Energy"] = 23;
+            // The top row is complete; today's cell (3, the first not got) completes the middle row.
+            foreach (int aCell in new[] { 2, 4, 5 })
+                r["LoginAward"][aCell]["IsGet"] = true;
+        }))
+        {
+            aRun.Login();
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_LoginAwardInfo>(), 5f), "no award reveal");
+            Assert.Equal(new[] { 3, 3, 4, 5 }, Singleton<StoreSys>.Inst.OpenLoginAwardList.ToArray());
+            Assert.Equal(1f, GameRun.Screen<UI_LoginAward>().SpriteLine[1].fillAmount);
+        }
+    }
+
+    [Fact]
     public void TargetRewardIsClaimedOnceThenRefused()
     {
         using (GameRun aRun = new GameRun())
@@ -231,6 +250,29 @@ public class HubJobTests
             Assert.Equal(Text(70675), GameRun.Screen<UI_Guide>().Label_Talk.text);
             Assert.True(GameRun.Screen<UI_Guide>().Sprite_Mask.gameObject.activeSelf);
             Assert.True(GameRun.RunUntil(() => aRun.Server.FindRole("pupil").GuideStep == 4, 5f), "1/7 not received");
+        }
+    }
+
+    [Fact]
+    public void GuideEndsWithItsLastTalkOnTheDramaGroups()
+    {
+        using (GameRun aRun = new GameRun())
+        {
+            aRun.Login();
+            // The guide's last steps, from the end of its evolution (step 108): the login award's
+            // reveal, then the drama groups with the closing talk.
+            Singleton<GRole>.Inst.GuideStep = 108;
+            Singleton<GRole>.Inst.NextGuide(EGuideTrigger.WarriorEvolutionDone);
+            Assert.Equal(Text(70682), GameRun.Screen<UI_Guide>().Label_Talk.text);
+            GameRun.Tap<UI_Guide>("Talk");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Guide>() && GameRun.Screen<UI_Guide>().Label_Talk.text == Text(70694), 10f), "no award talk");
+            GameRun.Tap<UI_Guide>("Talk");
+            Assert.True(GameRun.RunUntil(() => Singleton<GRole>.Inst.GuideStep == 255, 10f), "guide stopped at " + Singleton<GRole>.Inst.GuideStep);
+            Assert.True(GameRun.Visible<UI_DramaGroup>());
+            Assert.True(GameRun.Visible<UI_Guide>(), "no closing talk");
+            Assert.Equal(Text(70674), GameRun.Screen<UI_Guide>().Label_Talk.text);
+            GameRun.Tap<UI_Guide>("Talk");
+            Assert.True(GameRun.RunUntil(() => !GameRun.Visible<UI_Guide>(), 5f), "the closing talk stays");
         }
     }
 }
