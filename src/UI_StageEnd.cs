@@ -318,8 +318,7 @@ public class UI_StageEnd : UI_Base
 		short warriorIndex = Singleton<GRole>.Inst.Deploys[deployIndex].WarriorIndex[i];
 		if (!GFunction.Check_Role_WarriorIndex(warriorIndex)) return;
 		
-		TWarriorSaveData item = new TWarriorSaveData();
-		item = Singleton<GRole>.Inst.RoleData.Warriors[warriorIndex];
+		TWarriorSaveData item = Singleton<GRole>.Inst.RoleData.Warriors[warriorIndex];
 		ushort warriorID = item.WarriorID;
 		TWarriorData data = GData.WarriorData[warriorID];
 		
@@ -444,8 +443,7 @@ public class UI_StageEnd : UI_Base
 				Sprite_Warrior_EXP[i].gameObject.SetActive(true);
 				
 				short warriorIndex = Singleton<GRole>.Inst.Deploys[deployIndex].WarriorIndex[i];
-				TWarriorSaveData item = new TWarriorSaveData();
-				item = Singleton<GRole>.Inst.RoleData.Warriors[warriorIndex];
+				TWarriorSaveData item = Singleton<GRole>.Inst.RoleData.Warriors[warriorIndex];
 				ushort warriorID = item.WarriorID;
 				TWarriorData data = GData.WarriorData[warriorID];
 				

@@ -239,8 +239,7 @@ public class UI_TargetReward : UI_Base
             return;
         }
 
-        ItemIndexInfo mClickInfo = new ItemIndexInfo();
-        mClickInfo = (ItemIndexInfo)UIButton.current.ButtonInfo;
+        ItemIndexInfo mClickInfo = (ItemIndexInfo)UIButton.current.ButtonInfo;
 
         SendRewardReceive(mClickInfo.RewardID);
 
