@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Account and session jobs played from the start: log in (J1, J2), create a role (J3), change the
-/// name (J4), bind Facebook (J5), log out (J6), quit (J7), background and resume (J8), gift code (J9).
+/// Account and session jobs played from the start: log in, create a role, change the name, bind
+/// Facebook, log out, quit, background and resume, gift code.
 /// </summary>
 [Collection("Engine")]
 public class AccountJobTests

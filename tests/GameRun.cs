@@ -137,7 +137,7 @@ public class GameRun : IDisposable
     }
 
     /// <summary>
-    /// The start (J1) and an account login (J2) with the seed account, ending on the main screen.
+    /// The start and an account login with the seed account, ending on the main screen.
     /// </summary>
     public void Login(string account = "test", string password = "1234")
     {

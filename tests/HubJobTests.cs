@@ -4,9 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Hub jobs played from the start: the main screen's buttons (H1), settings (H2), texts (H3), web
-/// pages (H4), the daily login award (H5), target rewards (H6), the collection book (H7) and a new
-/// role's tutorial guide (H8).
+/// Hub jobs played from the start: the main screen's buttons, settings, texts, web pages, the daily
+/// login award, target rewards, the collection book and a new role's tutorial guide.
 /// </summary>
 [Collection("Engine")]
 public class HubJobTests

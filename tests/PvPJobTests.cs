@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// PvP ladder jobs played from the start: choose a nation (P1), the lobby and its info screens
-/// (P2), refresh opponents (P3), fight an opponent from 4/102 to the 4/103 result (P4), and the
+/// PvP ladder jobs played from the start: choose a nation, the lobby and its info screens, refresh
+/// opponents, fight an opponent from 4/102 to the 4/103 result, and the
 /// season reset push (4/255).
 /// </summary>
 [Collection("Engine")]

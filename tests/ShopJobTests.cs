@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Shop and summon jobs played from the start: summon warriors (G1), soul exchange (G2), buy energy
-/// and slots (G3), a prepaid card the server refuses (G4), a spending-tier reward (G5), and the
-/// buy-cash screen's packs bought through Google billing and MyCard, which answer unpaid (G6).
+/// Shop and summon jobs played from the start: summon warriors, soul exchange, buy energy and slots,
+/// a prepaid card the server refuses, a spending-tier reward, and the buy-cash screen's packs
+/// bought through Google billing and MyCard, which answer unpaid.
 /// </summary>
 [Collection("Engine")]
 public class ShopJobTests

@@ -3,9 +3,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Social jobs played from the start: the social hub and its badges (F1), friend requests received
-/// and friends removed (F2), a friend request sent after a search (F3), gifts given (F4), gifts
-/// received and wanted gifts chosen (F5), and mail (F6).
+/// Social jobs played from the start: the social hub and its badges, friend requests received and
+/// friends removed, a friend request sent after a search, gifts given, gifts received and wanted
+/// gifts chosen, and mail.
 /// </summary>
 [Collection("Engine")]
 public class SocialJobTests

@@ -3,10 +3,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// PvE stage jobs played from the start: browse groups (S1), pick a stage (S2), a helper (S3), a
-/// team and start (S4), the board (S5), remote dice (S6), the battle (S7), leaving (S8), the result
-/// (S9) and its achievements, a lost battle revived once and then declined at revive, and the
-/// sweep of a cleared stage.
+/// PvE stage jobs played from the start: browse groups, pick a stage, a helper, a team and start,
+/// the board, remote dice, the battle, leaving, the result and its achievements, a lost battle
+/// revived once and then declined at revive, and the sweep of a cleared stage.
 /// </summary>
 [Collection("Engine")]
 public class StageJobTests
@@ -17,7 +16,7 @@ public class StageJobTests
 	}
 
 	/// <summary>
-	/// S1, S2: the main screen's drama button, the first group, then the named drama.
+	/// The main screen's drama button, the first group, then the named drama.
 	/// </summary>
 	private static void OpenDrama(string dramaName, bool pick = true)
 	{
@@ -45,7 +44,7 @@ public class StageJobTests
 	}
 
 	/// <summary>
-	/// S3, S4: the first helper (a friend) through its info, then team 1 starts the stage (4/1);
+	/// The first helper (a friend) through its info, then team 1 starts the stage (4/1);
 	/// ends on the board with the drama talk closed.
 	/// </summary>
 	private static void ChooseHelperAndStart()
@@ -62,7 +61,7 @@ public class StageJobTests
 	}
 
 	/// <summary>
-	/// S6: the remote die of that value, paid with gems (4/6).
+	/// The remote die of that value, paid with gems (4/6).
 	/// </summary>
 	private static void RemoteDice(int value)
 	{
@@ -80,7 +79,7 @@ public class StageJobTests
 	}
 
 	/// <summary>
-	/// S7, one player round: drags the longest chain of neighbouring attack buttons that costs at
+	/// One player round: drags the longest chain of neighbouring attack buttons that costs at
 	/// most three FP (one per run of one career) and waits for the next player round, the end or the
 	/// revive offer.
 	/// </summary>
@@ -116,7 +115,7 @@ public class StageJobTests
 	}
 
 	/// <summary>
-	/// S7: plays rounds until the enemy is beaten and the board (or the result) is back.
+	/// Plays rounds until the enemy is beaten and the board (or the result) is back.
 	/// </summary>
 	private static void WinBattle()
 	{
@@ -167,7 +166,7 @@ public class StageJobTests
 			Assert.Equal("x1", GameRun.Screen<UI_Stage>().Label_KillCount.text);
 			Assert.Equal(7, Mgr.NowGridIndex);
 
-			// S5: the dice walk on past the chest at grid 12 (a stop award, five FP) to the enemy at
+			// The dice walk on past the chest at grid 12 (a stop award, five FP) to the enemy at
 			// grid 17, then to the boss row (grid 22).
 			int aFP = Mgr.FP;
 			for (int aGrid = 17; aGrid <= 22; aGrid += 5)
@@ -189,7 +188,7 @@ public class StageJobTests
 			}
 			WinBattle();
 
-			// S9: the clear report 4/3 and its result screen.
+			// The clear report 4/3 and its result screen.
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_StageEnd>(), 20f), "no stage result");
 			UI_StageEnd aEnd = GameRun.Screen<UI_StageEnd>();
 			Assert.Equal("The Road In", aEnd.Label_Stage_Name.text);
@@ -202,7 +201,7 @@ public class StageJobTests
 			Assert.Equal(aLeaderExp + 50, aRole.Warriors[aLeader].EXP);
 			Assert.True(GameRun.RunUntil(() => aEnd.Label_EXP_Add[0].gameObject.activeSelf, 10f), "no warrior exp count-up");
 
-			// S2, sweep: the cleared drama is swept for its energy (4/5), straight to a result.
+			// Sweep: the cleared drama is swept for its energy (4/5), straight to a result.
 			// Taps during the count-up are ignored.
 			for (int i = 0; i < 10 && GameRun.Visible<UI_StageEnd>(); i++)
 				GameRun.Tap<UI_StageEnd>("Sprite_Mask");
@@ -256,7 +255,7 @@ public class StageJobTests
 			for (int i = 0; i < 30 && !GameRun.Visible<UI_CheckBox>(); i++)
 				DragChain();
 
-			// S7 revive offer (StageContinue), taken once, then declined: the run ends (254/7 → 4/4).
+			// Revive offer (StageContinue), taken once, then declined: the run ends (254/7 → 4/4).
 			Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_CheckBox>(), 10f), "no revive offer");
 			Assert.Equal("Revive for 5 gems?", GameRun.Screen<UI_CheckBox>().Label_Content.text);
 			GameRun.Tap<UI_CheckBox>("Button_1");
@@ -308,7 +307,7 @@ public class StageJobTests
 			OpenDrama("The Road In");
 			ChooseHelperAndStart();
 
-			// S8: the menu's exit, confirmed (254/7 → 4/4).
+			// The menu's exit, confirmed (254/7 → 4/4).
 			GameRun.Tap<UI_Stage>("Button_Menu");
 			Assert.True(GameRun.Visible<UI_StageMenu>());
 			GameRun.Tap<UI_StageMenu>("Button_Exit");

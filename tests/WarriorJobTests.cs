@@ -6,9 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Warrior jobs played from the start: browse, sort, filter and view info (W1), lock
-/// (W2), edit a team (W3), combine (W4), evolve (W5), enhance (W6), sell (W7) and the expedition
-/// with its harvest and rapid finish (W8).
+/// Warrior jobs played from the start: browse, sort, filter and view info, lock, edit a team,
+/// combine, evolve, enhance, sell and the expedition with its harvest and rapid finish.
 /// </summary>
 [Collection("Engine")]
 public class WarriorJobTests
