@@ -186,7 +186,7 @@ public partial class GameServer
 		info.Score = role.PvP_Score;
 		info.WinCount = role.PvP_WinCount;
 		info.LoseCount = role.PvP_LoseCount;
-		ushort leader = role.DeployData[role.Deploy_UseIndex * 4];
+		ushort leader = role.DeployData[role.Deploy_UseIndex * GConst.Deploy_Warrior_Max];
 		if (leader < role.Warriors.Length)
 			info.LeaderData = FightData(role.Warriors[leader]);
 		info.WantGift = (byte[])role.WantGift.Clone();

@@ -229,10 +229,10 @@ public partial class GameServer
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push(deploy);
 		reply.Push((byte)count);
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < GConst.Deploy_Warrior_Max; i++)
 		{
 			short index = i < count ? data.GetShort() : (short)-1;
-			role.DeployData[deploy * 4 + i] = (ushort)index;
+			role.DeployData[deploy * GConst.Deploy_Warrior_Max + i] = (ushort)index;
 			if (i < count)
 				reply.Push(index);
 		}
@@ -388,9 +388,9 @@ public partial class GameServer
 		temporary.CardID = role.CardId;
 		temporary.DramaID = dramaID;
 		temporary.GridAwards = StageAwards((ushort)drama["StageDataID"]);
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < GConst.Deploy_Warrior_Max; i++)
 		{
-			ushort index = role.DeployData[deploy * 4 + i];
+			ushort index = role.DeployData[deploy * GConst.Deploy_Warrior_Max + i];
 			if (index < role.Warriors.Length)
 				temporary.Deploy[i] = FightData(role.Warriors[index]);
 		}
@@ -559,9 +559,9 @@ public partial class GameServer
 	{
 		TRoleData role = session.Account.Role;
 		List<short> indexes = new List<short>();
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < GConst.Deploy_Warrior_Max; i++)
 		{
-			ushort index = role.DeployData[role.Deploy_UseIndex * 4 + i];
+			ushort index = role.DeployData[role.Deploy_UseIndex * GConst.Deploy_Warrior_Max + i];
 			if (GFunction.Check_Role_WarriorIndex(index) && GData.WarriorData.ContainsKey(role.Warriors[index].WarriorID))
 				indexes.Add((short)index);
 		}
@@ -722,9 +722,9 @@ public partial class GameServer
 		}
 		account.EnemyIndex = (byte)enemyIndex;
 		List<TWarriorFightData> mine = new List<TWarriorFightData>();
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < GConst.Deploy_Warrior_Max; i++)
 		{
-			ushort index = role.DeployData[deploy * 4 + i];
+			ushort index = role.DeployData[deploy * GConst.Deploy_Warrior_Max + i];
 			if (index < role.Warriors.Length && role.Warriors[index].WarriorID != 0)
 				mine.Add(FightData(role.Warriors[index]));
 		}
