@@ -114,16 +114,24 @@ public partial class GameServer
 		{
 			TWarriorSaveData used = session.Account.Role.Warriors[material];
 			float rate = GData.WarriorData[warrior.WarriorID].Element == GData.WarriorData[used.WarriorID].Element ? 1.5f : 1f;
-			warrior.EXP += GFunction.RoundToUInt(GFunction.Get_Warrior_Combine_Exp(used.WarriorID, used.LV) * rate);
+			GainExp(warrior, GFunction.RoundToUInt(GFunction.Get_Warrior_Combine_Exp(used.WarriorID, used.LV) * rate));
 		}
-		int level = Math.Min(GFunction.Get_Warrior_Lv(warrior.WarriorID, warrior.EXP), GData.WarriorData[warrior.WarriorID].MaxLV);
-		warrior.LV = (byte)Math.Max(warrior.LV, level);
 		RemoveWarriors(session, materials);
 		PacketData reply = Result(EProtocolResult.Success);
 		reply.Push((byte)0);
 		reply.Push(index);
 		reply.PushType(warrior);
 		Reply(session, 3, 1, reply);
+	}
+
+	/// <summary>
+	/// Adds exp to a warrior, whose level follows it in its exp table up to its MaxLV (never down).
+	/// </summary>
+	private static void GainExp(TWarriorSaveData warrior, uint exp)
+	{
+		warrior.EXP += exp;
+		int level = Math.Min(GFunction.Get_Warrior_Lv(warrior.WarriorID, warrior.EXP), GData.WarriorData[warrior.WarriorID].MaxLV);
+		warrior.LV = (byte)Math.Max(warrior.LV, level);
 	}
 
 	/// <summary>
@@ -551,9 +559,9 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// The drama's GetWarriorExp goes to each warrior of the team in use (Deploy_UseIndex), whose level
-	/// follows its exp to its MaxLV as in a combine. The team is pushed (3/252: u8 n, n × i16 index and
-	/// TWarriorSaveData) before the result, whose screen counts the exp bars up to it.
+	/// The drama's GetWarriorExp goes to each warrior of the team in use (Deploy_UseIndex), as GainExp.
+	/// The team is pushed (3/252: u8 n, n × i16 index and TWarriorSaveData) before the result, whose
+	/// screen counts the exp bars up to it.
 	/// </summary>
 	private static void AddWarriorExp(TServerSession session, JToken drama)
 	{
@@ -569,12 +577,9 @@ public partial class GameServer
 		data.Push((byte)indexes.Count);
 		foreach (short index in indexes)
 		{
-			TWarriorSaveData warrior = role.Warriors[index];
-			warrior.EXP += (uint)drama["GetWarriorExp"];
-			int level = Math.Min(GFunction.Get_Warrior_Lv(warrior.WarriorID, warrior.EXP), GData.WarriorData[warrior.WarriorID].MaxLV);
-			warrior.LV = (byte)Math.Max(warrior.LV, level);
+			GainExp(role.Warriors[index], (uint)drama["GetWarriorExp"]);
 			data.Push(index);
-			data.PushType(warrior);
+			data.PushType(role.Warriors[index]);
 		}
 		Push(session, 3, 252, data);
 	}
