@@ -23,6 +23,27 @@ public class ShopJobTests
         Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Draw>(), 5f), "no summon screen");
     }
 
+    /// <summary>
+    /// A cash summon from the summon screen: one (the check box's first button) or ten (its second),
+    /// up to the door screen.
+    /// </summary>
+    private static void CashSummon(string checkBoxButton)
+    {
+        GameRun.Tap<UI_Draw>("CashButton");
+        GameRun.Tap<UI_CheckBox>(checkBoxButton);
+        Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_BuyWarrior>(), 5f), "no door screen");
+    }
+
+    /// <summary>
+    /// The door screen's hand, up to the lottery result.
+    /// </summary>
+    private static UI_LotteryResult OpenDoor()
+    {
+        GameRun.Tap<UI_BuyWarrior>("Hand");
+        Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_LotteryResult>(), 10f), "no lottery result");
+        return GameRun.Screen<UI_LotteryResult>();
+    }
+
     private static int CountWarriors(ushort warriorID)
     {
         return Singleton<GRole>.Inst.RoleData.Warriors.Count(w => w.WarriorID == warriorID);
@@ -35,15 +56,11 @@ public class ShopJobTests
         {
             aRun.Login();
             OpenDraw();
-            GameRun.Tap<UI_Draw>("CashButton");
-            GameRun.Tap<UI_CheckBox>("Button_1");
-            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_BuyWarrior>(), 5f), "no door screen");
+            CashSummon("Button_1");
             Assert.Single(Singleton<StoreSys>.Inst.WarriorIndexList);
             TWarriorSaveData aNew = Singleton<GRole>.Inst.RoleData.Warriors[Singleton<StoreSys>.Inst.WarriorIndexList[0]];
             Assert.True(GData.WarriorData.ContainsKey(aNew.WarriorID));
-            GameRun.Tap<UI_BuyWarrior>("Hand");
-            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_LotteryResult>(), 10f), "no lottery result");
-            Assert.Equal(Singleton<GString>.Inst[(uint)GData.WarriorData[aNew.WarriorID].Name], GameRun.Screen<UI_LotteryResult>().Label_WarriorName.text);
+            Assert.Equal(Singleton<GString>.Inst[(uint)GData.WarriorData[aNew.WarriorID].Name], OpenDoor().Label_WarriorName.text);
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_WarriorInfo>(), 10f), "no warrior info after the reveal");
             // One summon's 5 gems (Money CashBuyWarrior) from the seed's 100.
             Assert.Equal("95", GameRun.Screen<UI_Main>().Label_Cash.text);
@@ -52,12 +69,8 @@ public class ShopJobTests
             // leads back to the summon screen.
             GameRun.Tap<UI_Previous>("Button_Previous");
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_Draw>(), 5f), "no summon screen after the single result");
-            GameRun.Tap<UI_Draw>("CashButton");
-            GameRun.Tap<UI_CheckBox>("Button_2");
-            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_BuyWarrior>(), 5f), "no door screen");
-            GameRun.Tap<UI_BuyWarrior>("Hand");
-            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_LotteryResult>(), 10f), "no lottery result");
-            UI_LotteryResult aResult = GameRun.Screen<UI_LotteryResult>();
+            CashSummon("Button_2");
+            UI_LotteryResult aResult = OpenDoor();
             Assert.False(aResult.Label_WarriorName.gameObject.activeInHierarchy);
             Assert.True(GameRun.RunUntil(() => aResult.LotteryResultState == UI_LotteryResult.EResultState.End, 60f), "reveal not ended");
             GameRun.Tap<UI_Previous>("Button_Previous");
