@@ -6,7 +6,6 @@ public class TimeSys : Singleton<TimeSys>
     private DateTime mNowTime;
     private double mServerTime;
     private double mBaseServerTime;
-    private DateTime mSyncTime;
 
     /// <summary>
     /// Server time converted to ticks by GFunction.Get_DateTime_Tick.
@@ -32,7 +31,6 @@ public class TimeSys : Singleton<TimeSys>
             this.mServerTime = value;
             this.mOldTime = DateTime.Now;
             this.mBaseServerTime = value;
-            this.mSyncTime = this.mOldTime;
         }
     }
 
@@ -55,8 +53,7 @@ public class TimeSys : Singleton<TimeSys>
         // converted to DateTime, the real time elapsed since that sync is added, and the result is
         // converted back.
         // Example: if 500 ms pass between frames, the server time moves forward 500 ms.
-        this.mServerTime = DateTime.FromOADate(this.mBaseServerTime).Add(this.mNowTime - this.mSyncTime).ToOADate();
-        this.mOldTime = this.mNowTime;
+        this.mServerTime = DateTime.FromOADate(this.mBaseServerTime).Add(this.mNowTime - this.mOldTime).ToOADate();
     }
 
     public string GetPreLoginTime(double LoginTime, string LoginTitle)
