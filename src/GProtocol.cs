@@ -108,8 +108,8 @@ public class GProtocol : MonoSingleton<GProtocol>
 				MonoSingleton<UIMgr>.Inst.AddErrorMsg(processResult);
 				break;
 		}
-		// Only reached on failure, or on success from a login screen. Persists whatever
-		// credentials are current; after a failure they are empty.
+		// Only reached on failure, or on success from a login screen. Keeps whatever
+		// credentials are current (the password for this run only); after a failure they are empty.
 		Singleton<GRole>.Inst.GameSetting.Account = mAccount;
 		Singleton<GRole>.Inst.GameSetting.PassWord = mPassword;
 		Singleton<GRole>.Inst.GameSetting.LoginKind = mLoginKind;

@@ -104,7 +104,8 @@ public class TGameSetting
         set
         {
             mPassWord = value;
-            PlayerPrefs.SetString("PassWord", mPassWord);
+            // The password is kept for this run only; the preferences keep none.
+            PlayerPrefs.SetString("PassWord", string.Empty);
         }
 
         get { return mPassWord; }

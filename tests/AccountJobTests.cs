@@ -47,6 +47,8 @@ public class AccountJobTests
             aRun.Login();
             Assert.Equal("Tester", GameRun.Screen<UI_Main>().Label_Name.text);
             Assert.Equal("test", Singleton<GRole>.Inst.GameSetting.Account);
+            // The password is kept for this run only, not in the preferences.
+            Assert.Equal(string.Empty, PlayerPrefs.GetString("PassWord", string.Empty));
         }
     }
 
