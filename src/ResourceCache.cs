@@ -22,6 +22,6 @@ public class ResourceCache<T>
 		yield return CoroutineManager.StartCoroutineEx(RMS.Inst.LoadEx<T>(Name, aRMSObject, null)).coroutine;
 
         ResourceObject = aRMSObject != null ? aRMSObject.Obj : null;
-        State = aRMSObject != null ? EResourceState.Ready : EResourceState.Fail;
+        State = aRMSObject.Obj != null ? EResourceState.Ready : EResourceState.Fail;
     }
 }

@@ -129,6 +129,11 @@ public class StartupTests : IDisposable
         Assert.Equal(EVersionState.Normal, Singleton<RMS>.Inst.RMSData.VersionState);
         Assert.Equal("127.0.0.1", GData.GateData[1].IPAddress);
         Assert.True(File.Exists(Path.Combine(mTemp, "persistent", "ResourceList.txt")));
+
+        // An effect that no bundle holds ends as a failed load.
+        ResourceCache<GameObject> aMissing = new ResourceCache<GameObject>("Effect_99999");
+        Assert.True(RunUntil(() => aMissing.State == EResourceState.Ready || aMissing.State == EResourceState.Fail, 10f));
+        Assert.Equal(EResourceState.Fail, aMissing.State);
     }
 
     [Fact]
