@@ -81,9 +81,9 @@ public class UI_FriendGiveGift : UI_Base
 
     protected override void OnOpenUI(object[] paramList)
     {
-        // The friend list is rebuilt first, then the carousel is reset to the first gift.
-        this.UpdateUI();
+        // The carousel is reset to the first gift first, so the friend list is rebuilt for it.
         this.GiftController.UpdateTo(0, 0);
+        this.UpdateUI();
         base.OnOpenUI(paramList);
         this.PositionTweener.PlayForward();
     }

@@ -131,6 +131,17 @@ public class SocialJobTests
             Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_FriendGiveGift>(), 5f), "no give-gift screen");
             GameRun.Wait(1f);
             Row<UI_FriendGiveGift>("GiftView/GiftController", "Label_Item", "MoneyX500");
+
+            // With the wanted-gift filter on, the third gift hides the friend (it wants gifts 1 and 2);
+            // reopened, the screen is back on the first gift and lists the friend again.
+            GameRun.Tap<UI_FriendGiveGift>("Button_WantGift");
+            GameRun.Tap<UI_FriendGiveGift>("Button_Next");
+            GameRun.Tap<UI_FriendGiveGift>("Button_Next");
+            Assert.Throws<Exception>(() => Row<UI_FriendGiveGift>("ScrollView/ItemController", "Label_Name", "Friend"));
+            GameRun.Tap<UI_Previous>("Button_Previous");
+            GameRun.Tap<UI_FriendGetGift>("Button_GiveGift");
+            Assert.True(GameRun.RunUntil(() => GameRun.Visible<UI_FriendGiveGift>(), 5f), "give-gift screen not reopened");
+            GameRun.Wait(1f);
             Tap(Row<UI_FriendGiveGift>("ScrollView/ItemController", "Label_Name", "Friend").transform.Find("Button_Give").gameObject);
 
             Assert.Contains(100002u, Singleton<GRole>.Inst.HaveSendGiftList);
