@@ -94,6 +94,13 @@ public class RoleController : MonoBehaviour
 
             // 更新真正值
             if (aEffectID != mEffectID) {
+                // The old level's looping effect is removed before the new one plays.
+                Transform aOldEffect = this.transform.FindChild("Effect_" + mEffectID.ToString("00000"));
+
+                if (aOldEffect != null) {
+                    GameObject.Destroy(aOldEffect.gameObject);
+                }
+
                 mEffectID = aEffectID;
 
                 UpdateEffect();
@@ -265,7 +272,7 @@ public class RoleController : MonoBehaviour
     {
         if (mEffectID != 0) {
             // The effect name is the ID zero-padded to five digits, e.g. 142 gives "Effect_00142".
-            // It plays as a looping child and is not cancelled here when the ID changes.
+            // It plays as a looping child; the Evolution setter removes it when the ID changes.
             EffectController.PlayLoop("Effect_" + mEffectID.ToString("00000"), this.gameObject.layer, this.transform, Vector3.zero, this.transform.localScale.x);
         }
     }
