@@ -79,13 +79,12 @@ public class UI_ChooseAward : UI_Base
     {
         Singleton<AudioMgr>.Inst.PlaySound(19);
 
-        if (UIEventTrigger.current == null)
+        // A blank slot (no grid index given in Initialize) cannot be chosen.
+        if (UIEventTrigger.current == null || UIEventTrigger.current.TriggerInfo == null)
         {
             return;
         }
 
-        // TriggerInfo is unboxed to ushort, so only slots given a grid index in Initialize can be
-        // the clicked trigger here.
         mChooseGridIndex = (ushort)UIEventTrigger.current.TriggerInfo;
         Sprite_Choose.transform.localPosition = UIEventTrigger.current.transform.localPosition;
     }
