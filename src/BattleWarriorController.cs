@@ -52,6 +52,9 @@ public class BattleWarriorController : MonoBehaviour
 	private ushort[] mAttributeAdd = new ushort[70]; // 增加的屬性數值
 	private Dictionary<ushort, ushort> mSkillCD = new Dictionary<ushort, ushort>(); // 敵人技能冷卻時間: 技能編號, 回合數
 	private Queue<ShowData> mShowQueue = new Queue<ShowData>(); // 攻擊顯示佇列
+	private ushort mMoveSkillID = 0; // 移動時已決定對象的技能編號
+	private List<BattleWarriorController> mMoveTargets = null; // 移動時已決定的技能對象
+	private EElement mMoveElement = EElement.None; // 移動時已決定的技能傷害元素
 	
 	// 敵人 //
 	public GameObject Widget; // 怪物面板
@@ -2398,6 +2401,15 @@ Debug.Log(Kind + "[" + WarriorIndex + "] Skill Combo Attack.");
 			return targetWarrior;
 		}
 		
+		// The targets and element already chosen by this skill's move are the ones it hits.
+		if (mMoveTargets != null && mMoveSkillID == skill.ID)
+		{
+			targetWarrior = mMoveTargets;
+			element = mMoveElement;
+			mMoveTargets = null;
+			return targetWarrior;
+		}
+		
 		// 狀態異常 - 系統化(Event)
 		TBattleStatus status = Status_Have(EStatus.ChangeElement);
 		if (status != null)
@@ -3871,9 +3883,15 @@ Debug.Log(Kind + "[" + WarriorIndex + "] Move" + (back ? "Back" : "To") + " Star
 
 				EElement element = GData.SkillData[data.SkillID].HurtElement;
 				// Works out the real first target so the move heads toward the one the skill will
-				// hit.
-				List<BattleWarriorController> targets = Skill_Get_Target(GData.SkillData[data.SkillID], target, ref element);
-				target = (targets != null && targets.Count > 0) ? targets[0] : target;
+				// hit; the hit then takes these same targets and element. The move back needs none.
+				if (back == false)
+				{
+					List<BattleWarriorController> targets = Skill_Get_Target(GData.SkillData[data.SkillID], target, ref element);
+					target = (targets != null && targets.Count > 0) ? targets[0] : target;
+					mMoveSkillID = data.SkillID;
+					mMoveTargets = targets;
+					mMoveElement = element;
+				}
 			}
 			break;
 		}
